@@ -55,7 +55,7 @@ public class LogoScene : MonoBehaviour {
     [SerializeField]
     private float LogoViewTime     = 1.0f;
     [SerializeField]
-    private AnimationCurve LogoAlphaMotion = new AnimationCurve();
+    private AnimationCurve LogoAlphaMotion = new AnimationCurve(new Keyframe(0f, 0f), new Keyframe(0.5f, 1f), new Keyframe(1f, 0f));
 
     [SerializeField]
     private float BackEndTime      = 0.15f;

@@ -1,0 +1,10 @@
+namespace AUDIO
+{
+    /// <summary>
+    /// The BGM tracks; each name is the clip's file under Resources/Audio/BGM.
+    /// </summary>
+    public enum eBgmName
+    {
+        none,
+    }
+}

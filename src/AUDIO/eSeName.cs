@@ -1,0 +1,10 @@
+namespace AUDIO
+{
+    /// <summary>
+    /// The sound effects; each name is the clip's file under Resources/Audio/SE.
+    /// </summary>
+    public enum eSeName
+    {
+        none,
+    }
+}

@@ -1,0 +1,95 @@
+// Stand-in for Unity's Input: the start and the tests set key, touch and pad state for the coming
+// frames (Press, Hold, Touch, Axis), and the game reads it through the members Unity has.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+
+namespace UnityEngine
+{
+    public enum KeyCode
+    {
+        None, Backspace, Tab, Return, Escape, Space, UpArrow, DownArrow, RightArrow, LeftArrow,
+        A, B, C, D, E, F, G, H, I, J, K, L, M, N, O, P, Q, R, S, T, U, V, W, X, Y, Z,
+        Alpha0, Alpha1, Alpha2, Alpha3, Alpha4, Alpha5, Alpha6, Alpha7, Alpha8, Alpha9,
+        JoystickButton0, JoystickButton1, JoystickButton2, JoystickButton3, JoystickButton4, JoystickButton5,
+        JoystickButton6, JoystickButton7, JoystickButton8, JoystickButton9, JoystickButton10, JoystickButton11,
+        Mouse0, Mouse1
+    }
+
+    public enum TouchPhase { Began, Moved, Stationary, Ended, Canceled }
+
+    public struct Touch
+    {
+        public int fingerId { get; set; }
+        public Vector2 position { get; set; }
+        public Vector2 deltaPosition { get; set; }
+        public TouchPhase phase { get; set; }
+        public int tapCount { get; set; }
+    }
+
+    public static class Input
+    {
+        private static readonly Dictionary<KeyCode, int> held = new Dictionary<KeyCode, int>();
+        private static readonly HashSet<KeyCode> wasHeld = new HashSet<KeyCode>();
+        private static readonly Dictionary<string, float> axes = new Dictionary<string, float>();
+        private static int axisFrames;
+        private static Vector2? touchAt, lastTouch;
+        private static int touchFrames;
+        private static bool touchEnded;
+        public static string[] Joysticks { get; set; } = new string[0];
+
+        internal static void Reset()
+        {
+            held.Clear(); wasHeld.Clear(); wasTouching = false; axes.Clear();
+            touchAt = lastTouch = null; touchFrames = 0; touchEnded = false; axisFrames = 0;
+            Joysticks = new string[0];
+        }
+
+        /// <summary>Holds a key for the coming frames (1 = a press of one frame).</summary>
+        public static void Hold(KeyCode key, int frames) { held[key] = frames; }
+        /// <summary>Holds axes (for example "Horizontal", "Vertical") for the coming frames.</summary>
+        public static void Axis(float x, float y, int frames) { axes["Horizontal"] = x; axes["Vertical"] = y; axisFrames = frames; }
+        /// <summary>Holds a touch at a screen position for the coming frames; it ends on the frame after.</summary>
+        public static void Touch(Vector2 position, int frames) { touchAt = position; touchFrames = frames; }
+
+        internal static void EndFrame()
+        {
+            wasHeld.Clear();
+            foreach (var k in held.Keys.ToList())
+            {
+                wasHeld.Add(k);
+                if (--held[k] <= 0) held.Remove(k);
+            }
+            wasTouching = touchAt != null;
+            if (axisFrames > 0 && --axisFrames == 0) axes.Clear();
+            touchEnded = false;
+            if (touchAt != null && --touchFrames <= 0) { lastTouch = touchAt; touchAt = null; touchEnded = true; }
+        }
+
+        private static bool IsHeld(KeyCode k) { return held.ContainsKey(k); }
+        public static bool GetKey(KeyCode k) { return IsHeld(k); }
+        public static bool GetKeyDown(KeyCode k) { return IsHeld(k) && !wasHeld.Contains(k); }
+        public static bool GetKeyUp(KeyCode k) { return !IsHeld(k) && wasHeld.Contains(k); }
+        public static bool anyKey { get { return held.Count > 0 || touchAt != null; } }
+        public static bool anyKeyDown { get { return held.Keys.Any(GetKeyDown); } }
+        public static float GetAxis(string name) { return axes.TryGetValue(name, out var v) ? v : 0f; }
+        public static float GetAxisRaw(string name) { return GetAxis(name); }
+        public static bool GetButton(string name) { return false; }
+        public static bool GetButtonDown(string name) { return false; }
+        public static string[] GetJoystickNames() { return Joysticks; }
+
+        public static int touchCount { get { return touchAt != null || touchEnded ? 1 : 0; } }
+        public static Touch GetTouch(int i)
+        {
+            var p = touchAt ?? lastTouch ?? Vector2.zero;
+            return new Touch { position = p, phase = touchEnded ? TouchPhase.Ended : touchStarted ? TouchPhase.Began : TouchPhase.Stationary, tapCount = 1 };
+        }
+        private static bool touchStarted { get { return touchAt != null && !wasTouching; } }
+        private static bool wasTouching;
+        public static Vector3 mousePosition { get { var p = touchAt ?? lastTouch ?? Vector2.zero; return new Vector3(p.x, p.y, 0); } }
+        public static bool GetMouseButton(int b) { return b == 0 && touchAt != null; }
+        public static bool GetMouseButtonDown(int b) { return b == 0 && touchStarted; }
+        public static bool GetMouseButtonUp(int b) { return b == 0 && touchEnded; }
+        public static bool multiTouchEnabled { get; set; }
+    }
+}
