@@ -3,8 +3,6 @@ using UnityEngine.UI;
 using UserUI;
 using UserLibrary;
 using UserScene;
-using Effect;
-using Model;
 
 /// <summary>
 /// シーンの基底クラス

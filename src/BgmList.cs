@@ -8,7 +8,7 @@ public class BgmList : SingletonMonoBehaviour<BgmList>
   	[SerializeField]
   	private AUDIO.eBgmName resultJingle = AUDIO.eBgmName.none;
   	[SerializeField]
-  	private AUDIO.eBgmName titleBgm = AUDIO.eBgmName.none;
+  	private AUDIO.eBgmName titleBgm = AUDIO.eBgmName.bgm_title;
 
     public AUDIO.eBgmName ResultJingle
     {

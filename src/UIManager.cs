@@ -1,3 +1,4 @@
+using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -9,9 +10,94 @@ public class UIManager : SingletonMonoBehaviour<UIManager>
 {
     private readonly Dictionary<UserUI.eUIKind, UIController> uiList = new Dictionary<UserUI.eUIKind, UIController>();
 
+    // このフレームのボタン入力
+    private UserUI.eButtonUniquType buttonUnique = UserUI.eButtonUniquType.None;
+    private int buttonSelect = -1;
+    private int buttonYesNo = -1;
+    private bool isEventSystem = true;
+
+    /// <summary>The list row the controller's cursor rests on.</summary>
+    public GameObject ButtonSelectListObject { get; set; }
+
     void Awake()
     {
         CheckInstance();
+    }
+
+    /// <summary>A tap's button events last for the frame they came in.</summary>
+    void LateUpdate()
+    {
+        buttonUnique = UserUI.eButtonUniquType.None;
+        buttonSelect = -1;
+        buttonYesNo = -1;
+    }
+
+    /// <summary>A tap on a button hands its unique type, select number or answer here.</summary>
+    public void SetButtonEvent(UserUI.eButtonUniquType _unique, int _select = -1, int _yesNo = -1)
+    {
+        if (!isEventSystem) { return; }
+        buttonUnique = _unique;
+        buttonSelect = _select;
+        buttonYesNo = _yesNo;
+    }
+
+    public UserUI.eButtonUniquType GetButtonEventUnique()
+    {
+        return buttonUnique;
+    }
+
+    /// <summary>The select number of the row tapped this frame, or -1.</summary>
+    public int GetButtonEventSelect()
+    {
+        return buttonSelect;
+    }
+
+    /// <summary>True when Yes or No was tapped this frame; the answer in _isYes.</summary>
+    public bool IsButtonEventYesNo(ref bool _isYes)
+    {
+        if (buttonYesNo < 0) { return false; }
+        _isYes = buttonYesNo == 1;
+        return true;
+    }
+
+    /// <summary>While the event system is off, taps reach no button.</summary>
+    public bool IsEventSystemEnable()
+    {
+        return isEventSystem;
+    }
+
+    public void EventSystemDisable()
+    {
+        isEventSystem = false;
+    }
+
+    /// <summary>Turns taps back on after a frame, so the tap that changed the scene does not land in it.</summary>
+    public IEnumerator EventSystemLoadAfterEnable()
+    {
+        yield return null;
+        isEventSystem = true;
+    }
+
+    public void SetUIChildActive(UserUI.eUIKind _kind, string _path, bool _isActive)
+    {
+        GetCanvas(_kind).transform.Find(_path).gameObject.SetActive(_isActive);
+    }
+
+    /// <summary>Shakes the canvas's T by _width for _time seconds.</summary>
+    public void SetUIShake<T>(UserUI.eUIKind _kind, int _width, float _time) where T : Component
+    {
+        StartCoroutine(Shake(GetUI<T>(_kind).transform, _width, _time));
+    }
+
+    private IEnumerator Shake(Transform _target, int _width, float _time)
+    {
+        Vector3 m_pos = _target.localPosition;
+        for (float t = 0; t < _time; t += Time.deltaTime)
+        {
+            _target.localPosition = m_pos + new Vector3(Random.Range(-_width, _width + 1), Random.Range(-_width, _width + 1), 0);
+            yield return null;
+        }
+        _target.localPosition = m_pos;
     }
 
     public void EntryUIList(UIController _ui)

@@ -1,3 +1,5 @@
+using System;
+using System.Collections;
 using UnityEngine;
 
 /// <summary>
@@ -5,6 +7,15 @@ using UnityEngine;
 /// </summary>
 public static class Util
 {
+    /// <summary>The colours event files name by number: 0 pink, 1 white, 2 black, 3 pink, 4 red (errors), 5 blue.</summary>
+    public static readonly Color[] colorList =
+    {
+        new Color(1f, 0.6f, 0.8f), Color.white, Color.black, new Color(1f, 0.6f, 0.8f), Color.red, Color.blue,
+    };
+
+    /// <summary>The design resolution the canvases are laid out for.</summary>
+    private static readonly Vector2 BASE_SCREEN = new Vector2(1334f, 750f);
+
     /// <summary>
     /// Every component of type T on the object; none for a missing object.
     /// </summary>
@@ -12,5 +23,46 @@ public static class Util
     {
         if (_obj == null) return new T[0];
         return _obj.GetComponents<T>();
+    }
+
+    /// <summary>Clears the editor's console; the game has none.</summary>
+    public static void ClearConsole()
+    {
+    }
+
+    public static bool IsEnumDefined<T>(int _value)
+    {
+        return Enum.IsDefined(typeof(T), _value);
+    }
+
+    /// <summary>Runs the action after _frame frames.</summary>
+    public static IEnumerator DelayMethodFrame(int _frame, Action _action)
+    {
+        for (int i = 0; i < _frame; i++) { yield return null; }
+        _action();
+    }
+
+    /// <summary>Runs the action after _time seconds.</summary>
+    public static IEnumerator DelayMethodTime(float _time, Action _action)
+    {
+        yield return new WaitForSeconds(_time);
+        _action();
+    }
+
+    /// <summary>The screen's size against the design resolution, per axis.</summary>
+    public static Vector2 GetRealScreenRate()
+    {
+        return new Vector2(Screen.width / BASE_SCREEN.x, Screen.height / BASE_SCREEN.y);
+    }
+
+    public static string StringReplace(string _text, string _old, string _new)
+    {
+        return _text.Replace(_old, _new);
+    }
+
+    /// <summary>True when the network can be reached.</summary>
+    public static bool IsCheckAccess()
+    {
+        return Application.internetReachability != NetworkReachability.NotReachable;
     }
 }

@@ -10,6 +10,8 @@ public static class Program
     {
         var save = Path.GetFullPath(args.Length > 0 ? args[0] : "save");
         Player.Reset(save, typeof(LogoScene).Assembly);
+        // A controller is there, so the game reads the keys.
+        Input.Joysticks = new[] { "Gamepad" };
         UnityEngine.SceneManagement.SceneManager.LoadScene("Scenes/LogoScene");
         string line;
         while ((line = Console.ReadLine()) != null)
@@ -21,9 +23,26 @@ public static class Program
             {
                 case "wait": Player.Run(int.Parse(p[1])); break;
                 case "show": Console.Write(Player.Show()); break;
+                case "press": Tap((UserUI.eButtonUniquType)Enum.Parse(typeof(UserUI.eButtonUniquType), p[1]), -1, -1); break;
+                case "select": Tap(UserUI.eButtonUniquType.None, int.Parse(p[1]), -1); break;
+                case "yes": Tap(UserUI.eButtonUniquType.None, -1, 1); break;
+                case "no": Tap(UserUI.eButtonUniquType.None, -1, 0); break;
+                case "tap": Input.Touch(new Vector2(Screen.width / 2f, Screen.height / 2f), 1); Player.Run(2); break;
+                case "key":
+                    var frames = p.Length > 2 ? int.Parse(p[2]) : 1;
+                    Input.Hold(HardKeyManager.GetKeyCode((eHardKeyKind)Enum.Parse(typeof(eHardKeyKind), p[1])), frames);
+                    Player.Run(frames);
+                    break;
                 default: Console.WriteLine("unknown command: " + p[0]); break;
             }
         }
         return 0;
+    }
+
+    /// <summary>A tap on a button: it hands its event to UIManager for the next frame.</summary>
+    private static void Tap(UserUI.eButtonUniquType unique, int select, int yesNo)
+    {
+        UIManager.Instance.SetButtonEvent(unique, select, yesNo);
+        Player.Step();
     }
 }

@@ -6,5 +6,6 @@ namespace AUDIO
     public enum eBgmName
     {
         none,
+        bgm_title,
     }
 }

@@ -56,6 +56,7 @@ namespace UnityEngine
         }
     }
 
+    public enum NetworkReachability { NotReachable, ReachableViaCarrierDataNetwork, ReachableViaLocalAreaNetwork }
     public enum RuntimePlatform { OSXEditor, OSXPlayer, WindowsPlayer, WindowsEditor, IPhonePlayer, Android, LinuxPlayer, LinuxEditor }
     public enum SystemLanguage { Japanese, English, Unknown }
 
@@ -68,6 +69,7 @@ namespace UnityEngine
         public static string identifier { get { return "com.example.rpg"; } }
         public static int targetFrameRate { get; set; } = -1;
         public static bool isEditor { get { return false; } }
+        public static NetworkReachability internetReachability { get { return NetworkReachability.ReachableViaLocalAreaNetwork; } }
         public static bool isMobilePlatform { get { return true; } }
         public static SystemLanguage systemLanguage { get { return SystemLanguage.Japanese; } }
         public static void OpenURL(string url) { Debug.Log("OpenURL: " + url); }

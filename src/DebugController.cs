@@ -1,0 +1,18 @@
+/// <summary>
+/// The development switches; all off in the game.
+/// </summary>
+public class DebugController : SingletonMonoBehaviour<DebugController>
+{
+    public bool IsDebugMessageAutoSkip;
+    public bool IsDebugBattleSpeedEffect;
+
+    void Awake()
+    {
+        CheckInstance();
+    }
+
+    public bool IsCheckDebugProc()
+    {
+        return false;
+    }
+}

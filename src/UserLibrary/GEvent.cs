@@ -1,0 +1,168 @@
+using System.Collections;
+using UnityEngine;
+using DataListDataHeader;
+using UserLibraryEvent;
+
+namespace UserLibrary
+{
+	/// <summary>
+	/// The game's event player: the game's commands (GEventHeader) on top of the adventure player.
+	/// </summary>
+	public class GEvent : AdventureEvent<GEvent>
+	{
+		/// <summary>
+		/// The scenes' shared work: [0] the current ID, [1] the next ID, [2] the last frame's ID,
+		/// [3] the events played this frame, [4] those of the frame before.
+		/// </summary>
+		public int[] t = new int[5];
+
+		[SerializeField]
+		public ConsumeCheckUI ConsumeUI;
+
+		public bool IsPlayerStopEvent { get; set; }
+		public bool IsSysMes { get; set; }
+		public bool IsInputDisable { get; set; }
+		public bool IsTelop { get; set; }
+
+		new protected void Awake()
+		{
+			base.Awake();
+		}
+
+		/// <summary>The screen flash's step each frame.</summary>
+		public void FlashProc()
+		{
+		}
+
+		/// <summary>
+		/// A one-line message for the player. With _isStop the events wait until it closes;
+		/// it closes by itself after _time seconds.
+		/// </summary>
+		public void SetSystemMessage(bool _isStop, string _text, bool _isAutoClose = true, float _time = 1f, int _kind = 0, int _se = -1)
+		{
+			Debug.Log("system message: " + _text);
+			IsSysMes = _isStop;
+			if (_isAutoClose) { StartCoroutine(CloseSystemMessage(_time)); }
+		}
+
+		private IEnumerator CloseSystemMessage(float _time)
+		{
+			yield return new WaitForSeconds(_time);
+			IsSysMes = false;
+		}
+
+		public override bool GameOriEvent(int _nowEvent)
+		{
+			if (GEventHeader.EV_DATA_LIST_RANGE_S <= _nowEvent && _nowEvent < GEventHeader.EV_DATA_LIST_RANGE_E)
+			{
+				return PlayEventDataList(_nowEvent);
+			}
+			return UnknownEvent(_nowEvent);
+		}
+
+		private bool UnknownEvent(int _nowEvent)
+		{
+			Debug.LogError("event code " + _nowEvent + " is not handled");
+			DeleteEventer(playingNumber);
+			return false;
+		}
+
+		//#####################################################
+		// データリスト
+		//#####################################################
+		/// <summary>
+		/// A data list: an i16 row count, then each row: its i16 id, the numeric columns as i32,
+		/// the string columns, then the bool columns. The tables are sized to the largest id.
+		/// </summary>
+		private void ReadTable(int _cols, int _strCols, int _isCols, out int[,] _data, out string[,] _str, out bool[,] _is)
+		{
+			int m_count = (short)ReadEvent(2);
+			var m_ids = new int[m_count];
+			var m_rows = new int[m_count][];
+			var m_strs = new string[m_count][];
+			var m_iss = new bool[m_count][];
+			int m_len = 0;
+			for (int r = 0; r < m_count; r++)
+			{
+				m_ids[r] = (short)ReadEvent(2);
+				m_len = Mathf.Max(m_len, m_ids[r] + 1);
+				m_rows[r] = new int[_cols];
+				for (int c = 0; c < _cols; c++) { m_rows[r][c] = ReadEvent(4); }
+				m_strs[r] = new string[_strCols];
+				for (int c = 0; c < _strCols; c++) { m_strs[r][c] = ReadEventString(); }
+				m_iss[r] = new bool[_isCols];
+				for (int c = 0; c < _isCols; c++) { m_iss[r][c] = GetReadEventBool(); }
+			}
+			_data = new int[m_len, _cols];
+			_str = new string[m_len, _strCols];
+			_is = new bool[m_len, _isCols];
+			for (int r = 0; r < m_count; r++)
+			{
+				for (int c = 0; c < _cols; c++) { _data[m_ids[r], c] = m_rows[r][c]; }
+				for (int c = 0; c < _strCols; c++) { _str[m_ids[r], c] = m_strs[r][c]; }
+				for (int c = 0; c < _isCols; c++) { _is[m_ids[r], c] = m_iss[r][c]; }
+			}
+		}
+
+		private bool PlayEventDataList(int _nowEvent)
+		{
+			OriginalGameData dt = OriginalGameData.Instance;
+			string[,] s;
+			bool[,] b;
+			int[,] d;
+			switch (_nowEvent)
+			{
+			case GEventHeader.EV_DATA_LIST_SKILL_DATA:
+				ReadTable(DLDH.SK_MAX_LENGTH, DLDH.SK_STR_MAX_LENGTH, DLDH.SK_IS_MAX_LENGTH, out dt.skillData, out dt.skillStr, out dt.skillIs);
+				break;
+			case GEventHeader.EV_DATA_LIST_SKILL_EF_DATA:
+				ReadTable(DLDH.SK_EF_MAX_LENGTH, 0, 0, out dt.skillEfData, out s, out b);
+				break;
+			case GEventHeader.EV_DATA_LIST_ITEM_DATA:
+				ReadTable(DLDH.IT_MAX_LENGTH, DLDH.IT_STR_MAX_LENGTH, DLDH.IT_IS_MAX_LENGTH, out dt.itemData, out dt.itemStr, out dt.isItem);
+				break;
+			case GEventHeader.EV_DATA_LIST_SKILL_FLG_DATA:
+				ReadTable(DLDH.SK_FLG_MAX_LENGTH, DLDH.SK_FLG_STR_MAX_LENGTH, 0, out dt.skillFlagData, out dt.skillFlagStr, out b);
+				break;
+			case GEventHeader.EV_DATA_LIST_WEAPON_DATA:
+				ReadTable(DLDH.WE_MAX_LENGTH, 0, 0, out dt.weaponData, out s, out b);
+				break;
+			case GEventHeader.EV_DATA_LIST_CHARA_DATA:
+				// A character's row, then its skill entries (id and level) as a second table.
+				ReadTable(DLDH.CH_MAX_LENGTH, DLDH.CH_STR_MAX_LENGTH, 0, out dt.charData, out dt.charStr, out b);
+				ReadTable(DLDH.CH_SK_COUNT * DLDH.CH_SK_MAX_LENGTH, 0, 0, out dt.charSkillData, out s, out b);
+				break;
+			case GEventHeader.EV_DATA_LIST_EFFECT_DATA:
+				ReadTable(DLDH.EFF_MAX_LENGTH, DLDH.EFF_STR_MAX_LENGTH, 0, out dt.effData, out dt.effStr, out b);
+				break;
+			case GEventHeader.EV_DATA_LIST_ENEMY_DATA:
+				ReadTable(DLDH.EN_MAX_COUNT, DLDH.EN_STR_MAX_COUNT, 0, out dt.enemyData, out dt.enemyStr, out b);
+				break;
+			case GEventHeader.EV_DATA_LIST_EXP_DATA:
+				ReadTable(1, 0, 0, out dt.expData, out s, out b);
+				break;
+			case GEventHeader.EV_DATA_LIST_SKILL_EX_TALK_DATA:
+				ReadTable(0, 1, 0, out d, out dt.skillExTalkStr, out b);
+				break;
+			case GEventHeader.EV_DATA_LIST_MAP_DATA:
+				ReadTable(DLDH.MAP_MAX_LENGTH, DLDH.MAP_STR_MAX_LENGTH, 0, out dt.mapData, out dt.mapStr, out b);
+				break;
+			case GEventHeader.EV_DATA_LIST_CHAPTER_BIG_DATA:
+				ReadTable(DLDH.CH_B_MAX_LENGTH, DLDH.CH_B_STR_MAX_LENGTH, 0, out dt.chBData, out dt.chBStr, out b);
+				break;
+			case GEventHeader.EV_DATA_LIST_CHAPTER_SMALL_DATA:
+				ReadTable(DLDH.CH_S_MAX_LENGTH, DLDH.CH_S_STR_MAX_LENGTH, 0, out dt.chSData, out dt.chSStr, out b);
+				break;
+			case GEventHeader.EV_DATA_LIST_GROW_DATA:
+				ReadTable(DLDH.GR_MAX_LENGTH, 0, 0, out dt.growData, out s, out b);
+				break;
+			case GEventHeader.EV_TALK_CHARA_IMAGE:
+				ReadTable(1, 0, 0, out dt.talkCharaData, out s, out b);
+				break;
+			default:
+				return UnknownEvent(_nowEvent);
+			}
+			return true;
+		}
+	}
+}

@@ -1,0 +1,126 @@
+using UnityEngine;
+using UnityEngine.UI;
+
+namespace UserLibrary
+{
+	/// <summary>
+	/// The message window on Canvas_Talk: a name and a text that appears by the talk speed; a tap
+	/// shows the rest of the page, and the next tap (or auto-next) closes it. Layer 0 is the main
+	/// message, layer 1 the name.
+	/// </summary>
+	public abstract class HpLib_Message<T> : SingletonMonoBehaviour<T> where T : SingletonMonoBehaviour<T>
+	{
+		public const string NAME_PATH = "Window/Name";
+		public const string TEXT_PATH = "Window/Text";
+		private const int LAYER_COUNT = 2;
+
+		public bool IsActive { get; private set; }
+		public bool IsTalkingNow { get { return IsActive && ShowLength < TalkText.Length; } }
+		public bool IsWindowOn { get; private set; }
+		public bool IsShadow { get; private set; }
+		public float WindowAlpha { get; private set; }
+		public string TalkName { get; private set; }
+		public string TalkText { get; private set; }
+		protected int ShowLength { get; set; }
+		private bool isTalkStart;
+
+		// 各レイヤーの表示設定
+		public Vector2[] Position = new Vector2[LAYER_COUNT];
+		public int[] FontSize = new int[LAYER_COUNT];
+		public int[] LineLength = new int[LAYER_COUNT];
+		public int[] LineCount = new int[LAYER_COUNT];
+		public float[] LineSpace = new float[LAYER_COUNT];
+		public TextAnchor[] Alignment = new TextAnchor[LAYER_COUNT];
+		public bool[] AlignGeometry = new bool[LAYER_COUNT];
+		public HorizontalWrapMode[] WidthOverMode = new HorizontalWrapMode[LAYER_COUNT];
+		public VerticalWrapMode[] HeightOverMode = new VerticalWrapMode[LAYER_COUNT];
+		public Color[] DefaultColor = { Color.white, Color.white };
+		public Vector3 ShadowSetting { get; private set; }
+		public bool IsShadowOutline { get; private set; }
+
+		protected void Awake()
+		{
+			CheckInstance();
+			TalkName = string.Empty;
+			TalkText = string.Empty;
+			WindowAlpha = 1f;
+		}
+
+		/// <summary>The game's own step at a page turn; true lets the page turn.</summary>
+		public abstract bool CheckCustomScript(bool _isGoNext);
+
+		/// <summary>Opens a page with a name and a text.</summary>
+		public void SetTalk(string _name, string _text)
+		{
+			TalkName = _name;
+			TalkText = _text;
+			ShowLength = 0;
+			IsActive = true;
+			isTalkStart = true;
+		}
+
+		/// <summary>True once, on the first step of a new page.</summary>
+		public bool IsTalkStart()
+		{
+			bool b = isTalkStart;
+			isTalkStart = false;
+			return b;
+		}
+
+		/// <summary>Shows _speed more characters; a tap shows the whole page, and a tap or auto-next on a whole page closes it.</summary>
+		public void MessageProc(int _speed, bool _isNext, bool _isAuto)
+		{
+			if (!IsActive) { return; }
+			if (ShowLength < TalkText.Length)
+			{
+				ShowLength = _isNext ? TalkText.Length : Mathf.Min(TalkText.Length, ShowLength + Mathf.Max(1, _speed));
+				return;
+			}
+			if ((_isNext || _isAuto) && CheckCustomScript(_isNext))
+			{
+				IsActive = false;
+			}
+		}
+
+		public void DrawMessage()
+		{
+			UIManager ui = UIManager.Instance;
+			ui.SetUIActive(UserUI.eUIKind.Canvas_Talk, IsActive || IsWindowOn);
+			Text m_name = ui.GetUIChild<Text>(UserUI.eUIKind.Canvas_Talk, NAME_PATH);
+			Text m_text = ui.GetUIChild<Text>(UserUI.eUIKind.Canvas_Talk, TEXT_PATH);
+			m_name.text = IsActive ? TalkName : string.Empty;
+			m_text.text = IsActive ? TalkText.Substring(0, ShowLength) : string.Empty;
+		}
+
+		public void SetPosition(byte _layer, short _x, short _y) { Position[_layer] = new Vector2(_x, _y); }
+		public void SetFontSize(byte _layer, short _size) { FontSize[_layer] = _size; }
+		public void SetLineLength(byte _layer, short _length) { LineLength[_layer] = _length; }
+		public void SetLineCount(byte _layer, short _count) { LineCount[_layer] = _count; }
+		public void SetLineSpace(byte _layer, float _space) { LineSpace[_layer] = _space; }
+		public void SetAlignment(byte _layer, TextAnchor _anchor) { Alignment[_layer] = _anchor; }
+		public void SetAlignGeometry(byte _layer, bool _isOn) { AlignGeometry[_layer] = _isOn; }
+		public void SetWidthOverMode(byte _layer, HorizontalWrapMode _mode) { WidthOverMode[_layer] = _mode; }
+		public void SetHeightOverMode(byte _layer, VerticalWrapMode _mode) { HeightOverMode[_layer] = _mode; }
+		public void SetDefaultColor(byte _layer, Color _color) { DefaultColor[_layer] = _color; }
+		public void OnMessageWindow() { IsWindowOn = true; }
+		public void OffMessageWindow() { IsWindowOn = false; }
+		public void OnMessageShadow() { IsShadow = true; }
+		public void OffMessageShadow() { IsShadow = false; }
+		public void SetMessageShadow(short _x, short _y, short _depth, bool _isOutline)
+		{
+			ShadowSetting = new Vector3(_x, _y, _depth);
+			IsShadowOutline = _isOutline;
+		}
+		public void TextWindowShow() { IsWindowOn = true; }
+		public void TextWindowHide() { IsWindowOn = false; }
+		public void TextWindowSetAlpha(float _alpha) { WindowAlpha = _alpha; }
+
+		/// <summary>Clears the page; with _isAll the name too.</summary>
+		public void CleanText(bool _isAll)
+		{
+			TalkText = string.Empty;
+			ShowLength = 0;
+			if (_isAll) { TalkName = string.Empty; }
+		}
+	}
+}
