@@ -17,7 +17,7 @@ def constants():
     for f in glob.glob(os.path.join(root, "src", "UserLibrary*", "*.cs")):
         for name, expr in re.findall(r"const\s+int\s+(\w+)\s*=\s*([^;]+);", open(f, encoding="utf-8").read()):
             names[name] = expr
-    def value(n, seen=()):
+    def value(n):
         e = names[n]
         for t in re.findall(r"[A-Za-z_]\w*", e):
             e = e.replace(t, str(value(t)))

@@ -46,6 +46,10 @@ namespace UnityEngine
             Application.persistentDataPath = persistentDataPath;
             Directory.CreateDirectory(persistentDataPath);
             PlayerPrefs.Load();
+            // The other stand-ins keep their state in statics: each starts anew too.
+            foreach (var t in typeof(Player).Assembly.GetTypes())
+                if (t.Namespace == null || !t.Namespace.StartsWith("UnityEngine"))
+                    t.GetMethod("Reset", BindingFlags.Public | BindingFlags.Static, null, Type.EmptyTypes, null)?.Invoke(null, null);
         }
 
         /// <summary>Runs one frame.</summary>
