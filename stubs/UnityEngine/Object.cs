@@ -68,7 +68,6 @@ namespace UnityEngine
         internal bool activeSelf_ = true;
         internal bool keep;
         internal bool isTemplate;
-        internal bool awakened;
 
         public GameObject() : this("New Game Object") { }
         public GameObject(string name) : this(name, false) { Player.ApplyPrefabList(this, name); }
@@ -202,7 +201,9 @@ namespace UnityEngine
         }
         public Coroutine StartCoroutine(string method)
         {
-            return StartCoroutine((IEnumerator)Player.Invoke(this, method));
+            var c = StartCoroutine((IEnumerator)Player.Invoke(this, method));
+            c.method = method;
+            return c;
         }
         public void StopCoroutine(Coroutine c) { if (c != null) { c.done = true; coroutines.Remove(c); } }
         public void StopCoroutine(IEnumerator routine)
