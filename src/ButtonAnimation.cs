@@ -2,15 +2,22 @@ using UnityEngine;
 using UnityEngine.UI;
 
 /// <summary>
-/// A list row or button the player picks: its select number, its place in the controller's
-/// group, and the flash that marks it as chosen.
+/// A list row or button the player picks (its select number and group from ButtonController),
+/// and the flash that marks it as chosen.
 /// </summary>
-public class ButtonAnimation : MonoBehaviour
+public class ButtonAnimation : ButtonController
 {
-    public int SelectNumber { get; set; }
-    public int HardKeyGroupIndex { get; set; }
+    [SerializeField]
+    private eFlashKind FlashKind = eFlashKind.Normal;
+
     /// <summary>True while the row flashes as the chosen one.</summary>
     public bool IsFlash { get; private set; }
+
+    /// <summary>True while the button is held down (a long press).</summary>
+    public bool IsCheckHolding()
+    {
+        return false;
+    }
 
     public void EntryFlashManager()
     {
@@ -19,11 +26,15 @@ public class ButtonAnimation : MonoBehaviour
 
     public void EntryFlashManager(Image[] _images)
     {
+        if (IsFlash) { return; }
         IsFlash = true;
+        ButtonFlashManager.Instance.AddButton(gameObject, _images, (int)FlashKind);
     }
 
-    public void RemoveFlashManager(bool _isResetColor = true)
+    public void RemoveFlashManager(bool _isDestroy = false)
     {
+        if (!IsFlash) { return; }
         IsFlash = false;
+        ButtonFlashManager.Instance.RemoveButton(gameObject, _isDestroy);
     }
 }

@@ -5,6 +5,7 @@ public class DebugController : SingletonMonoBehaviour<DebugController>
 {
     public bool IsDebugMessageAutoSkip;
     public bool IsDebugBattleSpeedEffect;
+    public float DebugBattleSpeed = 1f;
 
     void Awake()
     {

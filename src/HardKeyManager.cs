@@ -1,22 +1,56 @@
+using System.Collections.Generic;
 using UnityEngine;
 
 /// <summary>
-/// The controller: its keys by name, and the button group its cursor moves through.
+/// The controller: its keys by name, and the button group its cursor moves through. A group has
+/// an image cursor (the part of the screen chosen, moved with MoveGroup on axis 1) and a button
+/// cursor (the button inside it, moved on axis 0). The keys count once the player uses them; a
+/// touch hands control back to the screen.
 /// </summary>
 public class HardKeyManager : SingletonMonoBehaviour<HardKeyManager>
 {
     /// <summary>False when no controller is there: the keys are then not read.</summary>
     public bool IsProc { get; set; }
+    /// <summary>The stick's speed on a slider and on a scrolled text.</summary>
+    public float SliderSpeedRate = 0.02f;
+    public float ScrollSpeedRate = 10f;
+    /// <summary>Seconds a held stick waits before it repeats.</summary>
+    [SerializeField]
+    private float AxisDelayTime = 0.25f;
 
-    private eHardKeyButtonKind groupKind;
-    private int groupNumber;
-    private eHardKeyButtonKind saveKind;
-    private int saveNumber;
+    private class GroupState
+    {
+        public eHardKeyButtonKind Kind;
+        public int ButtonNumber;
+        public int ImageNumber;
+        public bool IsImageSelect;
+    }
+
+    private GroupState group = new GroupState();
+    private readonly Dictionary<int, GroupState> saveList = new Dictionary<int, GroupState>();
+    /// <summary>The buttons of each group, in order, as they registered.</summary>
+    private readonly Dictionary<eHardKeyButtonKind, List<ButtonController>> groupButtons = new Dictionary<eHardKeyButtonKind, List<ButtonController>>();
+    private bool isKeyMode;
+    private bool isGroupSetWait;
+    private float axisDelayEnd;
+    private Vector2 axisVector;
 
     void Awake()
     {
         CheckInstance();
         IsProc = true;
+    }
+
+    void Update()
+    {
+        // A touch hands control to the screen; a key takes it back.
+        if (Input.touchCount > 0) { isKeyMode = false; }
+        else if (Input.anyKey) { isKeyMode = true; }
+    }
+
+    void LateUpdate()
+    {
+        isGroupSetWait = false;
     }
 
     /// <summary>The key a controller key arrives as.</summary>
@@ -48,9 +82,10 @@ public class HardKeyManager : SingletonMonoBehaviour<HardKeyManager>
         return false;
     }
 
+    /// <summary>True while the controller is in use.</summary>
     public bool IsCheckEnable()
     {
-        return IsProc;
+        return IsProc && isKeyMode;
     }
 
     /// <summary>The key's state this frame; _isGroup and _group are the caller's context and do not change it.</summary>
@@ -66,56 +101,163 @@ public class HardKeyManager : SingletonMonoBehaviour<HardKeyManager>
         }
     }
 
-    /// <summary>A stick direction pressed this frame.</summary>
+    /// <summary>A stick direction: pressed this frame, or held past the repeat delay.</summary>
     public bool GetInputAxis(eHardKeyKind _kind)
     {
-        return GetInputKey(_kind, eHardKeyInput.Down);
+        if (GetInputKey(_kind, eHardKeyInput.Down)) { return true; }
+        return GetInputKey(_kind, eHardKeyInput.Press) && Time.realtimeSinceStartup >= axisDelayEnd;
     }
 
-    public void SetGroup(eHardKeyButtonKind _kind, int _number = 0, bool _a = false, bool _b = false, bool _c = false)
+    /// <summary>Holds the stick's repeat back for a while.</summary>
+    public void SetInputAxisDelay()
     {
-        groupKind = _kind;
-        groupNumber = _number;
+        axisDelayEnd = Time.realtimeSinceStartup + AxisDelayTime;
+    }
+
+    /// <summary>Reads the stick into the axis vector (x right, y up).</summary>
+    public void CreateAxisVector()
+    {
+        axisVector = Vector2.zero;
+        if (GetInputKey(eHardKeyKind.L_AxisR, eHardKeyInput.Press)) { axisVector.x += 1f; }
+        if (GetInputKey(eHardKeyKind.L_AxisL, eHardKeyInput.Press)) { axisVector.x -= 1f; }
+        if (GetInputKey(eHardKeyKind.L_AxisU, eHardKeyInput.Press)) { axisVector.y += 1f; }
+        if (GetInputKey(eHardKeyKind.L_AxisD, eHardKeyInput.Press)) { axisVector.y -= 1f; }
+    }
+
+    public Vector2 GetAxisVector()
+    {
+        CreateAxisVector();
+        return axisVector;
+    }
+
+    #region グループ
+    /// <summary>A button of a group, in the order it registered.</summary>
+    public void EntryGroupButton(eHardKeyButtonKind _kind, ButtonController _button)
+    {
+        List<ButtonController> m_list;
+        if (!groupButtons.TryGetValue(_kind, out m_list)) { m_list = new List<ButtonController>(); groupButtons[_kind] = m_list; }
+        if (!m_list.Contains(_button)) { m_list.Add(_button); }
+    }
+
+    public void RemoveGroupButton(eHardKeyButtonKind _kind, ButtonController _button)
+    {
+        List<ButtonController> m_list;
+        if (groupButtons.TryGetValue(_kind, out m_list)) { m_list.Remove(_button); }
+    }
+
+    private List<ButtonController> GetButtons()
+    {
+        List<ButtonController> m_list;
+        if (!groupButtons.TryGetValue(group.Kind, out m_list)) { return new List<ButtonController>(); }
+        m_list.RemoveAll(b => b == null);
+        return m_list;
+    }
+
+    /// <summary>Moves the cursor to a group; the keys wait a frame so the press that got here does not act in it.</summary>
+    public void SetGroup(eHardKeyButtonKind _kind, int _number = 0, bool _isImageSelect = false, bool _isWait = false, bool _isImage = false)
+    {
+        group = new GroupState { Kind = _kind, ButtonNumber = _number, ImageNumber = _isImage ? _number : 0, IsImageSelect = _isImageSelect };
+        isGroupSetWait = _isWait;
+    }
+
+    public bool IsGroupSetWaiting()
+    {
+        return isGroupSetWait;
     }
 
     public bool IsCheckNowKey(int _kind)
     {
-        return (int)groupKind == _kind;
+        return (int)group.Kind == _kind;
     }
 
-    public void MoveGroup(int _x, int _y, bool _a = false, bool _b = false)
+    /// <summary>Moves the button cursor (axis 0) or the image cursor (axis 1); it stays inside the group's buttons when they are known, and wraps with _isLoop.</summary>
+    public void MoveGroup(int _move, int _axis = 0, bool _isLoop = false, bool _isSe = false, int _limit = -1)
     {
-        groupNumber = Mathf.Max(0, groupNumber + _x + _y);
+        int m_count = _limit > 0 ? _limit : GetButtons().Count;
+        int m_now = (_axis == 1 ? group.ImageNumber : group.ButtonNumber) + _move;
+        if (m_count > 0)
+        {
+            m_now = _isLoop ? (m_now % m_count + m_count) % m_count : Mathf.Clamp(m_now, 0, m_count - 1);
+        }
+        else
+        {
+            m_now = Mathf.Max(0, m_now);
+        }
+        if (_axis == 1) { group.ImageNumber = m_now; }
+        else { group.ButtonNumber = m_now; }
+        SetInputAxisDelay();
     }
 
     public int GetGroupButtonSelNumber()
     {
-        return groupNumber;
+        return group.ButtonNumber;
+    }
+
+    /// <summary>The unique type of the button under the cursor.</summary>
+    public UserUI.eButtonUniquType GetGroupButtonType()
+    {
+        List<ButtonController> m_list = GetButtons();
+        return group.ButtonNumber < m_list.Count ? m_list[group.ButtonNumber].UniqueType : UserUI.eButtonUniquType.None;
     }
 
     /// <summary>A on the group's Yes (0) or No (1): true with the answer.</summary>
     public bool GetGroupButtonYesNo(ref bool _isYes)
     {
         if (!GetInputKey(eHardKeyKind.A, eHardKeyInput.Down)) { return false; }
-        _isYes = groupNumber == 0;
+        _isYes = group.ButtonNumber == 0;
         return true;
+    }
+
+    public int GetGroupImageNumber()
+    {
+        return group.ImageNumber;
+    }
+
+    /// <summary>Whether the cursor has gone inside the chosen image.</summary>
+    public void SetGroupImageSelect(bool _isSelect)
+    {
+        group.IsImageSelect = _isSelect;
+    }
+
+    public bool GetGroupImageSelect()
+    {
+        return group.IsImageSelect;
+    }
+
+    /// <summary>The chosen image's rect; null when its buttons are not known.</summary>
+    public RectTransform GetGroupImageRect()
+    {
+        List<ButtonController> m_list = GetButtons();
+        return group.ImageNumber < m_list.Count ? (RectTransform)m_list[group.ImageNumber].transform : null;
+    }
+
+    /// <summary>The button cursor back to the first button.</summary>
+    public void InitGroupButton()
+    {
+        group.ButtonNumber = 0;
+    }
+
+    /// <summary>No group: the cursor is nowhere.</summary>
+    public void InitGroup()
+    {
+        group = new GroupState();
+    }
+
+    /// <summary>A stray key after a group change is not taken as a choice.</summary>
+    public void SetMissNextLimit()
+    {
+        isGroupSetWait = true;
     }
 
     public void SetGroupSave(int _slot)
     {
-        saveKind = groupKind;
-        saveNumber = groupNumber;
+        saveList[_slot] = new GroupState { Kind = group.Kind, ButtonNumber = group.ButtonNumber, ImageNumber = group.ImageNumber, IsImageSelect = group.IsImageSelect };
     }
 
     public void ResotreGroupSave(int _slot)
     {
-        groupKind = saveKind;
-        groupNumber = saveNumber;
+        GroupState m_save;
+        if (saveList.TryGetValue(_slot, out m_save)) { group = m_save; }
     }
-
-    public void InitGroup()
-    {
-        groupKind = eHardKeyButtonKind.None;
-        groupNumber = 0;
-    }
+    #endregion
 }

@@ -1,6 +1,5 @@
 using UnityEngine;
 using CreativeSpore.RpgMapEditor;
-using TORVOTOR.UTIL;
 
 /// <summary>
 /// サブプレイヤーの管理クラスです。

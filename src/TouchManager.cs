@@ -24,6 +24,12 @@ public class TouchManager : SingletonMonoBehaviour<TouchManager>
         return _state == eTouchState.Began ? m_phase == TouchPhase.Began : m_phase == TouchPhase.Ended;
     }
 
+    /// <summary>The finger's position on the screen.</summary>
+    public Vector2 GetPositon(int _finger)
+    {
+        return Input.touchCount > _finger ? Input.GetTouch(_finger).position : Vector2.zero;
+    }
+
     /// <summary>The touch of that state inside the screen rect.</summary>
     public bool GetTouch(eTouchState _state, Rect _rect)
     {

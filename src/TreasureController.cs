@@ -1,9 +1,7 @@
 using UnityEngine;
 using System.Collections.Generic;
-using TORVOTOR;
 using AUDIO;
 using CreativeSpore.RpgMapEditor;
-using TORVOTOR.UTIL;
 using UserLibrary;
 
 public class TreasureController : NonPlayerController

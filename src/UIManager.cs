@@ -14,7 +14,11 @@ public class UIManager : SingletonMonoBehaviour<UIManager>
     private UserUI.eButtonUniquType buttonUnique = UserUI.eButtonUniquType.None;
     private int buttonSelect = -1;
     private int buttonYesNo = -1;
+    private int buttonGroup = -1;
     private bool isEventSystem = true;
+
+    /// <summary>The group of the button tapped this frame, or -1.</summary>
+    public int ButtonGroup { get { return buttonGroup; } }
 
     /// <summary>The list row the controller's cursor rests on.</summary>
     public GameObject ButtonSelectListObject { get; set; }
@@ -30,15 +34,28 @@ public class UIManager : SingletonMonoBehaviour<UIManager>
         buttonUnique = UserUI.eButtonUniquType.None;
         buttonSelect = -1;
         buttonYesNo = -1;
+        buttonGroup = -1;
     }
 
     /// <summary>A tap on a button hands its unique type, select number or answer here.</summary>
-    public void SetButtonEvent(UserUI.eButtonUniquType _unique, int _select = -1, int _yesNo = -1)
+    public void SetButtonEvent(UserUI.eButtonUniquType _unique, int _select = -1, int _yesNo = -1, int _group = -1)
     {
         if (!isEventSystem) { return; }
         buttonUnique = _unique;
         buttonSelect = _select;
         buttonYesNo = _yesNo;
+        buttonGroup = _group;
+    }
+
+    /// <summary>Clears the button events after a screen change.</summary>
+    public void InitButton()
+    {
+        LateUpdate();
+    }
+
+    public bool IsUIActive(UserUI.eUIKind _kind)
+    {
+        return GetCanvas(_kind).gameObject.activeSelf;
     }
 
     public UserUI.eButtonUniquType GetButtonEventUnique()

@@ -13,6 +13,10 @@ public static class Util
         new Color(1f, 0.6f, 0.8f), Color.white, Color.black, new Color(1f, 0.6f, 0.8f), Color.red, Color.blue,
     };
 
+    /// <summary>The screen's aspect as a reduced ratio (1334 x 750 gives 667 : 375), set by CalcScreenAspect.</summary>
+    public static int AspectX { get; private set; }
+    public static int AspectY { get; private set; }
+
     /// <summary>The design resolution the canvases are laid out for.</summary>
     private static readonly Vector2 BASE_SCREEN = new Vector2(1334f, 750f);
 
@@ -53,6 +57,27 @@ public static class Util
     public static Vector2 GetRealScreenRate()
     {
         return new Vector2(Screen.width / BASE_SCREEN.x, Screen.height / BASE_SCREEN.y);
+    }
+
+    public static void CalcScreenAspect()
+    {
+        int a = Screen.width, b = Screen.height;
+        while (b != 0) { int t = a % b; a = b; b = t; }
+        AspectX = Screen.width / a;
+        AspectY = Screen.height / a;
+    }
+
+    /// <summary>Shakes several things together for _time seconds by up to _width, each from its own origin, then puts them back.</summary>
+    public static IEnumerator MultiShakeProc(int _width, float _time, Vector2[] _origins, Action<float, float>[] _setters)
+    {
+        for (float t = 0f; t < _time; t += Time.deltaTime)
+        {
+            float m_x = UnityEngine.Random.Range(-_width, _width + 1);
+            float m_y = UnityEngine.Random.Range(-_width, _width + 1);
+            for (int i = 0; i < _setters.Length; i++) { _setters[i](_origins[i].x + m_x, _origins[i].y + m_y); }
+            yield return null;
+        }
+        for (int i = 0; i < _setters.Length; i++) { _setters[i](_origins[i].x, _origins[i].y); }
     }
 
     public static string StringReplace(string _text, string _old, string _new)

@@ -1,6 +1,5 @@
 using UnityEngine;
 using AUDIO;
-using GameDataDefine;
 namespace UserLibrary{
 	public abstract class AdventureEvent<T> : HpLib_Event<T> where T : UserLibrary.SingletonMonoBehaviour<T> {
 

@@ -16,8 +16,15 @@ namespace UserLibrary
 		/// </summary>
 		public int[] t = new int[5];
 
-		[SerializeField]
-		public ConsumeCheckUI ConsumeUI;
+		/// <summary>The spend dialog on Canvas_HeroPoint.</summary>
+		public ConsumeCheckUI ConsumeUI
+		{
+			get { return UIManager.Instance.GetUI<ConsumeCheckUI>(UserUI.eUIKind.Canvas_HeroPoint); }
+		}
+
+		// フラッシュ
+		private bool isFlash;
+		private float flashOutTime;
 
 		public bool IsPlayerStopEvent { get; set; }
 		public bool IsSysMes { get; set; }
@@ -29,9 +36,60 @@ namespace UserLibrary
 			base.Awake();
 		}
 
-		/// <summary>The screen flash's step each frame.</summary>
+		/// <summary>While the spend dialog is open, it takes the frame's input.</summary>
+		public override bool MainProc()
+		{
+			if (ConsumeUI.IsProc)
+			{
+				ConsumeUI.Proc(this);
+				return false;
+			}
+			return base.MainProc();
+		}
+
+		/// <summary>Opens the spend dialog: action kind, the amount, and what is spent (GameDefine.eItemData).</summary>
+		public void SetConsumeUI(bool _isEvent, int _actionKind, int _value, int _valueKind, System.Action _yes = null, System.Action _no = null)
+		{
+			ConsumeUI.Set(_isEvent, _actionKind, _value, _valueKind, _yes, _no);
+		}
+
+		private FadeController Fade
+		{
+			get { return UIManager.Instance.GetUI<FadeController>(UserUI.eUIKind.Canvas_Fade); }
+		}
+
+		public void SetFadeColor(Color _color)
+		{
+			Fade.SetFadeColor(_color);
+		}
+
+		/// <summary>Covers the screen with the fade colour over _time seconds.</summary>
+		public void FadeIn(float _time)
+		{
+			Fade.FadeIn(_time);
+		}
+
+		/// <summary>Uncovers the screen over _time seconds.</summary>
+		public void FadeOut(float _time)
+		{
+			Fade.FadeOut(_time);
+		}
+
+		/// <summary>A flash: the screen goes to _color over half of _time and back over the other half.</summary>
+		public void FlashSet(Color _color, Color _endColor, float _time, bool _isAuto)
+		{
+			SetFadeColor(_color);
+			FadeIn(_time / 2f);
+			isFlash = true;
+			flashOutTime = _time / 2f;
+		}
+
+		/// <summary>The screen flash's step each frame: once covered, it uncovers.</summary>
 		public void FlashProc()
 		{
+			if (!isFlash || Fade.IsFadeRun) { return; }
+			isFlash = false;
+			FadeOut(flashOutTime);
 		}
 
 		/// <summary>

@@ -22,6 +22,7 @@ namespace UnityEngine
         public Texture2D(int width, int height, TextureFormat format, bool mipmap) : this(width, height) { }
         public void ReadPixels(Rect r, int x, int y) { }
         public void Apply() { }
+        public void Apply(bool updateMipmaps, bool makeNoLongerReadable) { }
         public bool LoadImage(byte[] data)
         {
             if (data == null || data.Length < 24) return false;

@@ -75,6 +75,7 @@ namespace UnityEngine
         public static void OpenURL(string url) { Debug.Log("OpenURL: " + url); }
         public static void Quit() { Debug.Log("Application.Quit"); }
         /// <summary>Writes a blank PNG of the screen's size.</summary>
+        public static void CaptureScreenshot(string file, int superSize) { CaptureScreenshot(file); }
         public static void CaptureScreenshot(string file)
         {
             var path = Path.IsPathRooted(file) ? file : Path.Combine(persistentDataPath, file);
@@ -92,6 +93,14 @@ namespace UnityEngine
     }
 
     public static class SleepTimeout { public const int NeverSleep = -1; public const int SystemSetting = -2; }
+
+    /// <summary>Scene-view drawing: nothing is drawn.</summary>
+    public static class Gizmos
+    {
+        public static Color color { get; set; }
+        public static void DrawCube(Vector3 center, Vector3 size) { }
+        public static void DrawWireCube(Vector3 center, Vector3 size) { }
+    }
 
     public static class QualitySettings
     {
@@ -156,7 +165,7 @@ namespace UnityEngine
         }
     }
 
-    [AttributeUsage(AttributeTargets.Field)] public sealed class SerializeField : Attribute { }
+    public sealed class SerializeField : Attribute { }
     [AttributeUsage(AttributeTargets.Field)] public sealed class HideInInspector : Attribute { }
     [AttributeUsage(AttributeTargets.Field)]
     public sealed class TooltipAttribute : Attribute { public TooltipAttribute(string t) { } }

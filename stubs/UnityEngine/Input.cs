@@ -33,7 +33,7 @@ namespace UnityEngine
         private static readonly HashSet<KeyCode> wasHeld = new HashSet<KeyCode>();
         private static readonly Dictionary<string, float> axes = new Dictionary<string, float>();
         private static int axisFrames;
-        private static Vector2? touchAt, lastTouch;
+        private static Vector2? touchAt, lastTouch, dragTo;
         private static int touchFrames;
         private static bool touchEnded;
         public static string[] Joysticks { get; set; } = new string[0];
@@ -41,7 +41,7 @@ namespace UnityEngine
         internal static void Reset()
         {
             held.Clear(); wasHeld.Clear(); wasTouching = false; axes.Clear();
-            touchAt = lastTouch = null; touchFrames = 0; touchEnded = false; axisFrames = 0;
+            touchAt = lastTouch = dragTo = null; touchFrames = 0; touchEnded = false; axisFrames = 0;
             Joysticks = new string[0];
         }
 
@@ -50,7 +50,9 @@ namespace UnityEngine
         /// <summary>Holds axes (for example "Horizontal", "Vertical") for the coming frames.</summary>
         public static void Axis(float x, float y, int frames) { axes["Horizontal"] = x; axes["Vertical"] = y; axisFrames = frames; }
         /// <summary>Holds a touch at a screen position for the coming frames; it ends on the frame after.</summary>
-        public static void Touch(Vector2 position, int frames) { touchAt = position; touchFrames = frames; }
+        public static void Touch(Vector2 position, int frames) { touchAt = position; touchFrames = frames; dragTo = null; }
+        /// <summary>A touch that begins at from and is held at to for the frames after.</summary>
+        public static void Drag(Vector2 from, Vector2 to, int frames) { touchAt = from; touchFrames = frames; dragTo = to; }
 
         internal static void EndFrame()
         {
@@ -61,6 +63,7 @@ namespace UnityEngine
                 if (--held[k] <= 0) held.Remove(k);
             }
             wasTouching = touchAt != null;
+            if (dragTo != null && touchAt != null) { touchAt = dragTo; dragTo = null; }
             if (axisFrames > 0 && --axisFrames == 0) axes.Clear();
             touchEnded = false;
             if (touchAt != null && --touchFrames <= 0) { lastTouch = touchAt; touchAt = null; touchEnded = true; }

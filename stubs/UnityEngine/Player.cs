@@ -250,6 +250,7 @@ namespace UnityEngine
             {
                 var v = f.GetValue(target);
                 var ft = f.FieldType;
+                if (ft.IsArray && ft.GetArrayRank() > 1) continue;
                 if (ft.IsArray)
                 {
                     var et = ft.GetElementType();
@@ -316,10 +317,13 @@ namespace UnityEngine
             return o;
         }
 
-        // ---- loaders for assets read from data files (the map editor's, for example) ----
-        private static readonly Dictionary<Type, Func<string, byte[], Object>> loaders = new Dictionary<Type, Func<string, byte[], Object>>();
-        public static void RegisterLoader(Type t, Func<string, byte[], Object> loader) { loaders[t] = loader; }
-        internal static Func<string, byte[], Object> FindLoader(Type t) { return loaders.TryGetValue(t, out var l) ? l : null; }
+        // ---- assets read from data files (the map editor's, for example) ----
+        /// <summary>An asset type read from a data file has a static FromResource(string path, byte[] data).</summary>
+        internal static Func<string, byte[], Object> FindLoader(Type t)
+        {
+            var m = t.GetMethod("FromResource", BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Static, null, new[] { typeof(string), typeof(byte[]) }, null);
+            return m == null ? null : (path, data) => (Object)m.Invoke(null, new object[] { path, data });
+        }
 
         // ---- Resources/Prefabs.txt (shared/DESIGN.md, rule 5) ----
         internal static void ApplyPrefabList(GameObject g, string key)

@@ -1,0 +1,8 @@
+/// <summary>
+/// The ways a chosen button or image flashes.
+/// </summary>
+public enum eFlashKind
+{
+    Normal,
+    Strong,
+}
