@@ -134,6 +134,7 @@ public abstract class BaseCharacterController : MonoBehaviour
         if ((m_pos - StepTo).sqrMagnitude > 1e-8f) { return; }
         IsNowMove = false;
         if (MoveLength > 0 && --MoveLength == 0) { MoveDirection = Vector3.zero; }
+        CharacterManager.Instance.OnStepEnd(this);
     }
 
     /// <summary>The centre of the cell the position is in.</summary>

@@ -13,6 +13,12 @@ public class ButtonAnimation : ButtonController
     /// <summary>True while the row flashes as the chosen one.</summary>
     public bool IsFlash { get; private set; }
 
+    /// <summary>A button that is not a list row flashes from its start.</summary>
+    void Start()
+    {
+        if (SelectNumber < 0) { EntryFlashManager(); }
+    }
+
     /// <summary>True while the button is held down (a long press).</summary>
     public bool IsCheckHolding()
     {

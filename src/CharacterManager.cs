@@ -156,6 +156,13 @@ public class CharacterManager : SingletonMonoBehaviour<CharacterManager>
         int m_next = _ctrl == CtrlMain ? 0 : m_line.IndexOf(_ctrl) + 1;
         if (m_next < m_line.Count) { m_line[m_next].FollowFront(_ctrl.StepFrom); }
     }
+    /// <summary>A step ended: the player's cell is logged.</summary>
+    public void OnStepEnd(BaseCharacterController _ctrl)
+    {
+        if (_ctrl != CtrlMain) { return; }
+        Vector2 m_cell = _ctrl.GetCell();
+        Debug.Log("player: cell (" + m_cell.x + ", " + m_cell.y + ")");
+    }
     #endregion
 
     #region 衝突

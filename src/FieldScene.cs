@@ -164,7 +164,7 @@ public class FieldScene : BaseScene
 
     [Header("----- Pad ------")]
     [SerializeField][Tooltip("パッドを制御しているオブジェクトをアタッチしてください。\n※PadControllerクラスが設定されている必要があります。")] NGUIPadController padCtrl;
-    [SerializeField] Sprite[] PadChangeSprite;
+    [SerializeField] Sprite[] PadChangeSprite = new Sprite[2];
     [SerializeField] Sprite ItemSpriteNonSelect;
     #endregion
 
@@ -687,6 +687,7 @@ public class FieldScene : BaseScene
     #region ----- Init -----
     void Awake()
     {
+        sceneKind = UserScene.eSceneKind.Field;
         base.Init();
         InitEx(EX_INT_LEN, EX_FLOAT_LEN, EX_STR_LEN, EX_IS_LEN);
         Init();

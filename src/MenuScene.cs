@@ -174,6 +174,7 @@ public class MenuScene : BaseScene
 
     private void Awake()
     {
+        sceneKind = UserScene.eSceneKind.Menu;
         base.Init();
         InitEx(EX_INT_LEN, EX_FLOAT_LEN, EX_STR_LEN, EX_IS_LEN);
         Init();

@@ -1,12 +1,16 @@
+using System.Collections.Generic;
 using UnityEngine;
 
 /// <summary>
-/// The title: its music, and the EULA until it is agreed.
+/// The title: its music, the EULA until it is agreed, then a tap or key A starts the game: from
+/// the save if there is one, else at the start map.
 /// </summary>
 public class TitleScene : BaseScene
 {
     /// <summary>True while the EULA is shown and waits for Yes.</summary>
     public bool IsEulaWait { get; private set; }
+    /// <summary>True once the game is starting.</summary>
+    public bool IsGameStart { get; private set; }
 
     void Awake()
     {
@@ -43,6 +47,45 @@ public class TitleScene : BaseScene
                 EulaLib.Instance.Agree();
                 IsEulaWait = false;
             }
+            return;
         }
+
+        if (IsGameStart) { return; }
+        if (TouchManager.Instance.GetTouch(TouchManager.eTouchState.Clicked) ||
+            HardKeyManager.Instance.GetInputKey(eHardKeyKind.A, eHardKeyInput.Down))
+        {
+            GameStart();
+        }
+    }
+
+    /// <summary>Changes to the field through the loading screen.</summary>
+    private void GameStart()
+    {
+        IsGameStart = true;
+        UIManager.Instance.EventSystemDisable();
+        LoadingManager m_load = LoadingManager.Instance;
+        m_load.InitAction(true, false);
+        m_load.SetAction(ChangeScene, 2);
+        m_load.LoadStart();
+    }
+
+    private IEnumerator<float> ChangeScene()
+    {
+        SceneChangeManager m_change = SceneChangeManager.Instance;
+        m_change.IsNowSceneChange = true;
+        IEnumerator<float> m_scene = m_change.ChangeSceneAsync_2(eSceneName.FieldScene);
+        while (m_scene.MoveNext()) { yield return m_scene.Current; }
+        LoadingManager.Instance.NowProcCount++;
+
+        FieldScene m_field = SceneManager.Instance.GetScene<FieldScene>(UserScene.eSceneKind.Field);
+        while (m_field == null)
+        {
+            yield return -1f;
+            m_field = SceneManager.Instance.GetScene<FieldScene>(UserScene.eSceneKind.Field);
+        }
+        IEnumerator<float> m_map = m_field.LoadingMapData(OriginalGameData.Instance.UserMapID, true);
+        while (m_map.MoveNext()) { yield return m_map.Current; }
+        LoadingManager.Instance.NowProcCount++;
+        m_change.IsNowSceneChange = false;
     }
 }

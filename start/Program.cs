@@ -28,6 +28,12 @@ public static class Program
                 case "yes": Tap(UserUI.eButtonUniquType.None, -1, 1); break;
                 case "no": Tap(UserUI.eButtonUniquType.None, -1, 0); break;
                 case "tap": Input.Touch(new Vector2(Screen.width / 2f, Screen.height / 2f), 1); Player.Run(2); break;
+                case "move":
+                    var centre = new Vector2(Screen.width / 2f, Screen.height / 2f);
+                    var towards = new Vector2(float.Parse(p[1]), float.Parse(p[2])).normalized * 100f;
+                    Input.Drag(centre, centre + towards, int.Parse(p[3]) + 1);
+                    Player.Run(int.Parse(p[3]) + 2);
+                    break;
                 case "key":
                     var frames = p.Length > 2 ? int.Parse(p[2]) : 1;
                     Input.Hold(HardKeyManager.GetKeyCode((eHardKeyKind)Enum.Parse(typeof(eHardKeyKind), p[1])), frames);

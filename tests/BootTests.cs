@@ -6,20 +6,12 @@ using Xunit;
 
 public class BootTests
 {
-    private static TitleScene BootToTitle(Game g)
-    {
-        g.Load("Scenes/LogoScene");
-        Assert.True(Player.RunUntil(() => SceneManager.Instance.GetScene<TitleScene>(UserScene.eSceneKind.Title) != null
-            && !LoadingManager.Instance.IsNowLoading, 1500), "the title was not reached");
-        return SceneManager.Instance.GetScene<TitleScene>(UserScene.eSceneKind.Title);
-    }
-
     [Fact]
     public void BootFillsTheTablesAndReachesTheTitle()
     {
         using (var g = new Game())
         {
-            BootToTitle(g);
+            g.BootToTitle();
             var dt = OriginalGameData.Instance;
             Assert.Equal("やくそう", dt.itemStr[0, 0]);
             Assert.Equal("town", dt.mapStr[1, 0]);
@@ -37,7 +29,7 @@ public class BootTests
         using (var g = new Game())
         {
             save = g.Save;
-            var title = BootToTitle(g);
+            var title = g.BootToTitle();
             Assert.True(title.IsEulaWait);
             UIManager.Instance.SetButtonEvent(UserUI.eButtonUniquType.None, -1, 0);
             Player.Run(30);
@@ -49,7 +41,7 @@ public class BootTests
         }
         using (var g = new Game(save))
         {
-            Assert.False(BootToTitle(g).IsEulaWait);
+            Assert.False(g.BootToTitle().IsEulaWait);
         }
     }
 

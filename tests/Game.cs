@@ -4,6 +4,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using UnityEngine;
+using Xunit;
 
 [assembly: Xunit.CollectionBehavior(DisableTestParallelization = true)]
 
@@ -27,6 +28,39 @@ public sealed class Game : IDisposable
     }
 
     public int LogIndex(string line) { return Log.FindIndex(l => l.Contains(line)); }
+
+    /// <summary>From the logo to the title, waiting until the loading has ended.</summary>
+    public TitleScene BootToTitle()
+    {
+        Load("Scenes/LogoScene");
+        Assert.True(Player.RunUntil(() => SceneManager.Instance.GetScene<TitleScene>(UserScene.eSceneKind.Title) != null
+            && !LoadingManager.Instance.IsNowLoading, 1500), "the title was not reached");
+        return SceneManager.Instance.GetScene<TitleScene>(UserScene.eSceneKind.Title);
+    }
+
+    /// <summary>From the logo through the title (agreeing to the EULA) to the field.</summary>
+    public FieldScene StartGame()
+    {
+        var title = BootToTitle();
+        if (title.IsEulaWait) { UIManager.Instance.SetButtonEvent(UserUI.eButtonUniquType.None, -1, 1); Player.Step(); }
+        Input.Touch(new Vector2(100, 100), 1);
+        Player.Run(2);
+        Assert.True(Player.RunUntil(() => SceneManager.Instance.GetScene<FieldScene>(UserScene.eSceneKind.Field) != null
+            && !LoadingManager.Instance.IsNowLoading && !SceneChangeManager.Instance.IsNowSceneChange, 1500), "the field was not reached");
+        Player.Run(60);
+        return SceneManager.Instance.GetScene<FieldScene>(UserScene.eSceneKind.Field);
+    }
+
+    /// <summary>Holds the pad towards (x, y) for the frames, then lets go.</summary>
+    public void Move(float x, float y, int frames)
+    {
+        var centre = new Vector2(667, 375);
+        Input.Drag(centre, centre + new Vector2(x, y) * 100f, frames);
+        Player.Run(frames + 1);
+    }
+
+    /// <summary>The player's cell now.</summary>
+    public Vector2 PlayerCell { get { return CharacterManager.Instance.CtrlMain.GetCell(); } }
 
     public void Dispose() { Debug.Logged -= Log.Add; }
 }

@@ -7,5 +7,7 @@ namespace AUDIO
     {
         none,
         bgm_title,
+        bgm_town,
+        bgm_field,
     }
 }

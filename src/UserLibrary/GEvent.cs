@@ -115,6 +115,10 @@ namespace UserLibrary
 			{
 				return PlayEventDataList(_nowEvent);
 			}
+			if (GEventHeader.EV_GAME_DATA_RANGE_S <= _nowEvent && _nowEvent < GEventHeader.EV_GAME_DATA_RANGE_E)
+			{
+				return PlayEventGameData(_nowEvent);
+			}
 			return UnknownEvent(_nowEvent);
 		}
 
@@ -123,6 +127,27 @@ namespace UserLibrary
 			Debug.LogError("event code " + _nowEvent + " is not handled");
 			DeleteEventer(playingNumber);
 			return false;
+		}
+
+		private FieldScene Field
+		{
+			get { return SceneManager.Instance.GetScene<FieldScene>(UserScene.eSceneKind.Field); }
+		}
+
+		//#####################################################
+		// ゲームデータ
+		//#####################################################
+		private bool PlayEventGameData(int _nowEvent)
+		{
+			switch (_nowEvent)
+			{
+			case GEventHeader.EV_CHANGE_MAP:
+				// 【マップ,X,Y,向き】
+				Field.SetMapChange((short)ReadEvent(2), (short)ReadEvent(2), (short)ReadEvent(2), (short)ReadEvent(2));
+				return false;
+			default:
+				return UnknownEvent(_nowEvent);
+			}
 		}
 
 		//#####################################################
@@ -159,6 +184,26 @@ namespace UserLibrary
 				for (int c = 0; c < _cols; c++) { _data[m_ids[r], c] = m_rows[r][c]; }
 				for (int c = 0; c < _strCols; c++) { _str[m_ids[r], c] = m_strs[r][c]; }
 				for (int c = 0; c < _isCols; c++) { _is[m_ids[r], c] = m_iss[r][c]; }
+			}
+		}
+
+		/// <summary>
+		/// Each map's table: an i16 row count, then each row: the map, its BGM and its encounter
+		/// SE (AUDIO numbers). The map now loaded takes its row, and its BGM plays.
+		/// </summary>
+		private void SetMapTable()
+		{
+			OriginalGameData dt = OriginalGameData.Instance;
+			int m_count = (short)ReadEvent(2);
+			for (int i = 0; i < m_count; i++)
+			{
+				int m_map = (short)ReadEvent(2);
+				int m_bgm = (short)ReadEvent(2);
+				int m_se = (short)ReadEvent(2);
+				if (m_map != dt.UserMapID) { continue; }
+				dt.TableBGM = m_bgm;
+				dt.TableSE = m_se;
+				AudioManager.Instance.PlayBgm(((AUDIO.eBgmName)m_bgm).GetName());
 			}
 		}
 
@@ -216,6 +261,24 @@ namespace UserLibrary
 				break;
 			case GEventHeader.EV_TALK_CHARA_IMAGE:
 				ReadTable(1, 0, 0, out dt.talkCharaData, out s, out b);
+				break;
+			case GEventHeader.EV_SET_MAP_CHAR:
+				Field.LoadingCharaData(this);
+				break;
+			case GEventHeader.EV_SET_MAP_EVENT:
+				Field.LoadingEventData(this);
+				break;
+			case GEventHeader.EV_SET_TREASURE:
+				Field.LoadTreasureData(this);
+				break;
+			case GEventHeader.EV_SET_FIELD_ITEM:
+				Field.LoadFieldItemData(this);
+				break;
+			case GEventHeader.EV_SET_GATE:
+				Field.LoadGateData(this);
+				break;
+			case GEventHeader.EV_DATA_LIST_ENC_TABLE_DATA:
+				SetMapTable();
 				break;
 			default:
 				return UnknownEvent(_nowEvent);

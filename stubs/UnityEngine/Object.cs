@@ -294,7 +294,19 @@ namespace UnityEngine
             }
         }
 
+        /// <summary>Runs to the next yield; an exception is logged and ends the coroutine, as in Unity.</summary>
         internal void Step()
+        {
+            try { StepInner(); }
+            catch (Exception e)
+            {
+                Debug.LogException(e);
+                done = true;
+                owner.coroutines.Remove(this);
+            }
+        }
+
+        private void StepInner()
         {
             wait = null;
             while (stack.Count > 0 && !done)

@@ -74,6 +74,7 @@ namespace UnityEngine
                     var go = new GameObject(part, t.gameObject.isTemplate);
                     go.transform.SetParent(t, false);
                     next = go.transform;
+                    Player.ApplyPrefabList(go, next.Path());
                 }
                 t = next;
             }
