@@ -102,9 +102,10 @@ public class CharacterManager : SingletonMonoBehaviour<CharacterManager>
         IsMainPlayerActionConfirm = false;
     }
 
-    /// <summary>While an event plays: the eventers still run, nobody walks on their own.</summary>
+    /// <summary>While an event plays: the eventers still run, the player walks only as a script moves it.</summary>
     public void DoUpdateEventNow()
     {
+        if (CtrlMain != null && !CtrlMain.IsWaitHolding) { CtrlMain.MoveDirection = Vector3.zero; }
         UpdateEventers();
         IsMainPlayerActionConfirm = false;
     }

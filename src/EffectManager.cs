@@ -51,7 +51,7 @@ public class EffectManager : SingletonMonoBehaviour<EffectManager>
     [SerializeField]
     private float FieldPositionZ = -0.5f;                   // エフェクト再生位置(フィールド時)
     [SerializeField]
-    private float[] ViewLayerList;                          // エフェクトレイヤー
+    private float[] ViewLayerList = new float[2];            // エフェクトレイヤー
 
     [Header("----- User Data -----")]
     [SerializeField]
@@ -545,9 +545,9 @@ public class EffectManager : SingletonMonoBehaviour<EffectManager>
                 }
                 break;
             case USER_DATA_KIND_FLASH:
-                // The number packs RGB as 0xRRGGBB. Each byte from 0 to 255 is passed straight
-                // into Color, so for example 0xFF0000 gives Color(255, 0, 0).
-                SingletonMonoBehaviour<GEvent>.Instance.FlashSet(new Color((l_num >> 16) & 0xff, (l_num >> 8) & 0xff, l_num & 0xff), default(Color), EffectFlashTime, true);
+                // The number packs RGB as 0xRRGGBB; each byte is scaled to Color's 0 to 1, so for
+                // example 0xFF0000 gives Color(1, 0, 0).
+                SingletonMonoBehaviour<GEvent>.Instance.FlashSet(new Color(((l_num >> 16) & 0xff) / 255f, ((l_num >> 8) & 0xff) / 255f, (l_num & 0xff) / 255f), default(Color), EffectFlashTime, true);
                 break;
             case USER_DATA_KIND_EVENT_WAIT:
                 // フラグ解除

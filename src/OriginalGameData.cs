@@ -464,6 +464,29 @@ public class OriginalGameData : SingletonMonoBehaviour<OriginalGameData>
         return m_count;
     }
 
+    /// <summary>The character joins the first empty place, with full HP; false when it is in or the party is full.</summary>
+    public bool AddParty(int _id)
+    {
+        if (System.Array.IndexOf(dataParty, _id) >= 0) { return false; }
+        int m_slot = System.Array.IndexOf(dataParty, -1);
+        if (m_slot < 0) { return false; }
+        dataParty[m_slot] = _id;
+        SetBattlePartyLength();
+        partyHp += CalcHP(_id);
+        return true;
+    }
+
+    /// <summary>The character leaves; those behind move up.</summary>
+    public void DelParty(int _id)
+    {
+        int m_slot = System.Array.IndexOf(dataParty, _id);
+        if (m_slot <= 0) { return; }
+        for (int i = m_slot; i < PARTY_MAX - 1; i++) { dataParty[i] = dataParty[i + 1]; }
+        dataParty[PARTY_MAX - 1] = -1;
+        SetBattlePartyLength();
+        SetPartyHp(partyHp);
+    }
+
     public int GetLevel(int _id)
     {
         return dataChara[_id][0];

@@ -6,10 +6,10 @@ using UnityEngine.UI;
 /// </summary>
 public class SelectController : MonoBehaviour
 {
-	[SerializeField] private Button[] ButtonList;
-	[SerializeField] private SelPosSetting[] PositionSetting;
-	[System.Serializable] public class SelPosSetting{ public Vector2[] SelPos; }
-	[SerializeField] public string[] TextSetting;
+	[SerializeField] private Button[] ButtonList = new Button[3];
+	[SerializeField] private SelPosSetting[] PositionSetting = new SelPosSetting[2];
+	[System.Serializable] public class SelPosSetting{ public Vector2[] SelPos = new Vector2[3]; }
+	[SerializeField] public string[] TextSetting = new string[3];
 
 	private bool IsProc = false;
 	private bool IsEvent = false;

@@ -17,6 +17,7 @@ public sealed class Game : IDisposable
     {
         Save = save ?? Path.Combine(Path.GetTempPath(), "rpgtest-" + Guid.NewGuid().ToString("N"));
         Player.Reset(Save, typeof(LogoScene).Assembly);
+        Input.Joysticks = new[] { "Gamepad" };
         Debug.Logged += Log.Add;
     }
 

@@ -6,5 +6,7 @@ namespace AUDIO
     public enum eSeName
     {
         none,
+        se_hit,
+        se_heal,
     }
 }

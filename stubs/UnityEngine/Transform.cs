@@ -103,12 +103,13 @@ namespace UnityEngine
         {
             return Walk(includeInactive).SelectMany(t => t.gameObject.components.Where(c => !c.destroyed).OfType<T>()).ToArray();
         }
+        /// <summary>The object itself always, then its children that are active (or all with includeInactive).</summary>
         private IEnumerable<Transform> Walk(bool includeInactive)
         {
-            if (!includeInactive && !gameObject.activeInHierarchy) yield break;
             yield return this;
             foreach (var c in children.ToList())
-                foreach (var d in c.Walk(includeInactive)) yield return d;
+                if (includeInactive || c.gameObject.activeSelf)
+                    foreach (var d in c.Walk(includeInactive)) yield return d;
         }
         public new T GetComponentInParent<T>()
         {
