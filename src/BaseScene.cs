@@ -376,9 +376,9 @@ public class BaseScene : MonoBehaviour {
 			return false; //終了
 		}
 
-		// Outside battle every valid selection just moves the cursor and returns false. In battle,
-		// choosing the row that is already highlighted a second time opens the use confirmation.
-		if( exData[_itemID] != n || !_isBattle ) {	//配列にIDを記憶していないか比較の為の値とチェックした時
+		// A new row moves the cursor and returns false. Choosing the row that is already
+		// highlighted a second time chooses it: in battle it opens the use confirmation.
+		if( exData[_itemID] != n ) {	//配列にIDを記憶していないか比較の為の値とチェックした時
 			
 			if( _isBattle ) {
 				

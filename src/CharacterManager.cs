@@ -95,8 +95,19 @@ public class CharacterManager : SingletonMonoBehaviour<CharacterManager>
         if (CtrlMain == null) { return; }
         if (IsMainPlayerActionConfirm && !CtrlMain.IsNowMove)
         {
+            // A chest or a gate in front opens on confirm; a person talks through its eventer.
             NonPlayerController m_front = GetNonPlayerOnCell(CtrlMain.GetFrontCell());
-            if (m_front != null && m_front.NpcKind != NonPlayerController.eNpcKind.Normal) { m_front.OriginalMethod(); }
+            if (m_front != null && (m_front.NpcKind == NonPlayerController.eNpcKind.Treasure && !m_front.IsCheckOpenTreasure() ||
+                m_front.NpcKind == NonPlayerController.eNpcKind.Gate && !m_front.IsCheckOpenGate()))
+            {
+                m_front.OriginalMethod();
+            }
+        }
+        // An item on the ground is picked up when the player stands on it.
+        if (!CtrlMain.IsNowMove)
+        {
+            NonPlayerController m_under = GetNonPlayerOnCell(CtrlMain.GetCell());
+            if (m_under != null && m_under.IsCheckCollisionItem()) { m_under.OriginalMethod(); }
         }
         UpdateEventers();
         IsMainPlayerActionConfirm = false;

@@ -1132,6 +1132,7 @@ public class FieldScene : BaseScene
         {
             m_turnEnd = true;
             OffItemList();
+            dt.UserSelectItem = exData[I_ITEM_LIST_ID];
             SetItemButton();
         }
 

@@ -239,7 +239,7 @@ public class TreasureController : NonPlayerController
             return;
         }
         // 表示する確率で判定し、外れた場合は非表示にする
-        if (Random.Range(0, 100) <= ShowRate)
+        if (Random.Range(0, 100) < ShowRate)
         {
             return;
         }
@@ -319,8 +319,8 @@ public class TreasureController : NonPlayerController
                     {
                         case eTreasureGetFlag.Flag:
                             {
-                                count = 1;
-                                value = _event.CheckFlag(value) ? 1 : 0;
+                                count = _event.CheckFlag(value) ? 1 : 0;
+                                value = 1;
                                 break;
                             }
                         case eTreasureGetFlag.Gold:

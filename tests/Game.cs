@@ -60,6 +60,34 @@ public sealed class Game : IDisposable
         Player.Run(frames + 1);
     }
 
+    /// <summary>Moves the party through the game's map change (map, cell, direction 0 up 1 down 2 right 3 left).</summary>
+    public void Teleport(int map, int x, int y, int dir)
+    {
+        SceneManager.Instance.GetScene<FieldScene>(UserScene.eSceneKind.Field).SetMapChange(map, x, y, dir);
+        Assert.True(Player.RunUntil(() => !LoadingManager.Instance.IsNowLoading && OriginalGameData.Instance.UserMapID == map, 600));
+        Player.Run(60);
+    }
+
+    /// <summary>Presses a controller key for one frame, then runs the frames.</summary>
+    public void Key(eHardKeyKind key, int frames = 30)
+    {
+        Input.Hold(HardKeyManager.GetKeyCode(key), 1);
+        Player.Run(frames);
+    }
+
+    /// <summary>A tap on a button: it hands its event to UIManager, then the frames run.</summary>
+    public void Press(UserUI.eButtonUniquType unique = UserUI.eButtonUniquType.None, int select = -1, int yesNo = -1, int frames = 30)
+    {
+        UIManager.Instance.SetButtonEvent(unique, select, yesNo);
+        Player.Run(frames);
+    }
+
+    /// <summary>The text of a Text on a canvas.</summary>
+    public string Text(UserUI.eUIKind canvas, string path)
+    {
+        return UIManager.Instance.GetUIChild<UnityEngine.UI.Text>(canvas, path).text;
+    }
+
     /// <summary>The player's cell now.</summary>
     public Vector2 PlayerCell { get { return CharacterManager.Instance.CtrlMain.GetCell(); } }
 

@@ -8,5 +8,7 @@ namespace AUDIO
         none,
         se_hit,
         se_heal,
+        se_get,
+        se_open,
     }
 }

@@ -395,6 +395,22 @@ namespace UserLibrary
 			case GEventHeader.EV_RUN_AUTO_SAVE:
 				dt.ProcAutoSave(4, 1, 11, true);
 				return true;
+			case GEventHeader.EV_SET_SHOP:
+			{
+				// 【種類の数,種類...】 the kinds of item the shop sells
+				int m_count = (short)ReadEvent(2);
+				int[] m_data = new int[m_count + 1];
+				m_data[0] = m_count;
+				for (int i = 1; i <= m_count; i++) { m_data[i] = (short)ReadEvent(2); }
+				Field.SetShopKind(m_data);
+				return true;
+			}
+			case GEventHeader.EV_ON_SHOP_BUY:
+				Field.OnShop(0);
+				return true;
+			case GEventHeader.EV_ON_SHOP_SELL:
+				Field.OnShop(1);
+				return true;
 			case GEventHeader.EV_MINIMAP_INIT:
 				Field.SetMiniMap();
 				return true;

@@ -10,6 +10,7 @@ namespace UserLibrary
 	/// </summary>
 	public abstract class HpLib_Message<T> : SingletonMonoBehaviour<T> where T : SingletonMonoBehaviour<T>
 	{
+		public const string WINDOW_PATH = "Window";
 		public const string NAME_PATH = "Window/Name";
 		public const string TEXT_PATH = "Window/Text";
 		private const int LAYER_COUNT = 2;
@@ -85,7 +86,7 @@ namespace UserLibrary
 		public void DrawMessage()
 		{
 			UIManager ui = UIManager.Instance;
-			ui.SetUIActive(UserUI.eUIKind.Canvas_Talk, IsActive || IsWindowOn);
+			ui.SetUIChildActive(UserUI.eUIKind.Canvas_Talk, WINDOW_PATH, IsActive || IsWindowOn);
 			Text m_name = ui.GetUIChild<Text>(UserUI.eUIKind.Canvas_Talk, NAME_PATH);
 			Text m_text = ui.GetUIChild<Text>(UserUI.eUIKind.Canvas_Talk, TEXT_PATH);
 			m_name.text = IsActive ? TalkName : string.Empty;
