@@ -75,6 +75,7 @@ public class AStar
                 {
                     _path.Add(new sPoint(i % _width, i / _width));
                 }
+                UnityEngine.Debug.Log("route: " + (_path.Count - 1) + " steps to (" + _targetX + ", " + _targetY + ")");
                 return true;
             }
 

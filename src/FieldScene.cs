@@ -3380,12 +3380,13 @@ public class FieldScene : BaseScene
                 GameObject m_clone = Instantiate(guidePregab, guideParent) as GameObject;
 
                 m_clone.transform.localPosition = GetMapNumberPosition(GuidePosList[i].x, GuidePosList[i].y, 0f);
-                // The guide prefab points up. Map Y grows downward, so a larger y means a step
-                // down, which is rotated 180 degrees.
+                // The guide prefab points up. The path is stored target first, so the next cell
+                // toward the target is [i - 1]. Map Y grows downward, so a next cell with a larger
+                // y is a step down, which is rotated 180 degrees.
                 if (GuidePosList[i].x != GuidePosList[i - 1].x)
                 {
                     // 右移動
-                    if (GuidePosList[i].x > GuidePosList[i - 1].x)
+                    if (GuidePosList[i - 1].x > GuidePosList[i].x)
                     {
                         m_clone.transform.Rotate(new Vector3(0, 0, -90));
                     }
@@ -3396,7 +3397,7 @@ public class FieldScene : BaseScene
                     }
                 }
                 // 下移動
-                else if(GuidePosList[i].y > GuidePosList[i-1].y)
+                else if(GuidePosList[i-1].y > GuidePosList[i].y)
                 {
                     m_clone.transform.Rotate(new Vector3(0, 0, 180));
                 }

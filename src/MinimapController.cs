@@ -16,11 +16,24 @@ public class MinimapController : MonoBehaviour
     /// <summary>The objects marked on the minimap and their icons.</summary>
     private readonly Dictionary<Transform, GameObject> icons = new Dictionary<Transform, GameObject>();
 
+    /// <summary>The map's picture, and an icon for each chest not yet opened and each closed gate.</summary>
     public void Set(Sprite _map, Transform _camera, Transform _player)
     {
         MapImage.sprite = _map;
         cameraTransform = _camera;
         playerTransform = _player;
+        foreach (GameObject m_icon in icons.Values) { Destroy(m_icon); }
+        icons.Clear();
+        Transform m_npc = SceneManager.Instance.GetScene<FieldScene>(UserScene.eSceneKind.Field).NpcParent;
+        Sprite[] m_sprites = OriginalTexture.Instance.MapIconSprite;
+        foreach (TreasureController m_chest in m_npc.GetComponentsInChildren<TreasureController>())
+        {
+            if (!m_chest.IsCheckOpenTreasure()) { CreateMinimapIcon(m_chest.transform, m_sprites[(int)eIconKind.Treasure]); }
+        }
+        foreach (GateController m_gate in m_npc.GetComponentsInChildren<GateController>())
+        {
+            if (!m_gate.IsCheckOpenGate()) { CreateMinimapIcon(m_gate.transform, m_sprites[(int)eIconKind.Gate]); }
+        }
     }
 
     /// <summary>Marks an object on the minimap.</summary>

@@ -489,6 +489,26 @@ namespace UserLibrary
 			}
 		}
 
+		/// <summary>
+		/// The maps' icons, after the map table: an i16 count, then each: its map, then its
+		/// columns (DLDH MAP_ICON_*: kind, flag, x, y) as i16.
+		/// </summary>
+		private void ReadMapIcon(OriginalGameData _dt)
+		{
+			var m_icons = new System.Collections.Generic.List<int[]>[_dt.mapData.GetLength(0)];
+			for (int i = 0; i < m_icons.Length; i++) { m_icons[i] = new System.Collections.Generic.List<int[]>(); }
+			int m_count = (short)ReadEvent(2);
+			for (int i = 0; i < m_count; i++)
+			{
+				int m_map = (short)ReadEvent(2);
+				int[] m_icon = new int[DLDH.MAP_ICON_MAX_LENGTH];
+				for (int c = 0; c < m_icon.Length; c++) { m_icon[c] = (short)ReadEvent(2); }
+				m_icons[m_map].Add(m_icon);
+			}
+			_dt.mapIconData = new int[m_icons.Length][][];
+			for (int i = 0; i < m_icons.Length; i++) { _dt.mapIconData[i] = m_icons[i].ToArray(); }
+		}
+
 		private bool PlayEventDataList(int _nowEvent)
 		{
 			OriginalGameData dt = OriginalGameData.Instance;
@@ -531,6 +551,7 @@ namespace UserLibrary
 				break;
 			case GEventHeader.EV_DATA_LIST_MAP_DATA:
 				ReadTable(DLDH.MAP_MAX_LENGTH, DLDH.MAP_STR_MAX_LENGTH, 0, out dt.mapData, out dt.mapStr, out b);
+				ReadMapIcon(dt);
 				break;
 			case GEventHeader.EV_DATA_LIST_CHAPTER_BIG_DATA:
 				ReadTable(DLDH.CH_B_MAX_LENGTH, DLDH.CH_B_STR_MAX_LENGTH, 0, out dt.chBData, out dt.chBStr, out b);
