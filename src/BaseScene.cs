@@ -545,7 +545,7 @@ public class BaseScene : MonoBehaviour {
 		UIManager UI = UIManager.Instance;
 		OriginalGameData OGD = OriginalGameData.Instance;
 
-		OGD.SetPlayerSkillData( _charImageNum );
+		OGD.SetPlayerSkillData( _charID );
 
 		int btSKMax = 10;
 		bool isList = false;
@@ -553,7 +553,7 @@ public class BaseScene : MonoBehaviour {
 
 			// A negative value in column 0 means the slot is empty; only the first 10 slots are
 			// checked for a learned skill.
-			if( OGD.btSK_PL[_charImageNum, i, 0] >= 0 ) {
+			if( OGD.btSK_PL[_charID, i, 0] >= 0 ) {
 
 				isList = true;
 				break;

@@ -6,7 +6,7 @@ using UnityEngine;
 public class BgmList : SingletonMonoBehaviour<BgmList>
 {
   	[SerializeField]
-  	private AUDIO.eBgmName resultJingle = AUDIO.eBgmName.none;
+  	private AUDIO.eBgmName resultJingle = AUDIO.eBgmName.jingle_result;
   	[SerializeField]
   	private AUDIO.eBgmName titleBgm = AUDIO.eBgmName.bgm_title;
 

@@ -168,12 +168,23 @@ public class CharacterManager : SingletonMonoBehaviour<CharacterManager>
         int m_next = _ctrl == CtrlMain ? 0 : m_line.IndexOf(_ctrl) + 1;
         if (m_next < m_line.Count) { m_line[m_next].FollowFront(_ctrl.StepFrom); }
     }
-    /// <summary>A step ended: the player's cell is logged.</summary>
+    /// <summary>A step ended: the player's cell is logged, and counts towards an encounter.</summary>
     public void OnStepEnd(BaseCharacterController _ctrl)
     {
         if (_ctrl != CtrlMain) { return; }
         Vector2 m_cell = _ctrl.GetCell();
         Debug.Log("player: cell (" + m_cell.x + ", " + m_cell.y + ")");
+        if (IsNonEncount) { return; }
+        foreach (EncountData m_enc in CtrlEncount)
+        {
+            if (m_enc == null || !m_enc.IsCheckStep(m_cell)) { continue; }
+            FieldScene m_field = SceneManager.Instance.GetScene<FieldScene>(UserScene.eSceneKind.Field);
+            EncountTable m_table = m_field.EncParent.GetComponentInChildren<EncountTable>();
+            OriginalGameData.Instance.SetBattleEnemy(m_table.DrawGroup(), false);
+            m_field.SetEncount(true);
+            CtrlMain.StopMove();
+            break;
+        }
     }
     #endregion
 

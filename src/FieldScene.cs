@@ -1438,6 +1438,8 @@ public class FieldScene : BaseScene
         SceneChangeDataHold m_hold = SingletonMonoBehaviour<SceneChangeDataHold>.Instance;
         CharacterManager m_chara = CharacterManager.Instance;
 
+        MapData.MapData = m_hold.MapPrevData;
+
         // main
         Transform m_parent = m_hold.GetChild(MainPlayer);
         dt.SetUserMapPosition(m_parent.localPosition);

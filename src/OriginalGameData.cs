@@ -113,6 +113,16 @@ public class OriginalGameData : SingletonMonoBehaviour<OriginalGameData>
     private readonly HashSet<int> treasureOpen = new HashSet<int>();
     private readonly HashSet<int> fieldItemGet = new HashSet<int>();
 
+    /// <summary>The enemies of the coming battle, and whether it is a boss (no escape).</summary>
+    public int[] BattleEnemy = new int[0];
+    public bool IsBossBattle { get; private set; }
+
+    public void SetBattleEnemy(int[] _enemy, bool _isBoss)
+    {
+        BattleEnemy = _enemy;
+        IsBossBattle = _isBoss;
+    }
+
     public enum eLocationKind
     {
         Field,

@@ -37,10 +37,10 @@ public class ScrollSkillList : ScrollController
 				//Ready check
 				if(IsBattle && !IsSilence && tgd.IsCheckSkillData(0, CharCount, id)){
 					_obj.transform.Find(READY_PATH).GetComponent<Image>().gameObject.SetActive(true);
+					// A node greyed before turns back once its skill is ready.
+					image.color = Color.white;
 				}else{
 					_obj.transform.Find(READY_PATH).GetComponent<Image>().gameObject.SetActive(false);
-					// The dimmed colour is never reset here, so a reused node keeps it until
-					// something else sets the colour.
 					if(IsBattle){ image.color = new Color(BattleNonReadyColor, BattleNonReadyColor, BattleNonReadyColor); }
 				}
 

@@ -12,6 +12,7 @@ public enum eHardKeyButtonKind
     Comon_Consume_Top,
     Comon_Consume_ShowOnly,
     Comon_Consume_ShopDialog,
+    Battle_Command = 800,
     Field_Review = 900,
     Shop_List,
     Shop_Check_Sel,

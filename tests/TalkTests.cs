@@ -63,6 +63,7 @@ public class TalkTests
             g.Move(-1, 0, 20); Player.Run(20); g.Move(1, 0, 20);
             Assert.True(Player.RunUntil(() => GEvent.Instance.IsPlayingEventer("ev_map_e", "JOIN_RINA"), 60));
             Assert.True(Player.RunUntil(() => TalkText.Length > 0, 300));
+            Player.Run(60);
             Tap();
             Assert.Equal(new[] { 0, 1, -1, -1 }, OriginalGameData.Instance.dataParty);
             Assert.Single(CharacterManager.Instance.CtrlSub);
@@ -88,6 +89,21 @@ public class TalkTests
             Player.Run(60);
             g.Move(0, -1, 20);
             Assert.True(Player.RunUntil(() => TalkText.Length > 0, 300));
+            Player.Run(60);
+            // The lord of the meadow: a boss battle, then the script goes on.
+            OriginalGameData.Instance.dataChara[0][0] = 10;
+            OriginalGameData.Instance.SetPartyHp(OriginalGameData.Instance.GetPartyMaxHP());
+            Tap();
+            Assert.True(Player.RunUntil(() => GameObject.Find("BattleScene/CommandUI") != null, 900));
+            while (GameObject.Find("BattleScene/CommandUI") != null)
+            {
+                g.Press(UserUI.eButtonUniquType.Battle_Attack);
+                Player.RunUntil(() => GameObject.Find("BattleScene/CommandUI") != null || GEvent.Instance.ConsumeUI.IsProc, 900);
+            }
+            Player.Run(200);
+            g.Press(select: 1);
+            Assert.True(Player.RunUntil(() => TalkText == "草原の主はもういない。村に平和が戻ったわ。", 900));
+            Player.Run(60);
             Tap();
             Assert.True(GEvent.Instance.CheckFlag(100));
             Assert.True(OriginalGameData.Instance.SysGameClear);

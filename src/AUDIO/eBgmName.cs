@@ -9,5 +9,7 @@ namespace AUDIO
         bgm_title,
         bgm_town,
         bgm_field,
+        bgm_battle,
+        jingle_result,
     }
 }

@@ -10,5 +10,6 @@ namespace AUDIO
         se_heal,
         se_get,
         se_open,
+        se_encount,
     }
 }

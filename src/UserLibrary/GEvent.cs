@@ -232,6 +232,15 @@ namespace UserLibrary
 			case GEventHeader.EV_C_CHANGE_PARTY_NUMBER:
 				GetChara((short)ReadEvent(2)).ChangePartyNumber((short)ReadEvent(2));
 				return true;
+			case GEventHeader.EV_ON_ENCOUNT:
+			{
+				// 【敵の数,敵ID...】 a fixed battle (a boss: no escape); the script goes on after it
+				int[] m_enemy = new int[(short)ReadEvent(2)];
+				for (int i = 0; i < m_enemy.Length; i++) { m_enemy[i] = (short)ReadEvent(2); }
+				OriginalGameData.Instance.SetBattleEnemy(m_enemy, true);
+				Field.SetEncount(true, true);
+				return false;
+			}
 			case GEventHeader.EV_C_PAD_ZERO_ON:
 			case GEventHeader.EV_C_PAD_ZERO_OFF:
 				// 【キャラID】 the pad's walking is held while on
@@ -470,8 +479,10 @@ namespace UserLibrary
 		}
 
 		/// <summary>
-		/// Each map's table: an i16 row count, then each row: the map, its BGM and its encounter
-		/// SE (AUDIO numbers). The map now loaded takes its row, and its BGM plays.
+		/// Each map's table: an i16 row count, then each row: the map, its BGM, its encounter SE,
+		/// its battle BGM (AUDIO numbers), then its enemy groups: a count, and each group's enemy
+		/// count and ids. The map now loaded takes its row: its BGM plays, and its groups go to an
+		/// EncountTable.
 		/// </summary>
 		private void SetMapTable()
 		{
@@ -482,10 +493,46 @@ namespace UserLibrary
 				int m_map = (short)ReadEvent(2);
 				int m_bgm = (short)ReadEvent(2);
 				int m_se = (short)ReadEvent(2);
+				int m_battleBgm = (short)ReadEvent(2);
+				var m_groups = new System.Collections.Generic.List<int[]>();
+				int m_groupCount = (short)ReadEvent(2);
+				for (int g = 0; g < m_groupCount; g++)
+				{
+					int[] m_group = new int[(short)ReadEvent(2)];
+					for (int e = 0; e < m_group.Length; e++) { m_group[e] = (short)ReadEvent(2); }
+					m_groups.Add(m_group);
+				}
 				if (m_map != dt.UserMapID) { continue; }
-				dt.TableBGM = m_bgm;
+				dt.TableBGM = m_battleBgm;
 				dt.TableSE = m_se;
 				AudioManager.Instance.PlayBgm(((AUDIO.eBgmName)m_bgm).GetName());
+				GameObject m_table = Instantiate(Field.EncountTabPre, Field.EncParent);
+				m_table.GetComponent<EncountTable>().GroupList = m_groups;
+			}
+		}
+
+		/// <summary>
+		/// The encounter areas: an i16 count, then each: the map, the top-left cell, the size and
+		/// the steps to an encounter. The map now loaded gets its areas.
+		/// </summary>
+		private void SetEncountArea()
+		{
+			int m_count = (short)ReadEvent(2);
+			for (int i = 0; i < m_count; i++)
+			{
+				int m_map = (short)ReadEvent(2);
+				int m_x = (short)ReadEvent(2);
+				int m_y = (short)ReadEvent(2);
+				int m_w = (short)ReadEvent(2);
+				int m_h = (short)ReadEvent(2);
+				int m_step = (short)ReadEvent(2);
+				if (m_map != OriginalGameData.Instance.UserMapID) { continue; }
+				EncountData m_area = Instantiate(Field.EncountDataPre, Field.EncParent).GetComponent<EncountData>();
+				m_area.AreaX = m_x;
+				m_area.AreaY = m_y;
+				m_area.AreaW = m_w;
+				m_area.AreaH = m_h;
+				m_area.EncountStep = m_step;
 			}
 		}
 
@@ -582,6 +629,9 @@ namespace UserLibrary
 				break;
 			case GEventHeader.EV_DATA_LIST_ENC_TABLE_DATA:
 				SetMapTable();
+				break;
+			case GEventHeader.EV_DATA_LIST_ENC_DATA:
+				SetEncountArea();
 				break;
 			default:
 				return UnknownEvent(_nowEvent);

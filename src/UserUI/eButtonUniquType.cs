@@ -39,5 +39,13 @@ namespace UserUI
         Menu_Help,
         Menu_DeppSetting,
         Menu_TitleBack,
+        Battle_Attack,
+        Battle_Guard,
+        Battle_Cansel,
+        Battle_Auto,
+        Battle_Item,
+        Battle_Escape,
+        Battle_Hero,
+        Battle_Skill,
     }
 }

@@ -1,0 +1,127 @@
+using System.Linq;
+using UnityEngine;
+using UserLibrary;
+using Xunit;
+
+public class BattleTests
+{
+    private static OriginalGameData Dt { get { return OriginalGameData.Instance; } }
+
+    private static bool IsCommandWait { get { return GameObject.Find("BattleScene/CommandUI") != null; } }
+
+    /// <summary>From the field into a battle against the enemies, until the party's command is asked.</summary>
+    private static BattleScene StartBattle(Game g, int[] enemies, bool boss)
+    {
+        g.Teleport(0, 2, 7, 1);
+        Dt.SetBattleEnemy(enemies, boss);
+        SceneManager.Instance.GetScene<FieldScene>(UserScene.eSceneKind.Field).SetEncount(true);
+        Assert.True(Player.RunUntil(() => SceneManager.Instance.GetScene<BattleScene>(UserScene.eSceneKind.Battle) != null && IsCommandWait, 900));
+        return SceneManager.Instance.GetScene<BattleScene>(UserScene.eSceneKind.Battle);
+    }
+
+    [Fact]
+    public void DamageIsAttackLessHalfDefenceVariedAndCriticalHalfAgain()
+    {
+        for (int i = 0; i < 50; i++)
+        {
+            Assert.InRange(BattleScene.CalcDamage(24, 4, false), 20, 24);
+            Assert.InRange(BattleScene.CalcDamage(24, 4, true), 30, 36);
+            Assert.Equal(1, BattleScene.CalcDamage(3, 40, false));
+        }
+    }
+
+    [Fact]
+    public void WalkingInTheAreaStartsABattleWhoseVictoryGivesExpGoldAndALevel()
+    {
+        using (var g = new Game())
+        {
+            g.StartGame();
+            Dt.dataChara[0][1] = 9;        // one EXP short of level 2
+            g.Teleport(0, 4, 7, 2);
+            g.Move(1, 0, 140);
+            Assert.True(Player.RunUntil(() => SceneManager.Instance.GetScene<BattleScene>(UserScene.eSceneKind.Battle) != null && IsCommandWait, 900));
+            Assert.Contains("se: se_encount (volume 1)", g.Log);
+            Assert.Contains("bgm: bgm_battle (volume 1)", g.Log);
+            Assert.Contains("battle: スライムがあらわれた！", g.Log);
+            while (IsCommandWait)
+            {
+                g.Press(UserUI.eButtonUniquType.Battle_Attack);
+                Assert.True(Player.RunUntil(() => IsCommandWait || GEvent.Instance.ConsumeUI.IsProc, 900));
+            }
+            Player.Run(200);
+            int gold = Dt.BattleEnemy.Sum(e => Dt.enemyData[e, DataListDataHeader.DLDH.EN_GOLD]);
+            int exp = Dt.BattleEnemy.Sum(e => Dt.enemyData[e, DataListDataHeader.DLDH.EN_EXP]);
+            Assert.Contains("battle: EXP + " + exp + " GOLD + " + gold, g.Log);
+            Assert.Contains("battle: アレン のレベルが 2 に上がった！", g.Log);
+            Assert.Contains("bgm: jingle_result (volume 1)", g.Log);
+            Assert.Equal(2, Dt.GetLevel(0));
+            Assert.Equal(gold, Dt.UserGold);
+            g.Press(select: 1);
+            Assert.True(Player.RunUntil(() => SceneManager.Instance.GetScene<FieldScene>(UserScene.eSceneKind.Field) != null && !SceneChangeManager.Instance.IsNowSceneChange, 600));
+            Player.Run(30);
+            Assert.Contains("autosave (1)", g.Log);
+            Assert.Equal(0, Dt.UserMapID);
+            Assert.Equal(g.PlayerCell, new Vector2(Dt.UseMapX, Dt.UseMapY));
+        }
+    }
+
+    [Fact]
+    public void AStateSkillPutsItsIconOnThePartyAndItCountsDown()
+    {
+        using (var g = new Game())
+        {
+            g.StartGame();
+            var battle = StartBattle(g, new[] { 0, 0, 0 }, false);
+            var area = GameObject.Find("BattleScene").transform.Find("HpUI/" + BattleSceneHeader.BTSH.STATE_AREA_PATH);
+            int turns = 0;
+            while (!g.Log.Any(l => l.EndsWith("毒にかかった！")) && turns++ < 20)
+            {
+                g.Press(UserUI.eButtonUniquType.Battle_Guard);
+                Assert.True(Player.RunUntil(() => IsCommandWait, 900));
+            }
+            // The icon shows the turns left: one has gone at the turn's end.
+            Transform icon = Assert.Single(area.Cast<Transform>());
+            Assert.Equal(OriginalTexture.Instance.StIconSprite[(int)OriginalGameData.eStateIcon.Poison], icon.GetComponent<UnityEngine.UI.Image>().sprite);
+            Assert.Equal(battle.StateIconNumSprite[2], icon.Find("StateTurn").GetComponent<UnityEngine.UI.Image>().sprite);
+            // Poison takes a tenth of the HP at each turn's end, and the count goes on down.
+            g.Log.Clear();
+            g.Press(UserUI.eButtonUniquType.Battle_Guard);
+            Assert.True(Player.RunUntil(() => IsCommandWait, 900));
+            Assert.Contains(g.Log, l => l.StartsWith("battle: 味方は 4 のダメージを受けた！"));
+            if (!g.Log.Any(l => l.EndsWith("毒にかかった！")))
+            {
+                Assert.Equal(battle.StateIconNumSprite[1], icon.Find("StateTurn").GetComponent<UnityEngine.UI.Image>().sprite);
+            }
+        }
+    }
+
+    [Fact]
+    public void DefeatRevivesOnlyWithStarAndEscapeFailsAgainstABoss()
+    {
+        using (var g = new Game())
+        {
+            g.StartGame();
+            Dt.SetPartyHp(1);
+            StartBattle(g, new[] { 2 }, true);
+            g.Press(UserUI.eButtonUniquType.Battle_Escape);
+            Assert.True(Player.RunUntil(() => IsCommandWait, 600));
+            Assert.Contains("battle: この戦闘からは逃げられない！", g.Log);
+            g.Press(UserUI.eButtonUniquType.Battle_Guard);
+            Assert.True(Player.RunUntil(() => g.Log.Contains("battle: " + BattleSceneHeader.BTSH.LOSE_REVIVL_TEXT), 900));
+            // No ★: Yes in the spend dialog is off.
+            g.Press(yesNo: 1);
+            Assert.True(GEvent.Instance.ConsumeUI.IsProc);
+            Player.Run(200);
+            g.Press(select: 0);
+            Assert.Equal(0, Dt.GetPartyHP());
+            g.Press(select: 1);
+            // With ★ it is paid and the party stands up whole.
+            Dt.HeroPoint = 5;
+            g.Press(yesNo: 1, frames: 200);
+            g.Press(select: 0);
+            Assert.Equal(2, Dt.HeroPoint);
+            Assert.Equal(Dt.GetPartyMaxHP(), Dt.GetPartyHP());
+            Assert.True(IsCommandWait);
+        }
+    }
+}
