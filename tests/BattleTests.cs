@@ -66,6 +66,39 @@ public class BattleTests
     }
 
     [Fact]
+    public void ASkillAnItemAGuardAndAutoEachAct()
+    {
+        using (var g = new Game())
+        {
+            g.StartGame();
+            Dt.dataChara[0][0] = 10;
+            Dt.SetPartyHp(50);
+            Dt.SetItem(0, 1);
+            StartBattle(g, new[] { 2 }, true);
+            // The second skill is the heal: the first tap moves to its row, the second uses it.
+            g.Press(UserUI.eButtonUniquType.Battle_Skill, frames: 5);
+            g.Press(select: 1, frames: 5);
+            g.Press(select: 1, frames: 5);
+            Assert.True(Player.RunUntil(() => IsCommandWait, 900));
+            Assert.Contains("battle: アレン の ヒール！", g.Log);
+            Assert.Contains(g.Log, l => l.StartsWith("battle: 味方は HP が 40 回復した！"));
+            g.Press(UserUI.eButtonUniquType.Battle_Item, frames: 5);
+            g.Press(select: 0, frames: 5);
+            g.Press(yesNo: 1, frames: 5);
+            Assert.True(Player.RunUntil(() => IsCommandWait, 900));
+            Assert.Contains("battle: アレン は やくそうを使った！", g.Log);
+            Assert.Equal(0, Dt.GetItem(0));
+            g.Press(UserUI.eButtonUniquType.Battle_Guard);
+            Assert.True(Player.RunUntil(() => IsCommandWait, 900));
+            Assert.Contains("battle: アレン は身を守っている！", g.Log);
+            g.Log.Clear();
+            g.Press(UserUI.eButtonUniquType.Battle_Auto);
+            Player.Run(600);
+            Assert.True(g.Log.Count(l => l == "battle: アレン の攻撃！" || l == "battle: アレン の攻撃！ クリティカル！") >= 2);
+        }
+    }
+
+    [Fact]
     public void AStateSkillPutsItsIconOnThePartyAndItCountsDown()
     {
         using (var g = new Game())
