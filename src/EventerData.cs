@@ -131,6 +131,8 @@ public class EventerData
     /// </summary>
     public bool UpdateEventer(ref bool _isDelete)
     {
+        // An eventer given no event (a FiledEventer the code only looked for) plays nothing.
+        if (string.IsNullOrEmpty(EventFileName)) { return false; }
         GEvent m_evt = GEvent.Instance;
         bool m_isPlaying = m_evt.IsPlayingEventer(EventFileName, PlayEventName);
         if (m_isPlaying && !IsMutilEventPlay) { conditionStart = -1f; return false; }

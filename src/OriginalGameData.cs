@@ -508,7 +508,7 @@ public class OriginalGameData : SingletonMonoBehaviour<OriginalGameData>
         return growData[_id, _baseCol] + growData[_id, _growCol] * (GetLevel(_id) - 1);
     }
 
-    /// <summary>The equipment's bonus to a stat (0 AT, 1 DF).</summary>
+    /// <summary>The equipment's bonus to a stat by its effect type (0 and 1 HP, 2 AT, 3 DF, as the menu shows them).</summary>
     private int EquipBonus(int _item, int _stat)
     {
         if (_item < 0) { return 0; }
@@ -522,19 +522,21 @@ public class OriginalGameData : SingletonMonoBehaviour<OriginalGameData>
 
     public int CalcHP(int _id)
     {
-        return Grow(_id, DataListDataHeader.DLDH.GR_HP_B, DataListDataHeader.DLDH.GR_HP_A);
+        int[] m_chara = dataChara[_id];
+        return Grow(_id, DataListDataHeader.DLDH.GR_HP_B, DataListDataHeader.DLDH.GR_HP_A)
+            + EquipBonus(m_chara[2], 0) + EquipBonus(m_chara[2], 1) + EquipBonus(m_chara[3], 0) + EquipBonus(m_chara[3], 1);
     }
 
     public int CalcAT(int _id)
     {
         return charData[_id, DataListDataHeader.DLDH.CH_INIT_AT] + Grow(_id, DataListDataHeader.DLDH.GR_AT_B, DataListDataHeader.DLDH.GR_AT_A)
-            + EquipBonus(dataChara[_id][2], 0) + EquipBonus(dataChara[_id][3], 0);
+            + EquipBonus(dataChara[_id][2], 2) + EquipBonus(dataChara[_id][3], 2);
     }
 
     public int CalcDF(int _id)
     {
         return charData[_id, DataListDataHeader.DLDH.CH_INIT_DF] + Grow(_id, DataListDataHeader.DLDH.GR_DF_B, DataListDataHeader.DLDH.GR_DF_A)
-            + EquipBonus(dataChara[_id][2], 1) + EquipBonus(dataChara[_id][3], 1);
+            + EquipBonus(dataChara[_id][2], 3) + EquipBonus(dataChara[_id][3], 3);
     }
 
     private int PartySum(System.Func<int, int> _stat)

@@ -23,7 +23,7 @@ public static class Program
             {
                 case "wait": Player.Run(int.Parse(p[1])); break;
                 case "show": Console.Write(Player.Show()); break;
-                case "press": Tap((UserUI.eButtonUniquType)Enum.Parse(typeof(UserUI.eButtonUniquType), p[1]), -1, -1); break;
+                case "press": Tap((UserUI.eButtonUniquType)Enum.Parse(typeof(UserUI.eButtonUniquType), p[1]), -1, -1, p.Length > 2 ? int.Parse(p[2]) : -1); break;
                 case "select": Tap(UserUI.eButtonUniquType.None, int.Parse(p[1]), -1); break;
                 case "yes": Tap(UserUI.eButtonUniquType.None, -1, 1); break;
                 case "no": Tap(UserUI.eButtonUniquType.None, -1, 0); break;
@@ -46,9 +46,9 @@ public static class Program
     }
 
     /// <summary>A tap on a button: it hands its event to UIManager for the next frame.</summary>
-    private static void Tap(UserUI.eButtonUniquType unique, int select, int yesNo)
+    private static void Tap(UserUI.eButtonUniquType unique, int select, int yesNo, int group = -1)
     {
-        UIManager.Instance.SetButtonEvent(unique, select, yesNo);
+        UIManager.Instance.SetButtonEvent(unique, select, yesNo, group);
         Player.Step();
     }
 }

@@ -76,9 +76,9 @@ public sealed class Game : IDisposable
     }
 
     /// <summary>A tap on a button: it hands its event to UIManager, then the frames run.</summary>
-    public void Press(UserUI.eButtonUniquType unique = UserUI.eButtonUniquType.None, int select = -1, int yesNo = -1, int frames = 30)
+    public void Press(UserUI.eButtonUniquType unique = UserUI.eButtonUniquType.None, int select = -1, int yesNo = -1, int frames = 30, int group = -1)
     {
-        UIManager.Instance.SetButtonEvent(unique, select, yesNo);
+        UIManager.Instance.SetButtonEvent(unique, select, yesNo, group);
         Player.Run(frames);
     }
 

@@ -295,7 +295,9 @@ namespace UnityEngine
             if (typeof(Component).IsAssignableFrom(t) && ownerComp != null && !t.IsAbstract && !t.IsInterface && depth < 3)
             {
                 var g = new GameObject(fieldName, ownerComp.gameObject.isTemplate);
-                g.transform.SetParent(ownerComp.transform, false);
+                // Prefabs.txt may place the object deeper under its owner: "@path" among its names.
+                var place = PrefabListEntries(owner.GetType().Name + "." + fieldName).FirstOrDefault(n => n.StartsWith("@"));
+                g.transform.SetParent(place == null ? ownerComp.transform : ownerComp.transform.Find(place.Substring(1)), false);
                 ApplyPrefabList(g, owner.GetType().Name + "." + fieldName);
                 return g.GetComponent(t);
             }
@@ -326,6 +328,12 @@ namespace UnityEngine
         }
 
         // ---- Resources/Prefabs.txt (shared/DESIGN.md, rule 5) ----
+        private static string[] PrefabListEntries(string key)
+        {
+            ApplyPrefabList(null, key);
+            return prefabList.TryGetValue(key, out var names) ? names : new string[0];
+        }
+
         internal static void ApplyPrefabList(GameObject g, string key)
         {
             if (prefabList == null)
@@ -340,8 +348,8 @@ namespace UnityEngine
                         prefabList[line.Substring(0, i).Trim()] = line.Substring(i + 1).Split(new[] { ' ', '\t' }, StringSplitOptions.RemoveEmptyEntries);
                     }
             }
-            if (!prefabList.TryGetValue(key, out var names)) return;
-            foreach (var n in names)
+            if (g == null || !prefabList.TryGetValue(key, out var names)) return;
+            foreach (var n in names.Where(n => !n.StartsWith("@")))
             {
                 var t = FindType(n);
                 if (t == null) Debug.LogError("Prefabs.txt: no class " + n);
