@@ -60,6 +60,7 @@ public class GShop
     private void ProcEnd()
     {
         IsActive = false;
+        SingletonMonoBehaviour<Billing>.Instance.IsShopProc = false;
 
         SingletonMonoBehaviour<OriginalGameData>.Instance.ShopEndAfterProc();
     }
@@ -193,10 +194,9 @@ public class GShop
             case SUB_PROC_BUY_FAILED:
             break;
 
-            // Runs once: it clears the shop flag, starts the end timer and parks in
-            // SUB_PROC_OTHER.
+            // Runs once: it starts the end timer and parks in SUB_PROC_OTHER; the shop flag stays
+            // on so the timer counts, and ProcEnd clears it.
             case SUB_PROC_END:
-            m_billing.IsShopProc = false;
             ProcEndStart();
             SubProc = SUB_PROC_OTHER;
             break;
