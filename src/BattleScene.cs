@@ -701,52 +701,45 @@ public class BattleScene : BaseScene
     /// <summary>Back to the field where it was.</summary>
     private void ChangeField()
     {
-        LoadingManager m_load = LoadingManager.Instance;
-        m_load.InitAction(false, false);
-        m_load.SetAction(ChangeFieldAsync, 1);
-        m_load.LoadStart();
-    }
-
-    private IEnumerator<float> ChangeFieldAsync()
-    {
-        SceneChangeManager m_change = SceneChangeManager.Instance;
-        m_change.IsNowSceneChange = true;
-        HardKeyManager.Instance.InitGroup();
-        IEnumerator<float> m_scene = m_change.ChangeSceneAsync_2(eSceneName.FieldScene);
-        while (m_scene.MoveNext()) { yield return m_scene.Current; }
-        FieldScene m_field = SceneManager.Instance.GetScene<FieldScene>(UserScene.eSceneKind.Field);
-        while (m_field == null)
+        ChangeScene(eSceneName.FieldScene, UserScene.eSceneKind.Field, () =>
         {
-            yield return -1f;
-            m_field = SceneManager.Instance.GetScene<FieldScene>(UserScene.eSceneKind.Field);
-        }
-        m_field.HoldDataAllPrev(0);
-        m_change.IsNowSceneChange = false;
+            HardKeyManager.Instance.InitGroup();
+        }, _scene => ((FieldScene)_scene).HoldDataAllPrev(0));
     }
 
+    /// <summary>To the title, leaving the game's held data and events behind.</summary>
     private void ChangeTitle()
     {
+        ChangeScene(eSceneName.TitleScene, UserScene.eSceneKind.Title, () =>
+        {
+            SceneChangeDataHold.Instance.AllDataClear();
+            Evt.DeleteAllEventer();
+        }, _scene => ((TitleScene)_scene).LoadAfterInitSetting(true));
+    }
+
+    /// <summary>Through the loading screen to the scene: _before runs first, _after once the scene has registered.</summary>
+    private void ChangeScene(eSceneName _name, UserScene.eSceneKind _kind, System.Action _before, System.Action<BaseScene> _after)
+    {
         LoadingManager m_load = LoadingManager.Instance;
         m_load.InitAction(false, false);
-        m_load.SetAction(ChangeTitleAsync, 1);
+        m_load.SetAction(() => ChangeSceneAsync(_name, _kind, _before, _after), 1);
         m_load.LoadStart();
     }
 
-    private IEnumerator<float> ChangeTitleAsync()
+    private IEnumerator<float> ChangeSceneAsync(eSceneName _name, UserScene.eSceneKind _kind, System.Action _before, System.Action<BaseScene> _after)
     {
         SceneChangeManager m_change = SceneChangeManager.Instance;
         m_change.IsNowSceneChange = true;
-        SceneChangeDataHold.Instance.AllDataClear();
-        Evt.DeleteAllEventer();
-        IEnumerator<float> m_scene = m_change.ChangeSceneAsync_2(eSceneName.TitleScene);
+        _before();
+        IEnumerator<float> m_scene = m_change.ChangeSceneAsync_2(_name);
         while (m_scene.MoveNext()) { yield return m_scene.Current; }
-        TitleScene m_title = SceneManager.Instance.GetScene<TitleScene>(UserScene.eSceneKind.Title);
-        while (m_title == null)
+        BaseScene m_next = SceneManager.Instance.GetScene<BaseScene>(_kind);
+        while (m_next == null)
         {
             yield return -1f;
-            m_title = SceneManager.Instance.GetScene<TitleScene>(UserScene.eSceneKind.Title);
+            m_next = SceneManager.Instance.GetScene<BaseScene>(_kind);
         }
-        m_title.LoadAfterInitSetting(true);
+        _after(m_next);
         m_change.IsNowSceneChange = false;
     }
     #endregion

@@ -124,9 +124,9 @@ public class HardKeyManager : SingletonMonoBehaviour<HardKeyManager>
         if (GetInputKey(eHardKeyKind.L_AxisD, eHardKeyInput.Press)) { axisVector.y -= 1f; }
     }
 
+    /// <summary>The stick as CreateAxisVector last read it.</summary>
     public Vector2 GetAxisVector()
     {
-        CreateAxisVector();
         return axisVector;
     }
 
