@@ -24,7 +24,7 @@ public static class Program
                 case "wait": Player.Run(int.Parse(p[1])); break;
                 case "show": Console.Write(Player.Show()); break;
                 case "press": Tap((UserUI.eButtonUniquType)Enum.Parse(typeof(UserUI.eButtonUniquType), p[1]), -1, -1, p.Length > 2 ? int.Parse(p[2]) : -1); break;
-                case "select": Tap(UserUI.eButtonUniquType.None, int.Parse(p[1]), -1); break;
+                case "select": Tap(UserUI.eButtonUniquType.None, int.Parse(p[1]), -1, p.Length > 2 ? int.Parse(p[2]) : -1); break;
                 case "yes": Tap(UserUI.eButtonUniquType.None, -1, 1); break;
                 case "no": Tap(UserUI.eButtonUniquType.None, -1, 0); break;
                 case "tap": Input.Touch(new Vector2(Screen.width / 2f, Screen.height / 2f), 1); Player.Run(2); break;

@@ -66,7 +66,7 @@ public class MenuTests
     }
 
     [Fact]
-    public void AVolumeChangeIsKeptAfterARestartAndBackToTitleGoesThere()
+    public void VolumeAndDeepSettingsAreKeptAfterARestartAndBackToTitleGoesThere()
     {
         string save;
         using (var g = new Game())
@@ -77,6 +77,12 @@ public class MenuTests
             g.Press(UserUI.eButtonUniquType.Menu_Config);
             UIManager.Instance.GetUIChild<UnityEngine.UI.Slider>(UserUI.eUIKind.Canvas_Menu_Config, "Window/SliderSpace/BgmVol/Slider").value = 0.5f;
             Assert.Equal(0.5f, AudioManager.Instance.BgmVolume);
+            // The deep settings: low frame rate (row 1) and notifications off (row 4).
+            g.Press(UserUI.eButtonUniquType.Menu_DeppSetting);
+            g.Press(select: 0, group: 1);
+            g.Press(select: 1, group: 4);
+            Assert.Contains("fcm: unsubscribed from Android", g.Log);
+            g.Press(UserUI.eButtonUniquType.Back);
             // Closing the config keeps the settings.
             g.Press(UserUI.eButtonUniquType.Back);
             Assert.Contains("autosave (-1)", g.Log);
@@ -90,6 +96,8 @@ public class MenuTests
             g.BootToTitle();
             Assert.Equal(0.5f, Dt.SysBgmVol);
             Assert.Contains("bgm: bgm_title (volume 0.5)", g.Log);
+            Assert.Equal(2, QualitySettings.vSyncCount);
+            Assert.Contains("FCM OFF", g.Log);
         }
     }
 }

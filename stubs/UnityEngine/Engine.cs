@@ -1,4 +1,4 @@
-// Stand-in for Unity's engine services: Time (by frames of 1/60 s, never the wall clock), Debug
+// Stand-in for Unity's engine services: Time (by frames of 1/60 s, 1/30 s at vSyncCount 2, never the wall clock), Debug
 // (a line on standard output), Application (an Android phone; persistentDataPath chosen by the
 // start or the test), Screen (1334 x 750), QualitySettings, PlayerPrefs (kept in a file in
 // persistentDataPath), the inspector attributes, and the scene loader (progress over a few frames,
@@ -15,8 +15,9 @@ namespace UnityEngine
     {
         public const float FrameTime = 1f / 60f;
         public static float time { get; private set; }
-        public static float deltaTime { get { return FrameTime * timeScale; } }
-        public static float unscaledDeltaTime { get { return FrameTime; } }
+        public static float deltaTime { get { return unscaledDeltaTime * timeScale; } }
+        /// <summary>A frame of the display: 1/60 s, or 1/30 s while QualitySettings.vSyncCount is 2.</summary>
+        public static float unscaledDeltaTime { get { return FrameTime * Math.Max(1, QualitySettings.vSyncCount); } }
         public static float fixedDeltaTime { get; set; } = 0.02f;
         public static float realtimeSinceStartup { get; private set; }
         public static float unscaledTime { get { return realtimeSinceStartup; } }
@@ -24,11 +25,11 @@ namespace UnityEngine
         public static float timeScale { get; set; } = 1f;
         public static int frameCount { get; private set; }
 
-        internal static void Reset() { time = 0; realtimeSinceStartup = 0; timeScale = 1f; frameCount = 0; }
+        internal static void Reset() { time = 0; realtimeSinceStartup = 0; timeScale = 1f; frameCount = 0; QualitySettings.vSyncCount = 0; }
         internal static void Advance()
         {
             frameCount++;
-            realtimeSinceStartup = frameCount * FrameTime;
+            realtimeSinceStartup += unscaledDeltaTime;
             time += deltaTime;
         }
     }

@@ -18,6 +18,8 @@ namespace UnityEngine
         private static readonly List<(Object obj, float time)> pendingDestroy = new List<(Object, float)>();
         private static readonly List<AsyncOperation> sceneOps = new List<AsyncOperation>();
         private static Dictionary<string, string[]> prefabList;
+        /// <summary>"key.text: ..." lines of Prefabs.txt: the text of the Text the object carries (\n a new line).</summary>
+        private static readonly Dictionary<string, string> prefabTexts = new Dictionary<string, string>();
         private static readonly List<Assembly> assemblies = new List<Assembly>();
 
         /// <summary>Called at the start of each frame, before Start and Update: the start and the tests set input here.</summary>
@@ -35,6 +37,7 @@ namespace UnityEngine
             pendingDestroy.Clear();
             sceneOps.Clear();
             prefabList = null;
+            prefabTexts.Clear();
             BeforeFrame = null;
             assemblies.Clear();
             assemblies.Add(typeof(Player).Assembly);
@@ -345,7 +348,9 @@ namespace UnityEngine
                     {
                         var i = line.IndexOf(':');
                         if (i <= 0 || line.TrimStart().StartsWith("#")) continue;
-                        prefabList[line.Substring(0, i).Trim()] = line.Substring(i + 1).Split(new[] { ' ', '\t' }, StringSplitOptions.RemoveEmptyEntries);
+                        var name = line.Substring(0, i).Trim();
+                        if (name.EndsWith(".text")) prefabTexts[name.Substring(0, name.Length - 5)] = line.Substring(i + 1).Trim().Replace("\\n", "\n");
+                        else prefabList[name] = line.Substring(i + 1).Split(new[] { ' ', '\t' }, StringSplitOptions.RemoveEmptyEntries);
                     }
             }
             if (g == null || !prefabList.TryGetValue(key, out var names)) return;
@@ -355,6 +360,7 @@ namespace UnityEngine
                 if (t == null) Debug.LogError("Prefabs.txt: no class " + n);
                 else if (g.components.All(c => c.GetType() != t)) g.AddComponent(t);
             }
+            if (prefabTexts.TryGetValue(key, out var text)) g.GetComponent<UI.Text>().text = text;
         }
 
         internal static Type FindType(string name)
