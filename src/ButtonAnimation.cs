@@ -1,11 +1,12 @@
 using UnityEngine;
+using UnityEngine.EventSystems;
 using UnityEngine.UI;
 
 /// <summary>
 /// A list row or button the player picks (its select number and group from ButtonController),
 /// and the flash that marks it as chosen.
 /// </summary>
-public class ButtonAnimation : ButtonController
+public class ButtonAnimation : ButtonController, IPointerDownHandler, IPointerUpHandler
 {
     [SerializeField]
     private eFlashKind FlashKind = eFlashKind.Normal;
@@ -19,11 +20,17 @@ public class ButtonAnimation : ButtonController
         if (SelectNumber < 0) { EntryFlashManager(); }
     }
 
+    private bool isHolding;
+
     /// <summary>True while the button is held down (a long press).</summary>
     public bool IsCheckHolding()
     {
-        return false;
+        return isHolding;
     }
+
+    public void OnPointerDown(PointerEventData _eventData) { isHolding = true; }
+
+    public void OnPointerUp(PointerEventData _eventData) { isHolding = false; }
 
     public void EntryFlashManager()
     {

@@ -663,10 +663,13 @@ public class OriginalGameData : SingletonMonoBehaviour<OriginalGameData>
         return isPremium;
     }
 
-    /// <summary>The purchase of the premium item: kept with the purchase data.</summary>
+    /// <summary>The purchase of the premium item: kept with the purchase data; the shop controls hide and the field shows the ★ timer.</summary>
     public void UpdatePremium()
     {
         isPremium = true;
         SaveGameData(true, 1, 10);
+        GEvent.Instance.ConsumeUI.BuyDelAds();
+        FieldScene m_field = SceneManager.Instance.GetScene<FieldScene>(UserScene.eSceneKind.Field);
+        if (m_field != null) { m_field.TimerSet(); }
     }
 }

@@ -34,6 +34,12 @@ public static class Program
                     Input.Drag(centre, centre + towards, int.Parse(p[3]) + 1);
                     Player.Run(int.Parse(p[3]) + 2);
                     break;
+                case "hold":
+                    var target = UIManager.Instance.GetUIChild<Transform>((UserUI.eUIKind)Enum.Parse(typeof(UserUI.eUIKind), p[1].Split('/')[0]), p[1].Substring(p[1].IndexOf('/') + 1)).gameObject;
+                    var from = new Vector2(Screen.width / 2f, Screen.height / 2f);
+                    Input.Press(target, from, from + new Vector2(float.Parse(p[2]), 0), int.Parse(p[3]));
+                    Player.Run(int.Parse(p[3]) + 1);
+                    break;
                 case "key":
                     var frames = p.Length > 2 ? int.Parse(p[2]) : 1;
                     Input.Hold(HardKeyManager.GetKeyCode((eHardKeyKind)Enum.Parse(typeof(eHardKeyKind), p[1])), frames);
@@ -45,10 +51,10 @@ public static class Program
         return 0;
     }
 
-    /// <summary>A tap on a button: it hands its event to UIManager for the next frame.</summary>
+    /// <summary>A tap on a button: it hands its event to UIManager in the next frame's Update phase.</summary>
     private static void Tap(UserUI.eButtonUniquType unique, int select, int yesNo, int group = -1)
     {
-        UIManager.Instance.SetButtonEvent(unique, select, yesNo, group);
+        Player.OnNextUpdate(() => UIManager.Instance.SetButtonEvent(unique, select, yesNo, group));
         Player.Step();
     }
 }

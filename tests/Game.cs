@@ -75,10 +75,10 @@ public sealed class Game : IDisposable
         Player.Run(frames);
     }
 
-    /// <summary>A tap on a button: it hands its event to UIManager, then the frames run.</summary>
+    /// <summary>A tap on a button: it hands its event to UIManager in the next frame's Update phase, then the frames run.</summary>
     public void Press(UserUI.eButtonUniquType unique = UserUI.eButtonUniquType.None, int select = -1, int yesNo = -1, int frames = 30, int group = -1)
     {
-        UIManager.Instance.SetButtonEvent(unique, select, yesNo, group);
+        Player.OnNextUpdate(() => UIManager.Instance.SetButtonEvent(unique, select, yesNo, group));
         Player.Run(frames);
     }
 

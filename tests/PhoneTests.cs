@@ -1,4 +1,6 @@
+using System.IO;
 using UnityEngine;
+using UnityEngine.UI;
 using UserLibrary;
 using Xunit;
 
@@ -30,9 +32,16 @@ public class PhoneTests
             Assert.Contains("billing: restore: owned nothing", g.Log);
             Assert.False(Dt.IsPremium());
 
+            Assert.False(UIManager.Instance.GetUIChild<Image>(UserUI.eUIKind.Canvas_Field, "TimerIcon").gameObject.activeSelf);
             Phone.BillingUtility.MarkBought("kemcoit01310000");
             g.Press(UserUI.eButtonUniquType.Billing_Check, frames: 200);
             Assert.True(Dt.IsPremium());
+            // The field shows the premium ★ timer and hides the Ads button; the timer gives ★.
+            Assert.True(UIManager.Instance.GetUIChild<Image>(UserUI.eUIKind.Canvas_Field, "TimerIcon").gameObject.activeSelf);
+            Assert.False(UIManager.Instance.GetUIChild<Button>(UserUI.eUIKind.Canvas_Field, "AdsButton").gameObject.activeSelf);
+            int star = Dt.HeroPoint;
+            Player.Run(3660);
+            Assert.Equal(star + 1, Dt.HeroPoint);
         }
     }
 
@@ -47,6 +56,40 @@ public class PhoneTests
             g.Press(select: 0, frames: 10);
             Assert.Contains("ad: finished", g.Log);
             Assert.Equal(star + 1, Dt.HeroPoint);
+        }
+    }
+
+    [Fact]
+    public void ACaptureIsSavedToTheGalleryOrDeleted()
+    {
+        using (var g = new Game())
+        {
+            g.StartGame();
+            var icon = UIManager.Instance.GetUIChild<Transform>(UserUI.eUIKind.Canvas_Capture, "CameraArea").gameObject;
+            var centre = new Vector2(Screen.width / 2f, Screen.height / 2f);
+            string shot = Path.Combine(g.Save, "shishi.png");
+            // A slide short of the end takes nothing.
+            Input.Press(icon, centre, centre + new Vector2(30, 0), 20);
+            Player.Run(60);
+            Assert.False(File.Exists(shot));
+            Input.Press(icon, centre, centre + new Vector2(80, 0), 20);
+            Player.Run(140);
+            Assert.True(File.Exists(shot));
+            g.Press(UserUI.eButtonUniquType.SNS);
+            Assert.True(SocialConnector.SocialConnector.Shares[0].ImageFound);
+            // OK copies it to the gallery and drops the game's own copy.
+            g.Press(UserUI.eButtonUniquType.Capture_OK, frames: 60);
+            Assert.False(File.Exists(shot));
+            Assert.True(File.Exists(Assert.Single(Phone.MediaScannerConnection.Gallery).Path));
+
+            Input.Press(icon, centre, centre + new Vector2(80, 0), 20);
+            Player.Run(140);
+            Assert.True(File.Exists(shot));
+            // Back asks, and Yes deletes it.
+            g.Press(UserUI.eButtonUniquType.Back);
+            g.Press(yesNo: 1);
+            Assert.False(File.Exists(shot));
+            Assert.Single(Phone.MediaScannerConnection.Gallery);
         }
     }
 }

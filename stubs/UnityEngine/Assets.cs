@@ -72,6 +72,7 @@ namespace UnityEngine
         public Texture2D texture { get; internal set; }
         public Rect rect { get; internal set; } = new Rect(0, 0, 1, 1);
         public static Sprite Create(Texture2D t, Rect r, Vector2 pivot) { return new Sprite { texture = t, rect = r, name = t?.name ?? "" }; }
+        internal static readonly Sprite Blank = new Sprite { name = "blank" };
     }
     public class AudioClip : Object
     {

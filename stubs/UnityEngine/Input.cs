@@ -1,5 +1,5 @@
 // Stand-in for Unity's Input: the start and the tests set key, touch and pad state for the coming
-// frames (Press, Hold, Touch, Axis), and the game reads it through the members Unity has.
+// frames (Hold, Touch, Drag, Press on a UI object, Axis), and the game reads it through the members Unity has.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -41,7 +41,7 @@ namespace UnityEngine
         internal static void Reset()
         {
             held.Clear(); wasHeld.Clear(); wasTouching = false; axes.Clear();
-            touchAt = lastTouch = dragTo = null; touchFrames = 0; touchEnded = false; axisFrames = 0;
+            touchAt = lastTouch = dragTo = null; pressed = null; touchFrames = 0; touchEnded = false; axisFrames = 0;
             Joysticks = new string[0];
         }
 
@@ -53,6 +53,14 @@ namespace UnityEngine
         public static void Touch(Vector2 position, int frames) { touchAt = position; touchFrames = frames; dragTo = null; }
         /// <summary>A touch that begins at from and is held at to for the frames after.</summary>
         public static void Drag(Vector2 from, Vector2 to, int frames) { touchAt = from; touchFrames = frames; dragTo = to; }
+        /// <summary>A drag that holds a UI object down: it gets the pointer down now and the pointer up as the touch ends.</summary>
+        public static void Press(GameObject target, Vector2 from, Vector2 to, int frames)
+        {
+            Drag(from, to, frames);
+            pressed = target;
+            foreach (var h in target.GetComponents<EventSystems.IPointerDownHandler>()) h.OnPointerDown(new EventSystems.PointerEventData());
+        }
+        private static GameObject pressed;
 
         internal static void EndFrame()
         {
@@ -67,6 +75,11 @@ namespace UnityEngine
             if (axisFrames > 0 && --axisFrames == 0) axes.Clear();
             touchEnded = false;
             if (touchAt != null && --touchFrames <= 0) { lastTouch = touchAt; touchAt = null; touchEnded = true; }
+            if (touchEnded && pressed != null)
+            {
+                foreach (var h in pressed.GetComponents<EventSystems.IPointerUpHandler>()) h.OnPointerUp(new EventSystems.PointerEventData());
+                pressed = null;
+            }
         }
 
         private static bool IsHeld(KeyCode k) { return held.ContainsKey(k); }

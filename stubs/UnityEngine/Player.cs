@@ -24,6 +24,9 @@ namespace UnityEngine
 
         /// <summary>Called at the start of each frame, before Start and Update: the start and the tests set input here.</summary>
         public static event Action BeforeFrame;
+        /// <summary>Runs once in the coming frame's Update phase, before the scripts' Update: where the event system hands a tap to its button.</summary>
+        public static void OnNextUpdate(Action a) { nextUpdate += a; }
+        private static Action nextUpdate;
         /// <summary>Where Resources.Load looks: the Resources folder beside the build output.</summary>
         public static string ResourcesRoot { get; set; } = Path.Combine(AppContext.BaseDirectory, "Resources");
         public static string ActiveSceneName { get; private set; } = "";
@@ -39,6 +42,7 @@ namespace UnityEngine
             prefabList = null;
             prefabTexts.Clear();
             BeforeFrame = null;
+            nextUpdate = null;
             assemblies.Clear();
             assemblies.Add(typeof(Player).Assembly);
             assemblies.AddRange(gameAssemblies);
@@ -62,6 +66,7 @@ namespace UnityEngine
             BeforeFrame?.Invoke();
             foreach (var b in Live()) if (!b.started) { b.started = true; var r = Call(b, "Start"); if (r is IEnumerator e) b.StartCoroutine(e); }
             foreach (var b in Live()) if (b.started) Call(b, "FixedUpdate");
+            var tap = nextUpdate; nextUpdate = null; tap?.Invoke();
             foreach (var b in Live()) if (b.started) Call(b, "Update");
             foreach (var b in Behaviours.ToList()) RunInvokes(b);
             foreach (var b in Behaviours.ToList()) RunCoroutines(b, false);

@@ -79,6 +79,11 @@ namespace UnityEngine.EventSystems
         protected virtual void OnDestroy() { }
         public virtual bool IsActive() { return isActiveAndEnabled; }
     }
+
+    /// <summary>A touch on a UI object (Input.Press names the object in place of a raycast).</summary>
+    public class PointerEventData { }
+    public interface IPointerDownHandler { void OnPointerDown(PointerEventData eventData); }
+    public interface IPointerUpHandler { void OnPointerUp(PointerEventData eventData); }
 }
 
 namespace UnityEngine.UI
@@ -109,7 +114,8 @@ namespace UnityEngine.UI
     {
         public enum Type { Simple, Sliced, Tiled, Filled }
         public enum FillMethod { Horizontal, Vertical, Radial90, Radial180, Radial360 }
-        public Sprite sprite { get; set; }
+        /// <summary>The art is not here: an image starts with a blank placeholder sprite.</summary>
+        public Sprite sprite { get; set; } = Sprite.Blank;
         public Sprite overrideSprite { get { return sprite; } set { sprite = value; } }
         public float fillAmount { get; set; } = 1f;
         public Type type { get; set; }
