@@ -289,7 +289,11 @@ public class BattleScene : BaseScene
         case eButtonUniquType.Battle_Hero:
             if (!isCritical)
             {
-                Evt.SetConsumeUI(false, ConsumeCheckUI.CONSUME_AC_KIND_BT, HERO_COST, (int)GameDefine.eItemData.HEROPOINT, () => { isCritical = true; });
+                Evt.SetConsumeUI(false, ConsumeCheckUI.CONSUME_AC_KIND_BT, HERO_COST, (int)GameDefine.eItemData.HEROPOINT, () =>
+                {
+                    isCritical = true;
+                    FbAnalytics.Instance.AnalyticsSend(FbAnalytics.ANALYTICS_STAR_BT);
+                });
             }
             break;
         }
@@ -591,7 +595,11 @@ public class BattleScene : BaseScene
         }
         yield return new WaitForSeconds(0.5f);
         ChangeTurn(BTSH.TURN_WIN_RESULT_UI_SHOW);
-        Evt.SetConsumeUI(false, ConsumeCheckUI.CONSUME_AC_KIND_EXP, EXP_COST, (int)GameDefine.eItemData.HEROPOINT, GiveReward);
+        Evt.SetConsumeUI(false, ConsumeCheckUI.CONSUME_AC_KIND_EXP, EXP_COST, (int)GameDefine.eItemData.HEROPOINT, () =>
+        {
+            GiveReward();
+            FbAnalytics.Instance.AnalyticsSend(FbAnalytics.ANALYTICS_STAR_EXP);
+        });
     }
 
     private void GiveReward()
@@ -632,6 +640,7 @@ public class BattleScene : BaseScene
     {
         ChangeTurn(BTSH.TURN_LOSE_UI_SHOW);
         SetComment("パーティは力尽きた…");
+        FbAnalytics.Instance.AnalyticsSend(FbAnalytics.ANALYTICS_DEAD);
         yield return new WaitForSeconds(0.5f);
         ShowLoseQuestion(0);
     }
@@ -667,6 +676,7 @@ public class BattleScene : BaseScene
                 dt.SetPartyHp(dt.GetPartyMaxHP());
                 UpdateHp();
                 SetComment("パーティは復活した！");
+                FbAnalytics.Instance.AnalyticsSend(FbAnalytics.ANALYTICS_STAR_RIVIVAL);
                 StartCommand();
             });
             break;

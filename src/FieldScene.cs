@@ -2941,6 +2941,11 @@ public class FieldScene : BaseScene
     #region ----- BigMap -----
     public void ChapterUpdate(bool _isAutoSave = true)
     {
+        // The chapter held is cleared once its complete flag is on: the clear goes out under its number.
+        if (Evt.CheckFlag(dt.chBData[dt.UserChapter - 1, DataListDataHeader.DLDH.CH_B_CMP_FLG]))
+        {
+            SingletonMonoBehaviour<FbAnalytics>.Instance.AnalyticsSendChapterClear(dt.SysPadFixed, dt.SysDirTime != 0);
+        }
         SetChapter(true);
 
         if(isEx[IS_BIG_MAP])

@@ -668,6 +668,7 @@ public class OriginalGameData : SingletonMonoBehaviour<OriginalGameData>
     {
         isPremium = true;
         SaveGameData(true, 1, 10);
+        FbAnalytics.Instance.AnalyticsSend(FbAnalytics.ANALYTICS_DEL_ADS, -1, false);
         GEvent.Instance.ConsumeUI.BuyDelAds();
         FieldScene m_field = SceneManager.Instance.GetScene<FieldScene>(UserScene.eSceneKind.Field);
         if (m_field != null) { m_field.TimerSet(); }

@@ -2,7 +2,7 @@ using System.Collections.Generic;
 using UnityEngine;
 
 /// <summary>
-/// The title: its music, the EULA until it is agreed, then a tap or key A starts the game: from
+/// The title: its music and news, the EULA until it is agreed, then a tap or key A starts the game: from
 /// the save if there is one, else at the start map.
 /// </summary>
 public class TitleScene : BaseScene
@@ -11,6 +11,8 @@ public class TitleScene : BaseScene
     public bool IsEulaWait { get; private set; }
     /// <summary>True once the game is starting.</summary>
     public bool IsGameStart { get; private set; }
+    /// <summary>The news panel: up while the title is.</summary>
+    private NewsLib news = new NewsLib();
 
     void Awake()
     {
@@ -27,6 +29,7 @@ public class TitleScene : BaseScene
     public void LoadAfterInitSetting(bool _isInit)
     {
         AudioManager.Instance.PlayBgm(BgmList.Instance.TitleBgm.GetName());
+        news.NewsShow();
         if (!EulaLib.Instance.IsAgree())
         {
             EulaLib.Instance.Show();
@@ -62,6 +65,7 @@ public class TitleScene : BaseScene
     private void GameStart()
     {
         IsGameStart = true;
+        news.NewsHide();
         UIManager.Instance.EventSystemDisable();
         LoadingManager m_load = LoadingManager.Instance;
         m_load.InitAction(true, false);

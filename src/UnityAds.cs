@@ -24,6 +24,7 @@ public class UnityAds : SingletonMonoBehaviour<UnityAds>
         {
             if (result != ShowResult.Finished) { return; }
             OriginalGameData.Instance.HeroPoint += AD_HERO_POINT;
+            FbAnalytics.Instance.AnalyticsSend(FbAnalytics.ANALYTICS_ADS_STAR);
             if (_end != null) { _end(); }
         };
         Advertisement.Show(m_options);

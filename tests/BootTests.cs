@@ -19,6 +19,7 @@ public class BootTests
             Assert.True(dt.isItem[0, 3]);
             Assert.Equal(24, LoadingManager.Instance.NowProcCount);
             Assert.Contains("bgm: bgm_title (volume 1)", g.Log);
+            Assert.True(Phone.NewsActivity.Visible);
         }
     }
 

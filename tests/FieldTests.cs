@@ -13,6 +13,8 @@ public class FieldTests
             Assert.Equal(1, dt.UserMapID);
             Assert.Equal(new Vector2(5, 5), g.PlayerCell);
             Assert.Contains("bgm: bgm_town (volume 1)", g.Log);
+            // The title's news went down as the game started.
+            Assert.False(Phone.NewsActivity.Visible);
         }
     }
 

@@ -6,7 +6,7 @@ public class MenuTests
 {
     private static OriginalGameData Dt { get { return OriginalGameData.Instance; } }
 
-    private static void OpenMenu(Game g)
+    internal static void OpenMenu(Game g)
     {
         g.Press(UserUI.eButtonUniquType.Filed_Menu);
         Assert.True(Player.RunUntil(() => SceneManager.Instance.GetScene<MenuScene>(UserScene.eSceneKind.Menu) != null && !SceneChangeManager.Instance.IsNowSceneChange && !LoadingManager.Instance.IsNowLoading, 600));
@@ -81,7 +81,6 @@ public class MenuTests
             g.Press(UserUI.eButtonUniquType.Menu_DeppSetting);
             g.Press(select: 0, group: 1);
             g.Press(select: 1, group: 4);
-            Assert.Contains("fcm: unsubscribed from Android", g.Log);
             g.Press(UserUI.eButtonUniquType.Back);
             // Closing the config keeps the settings.
             g.Press(UserUI.eButtonUniquType.Back);

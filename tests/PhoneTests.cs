@@ -92,4 +92,22 @@ public class PhoneTests
             Assert.Single(Phone.MediaScannerConnection.Gallery);
         }
     }
+
+    [Fact]
+    public void TheNotificationSettingSubscribesAndUnsubscribes()
+    {
+        using (var g = new Game())
+        {
+            g.StartGame();
+            Assert.True(Firebase.Messaging.FirebaseMessaging.IsSubscribed("Android"));
+            MenuTests.OpenMenu(g);
+            g.Press(UserUI.eButtonUniquType.Menu_Config);
+            g.Press(UserUI.eButtonUniquType.Menu_DeppSetting);
+            // Row 4: button 1 is off, button 0 on.
+            g.Press(select: 1, group: 4);
+            Assert.False(Firebase.Messaging.FirebaseMessaging.IsSubscribed("Android"));
+            g.Press(select: 0, group: 4);
+            Assert.True(Firebase.Messaging.FirebaseMessaging.IsSubscribed("Android"));
+        }
+    }
 }

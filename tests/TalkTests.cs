@@ -107,6 +107,8 @@ public class TalkTests
             Tap();
             Assert.True(GEvent.Instance.CheckFlag(100));
             Assert.True(OriginalGameData.Instance.SysGameClear);
+            // The chapter's clear reaches analytics once, under its number.
+            Assert.Single(Firebase.Analytics.FirebaseAnalytics.LoggedEvents, e => e == "chapter1_clear");
             UIManager.Instance.SetButtonEvent(UserUI.eButtonUniquType.None, -1, 1);
             Player.Step();
             Assert.Contains("OpenURL: market://details?id=com.example.fieldgame", g.Log);
