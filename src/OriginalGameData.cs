@@ -69,8 +69,18 @@ public class OriginalGameData : SingletonMonoBehaviour<OriginalGameData>
 
     #region 購入
     private bool isPremium;
-    /// <summary>The ★ the player holds.</summary>
-    public int HeroPoint { get; set; }
+    private int heroPoint;
+    /// <summary>The ★ the player holds; the field's count shows each change.</summary>
+    public int HeroPoint
+    {
+        get { return heroPoint; }
+        set
+        {
+            heroPoint = value;
+            FieldScene m_field = SceneManager.Instance.GetScene<FieldScene>(UserScene.eSceneKind.Field);
+            if (m_field != null) { m_field.SetStartCountText(); }
+        }
+    }
     #endregion
 
     /// <summary>The map the game starts or continues on; -1 when none is chosen yet.</summary>

@@ -56,6 +56,7 @@ public class PhoneTests
             g.Press(select: 0, frames: 10);
             Assert.Contains("ad: finished", g.Log);
             Assert.Equal(star + 1, Dt.HeroPoint);
+            Assert.Equal((star + 1).ToString(), g.Text(UserUI.eUIKind.Canvas_Field, "StarCount/Text"));
         }
     }
 
