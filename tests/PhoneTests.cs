@@ -33,7 +33,8 @@ public class PhoneTests
             Assert.False(Dt.IsPremium());
 
             Assert.False(UIManager.Instance.GetUIChild<Image>(UserUI.eUIKind.Canvas_Field, "TimerIcon").gameObject.activeSelf);
-            Phone.BillingUtility.MarkBought("kemcoit01310000");
+            // The test marks the item the game asked to buy.
+            Phone.BillingUtility.MarkBought(Phone.BillingUtility.Current.Requested[0]);
             g.Press(UserUI.eButtonUniquType.Billing_Check, frames: 200);
             Assert.True(Dt.IsPremium());
             // The field shows the premium ★ timer and hides the Ads button; the timer gives ★.
