@@ -1,11 +1,12 @@
 using System.Collections.Generic;
+using System.Linq;
 using UnityEngine;
 
 /// <summary>
-/// The controller: its keys by name, and the button group its cursor moves through. A group has
-/// an image cursor (the part of the screen chosen, moved with MoveGroup on axis 1) and a button
-/// cursor (the button inside it, moved on axis 0). The keys count once the player uses them; a
-/// touch hands control back to the screen.
+/// The controller: its keys by name, and the groups its cursor moves through: an image cursor (the
+/// part of the screen chosen, in an image group, moved with MoveGroup on axis 1) and a button
+/// cursor (the button inside it, in a button group, moved on axis 0). The keys count once the
+/// player uses them; a touch hands control back to the screen.
 /// </summary>
 public class HardKeyManager : SingletonMonoBehaviour<HardKeyManager>
 {
@@ -22,13 +23,26 @@ public class HardKeyManager : SingletonMonoBehaviour<HardKeyManager>
     {
         public eHardKeyButtonKind Kind;
         public int ButtonNumber;
+        public eHardKeyButtonKind ImageKind;
         public int ImageNumber;
         public bool IsImageSelect;
     }
 
+    /// <summary>The groups whose cursor chooses a part of the screen (its image), not a button.</summary>
+    private static readonly HashSet<eHardKeyButtonKind> imageGroups = new HashSet<eHardKeyButtonKind>
+    {
+        eHardKeyButtonKind.Shop_Check_Sel, eHardKeyButtonKind.Menu_Top_Sel, eHardKeyButtonKind.Menu_Status_Sel,
+        eHardKeyButtonKind.Menu_Config_Sel, eHardKeyButtonKind.Menu_DConfig_Sel,
+    };
+    /// <summary>The lists: the stick moves their cursor by itself.</summary>
+    private static readonly HashSet<eHardKeyButtonKind> listGroups = new HashSet<eHardKeyButtonKind>
+    {
+        eHardKeyButtonKind.Common_Item_List, eHardKeyButtonKind.Common_Skill_List, eHardKeyButtonKind.Shop_List, eHardKeyButtonKind.Menu_Weapn_List,
+    };
+
     private GroupState group = new GroupState();
     private readonly Dictionary<int, GroupState> saveList = new Dictionary<int, GroupState>();
-    /// <summary>The buttons of each group, in order, as they registered.</summary>
+    /// <summary>The buttons of each group; a button's place in it is its HardKeyGroupIndex.</summary>
     private readonly Dictionary<eHardKeyButtonKind, List<ButtonController>> groupButtons = new Dictionary<eHardKeyButtonKind, List<ButtonController>>();
     private bool isKeyMode;
     private bool isGroupSetWait;
@@ -46,6 +60,9 @@ public class HardKeyManager : SingletonMonoBehaviour<HardKeyManager>
         // A touch hands control to the screen; a key takes it back.
         if (Input.touchCount > 0) { isKeyMode = false; }
         else if (Input.anyKey) { isKeyMode = true; }
+        if (!IsCheckEnable() || !listGroups.Contains(group.Kind) || isGroupSetWait) { return; }
+        if (GetInputAxis(eHardKeyKind.L_AxisU)) { MoveGroup(-1); }
+        else if (GetInputAxis(eHardKeyKind.L_AxisD)) { MoveGroup(1); }
     }
 
     void LateUpdate()
@@ -145,18 +162,38 @@ public class HardKeyManager : SingletonMonoBehaviour<HardKeyManager>
         if (groupButtons.TryGetValue(_kind, out m_list)) { m_list.Remove(_button); }
     }
 
-    private List<ButtonController> GetButtons()
+    private List<ButtonController> GetButtons(eHardKeyButtonKind _kind)
     {
         List<ButtonController> m_list;
-        if (!groupButtons.TryGetValue(group.Kind, out m_list)) { return new List<ButtonController>(); }
+        if (!groupButtons.TryGetValue(_kind, out m_list)) { return new List<ButtonController>(); }
         m_list.RemoveAll(b => b == null);
         return m_list;
     }
 
-    /// <summary>Moves the cursor to a group; the keys wait a frame so the press that got here does not act in it.</summary>
+    /// <summary>The group's button at that place, or null.</summary>
+    private ButtonController GetButton(eHardKeyButtonKind _kind, int _number)
+    {
+        return GetButtons(_kind).Find(b => b.HardKeyGroupIndex == _number);
+    }
+
+    /// <summary>
+    /// Moves the cursor to a group: an image group (a part of the screen) sets the image cursor,
+    /// any other the button cursor inside it. The keys wait a frame so the press that got here
+    /// does not act in it.
+    /// </summary>
     public void SetGroup(eHardKeyButtonKind _kind, int _number = 0, bool _isImageSelect = false, bool _isWait = false, bool _isImage = false)
     {
-        group = new GroupState { Kind = _kind, ButtonNumber = _number, ImageNumber = _isImage ? _number : 0, IsImageSelect = _isImageSelect };
+        if (imageGroups.Contains(_kind))
+        {
+            group.ImageKind = _kind;
+            group.ImageNumber = _number;
+            group.IsImageSelect = _isImageSelect;
+        }
+        else
+        {
+            group.Kind = _kind;
+            group.ButtonNumber = _number;
+        }
         isGroupSetWait = _isWait;
     }
 
@@ -170,10 +207,11 @@ public class HardKeyManager : SingletonMonoBehaviour<HardKeyManager>
         return (int)group.Kind == _kind;
     }
 
-    /// <summary>Moves the button cursor (axis 0) or the image cursor (axis 1); it stays inside the group's buttons when they are known, and wraps with _isLoop.</summary>
+    /// <summary>Moves the button cursor (axis 0) or the image cursor (axis 1); it stays inside the group's places when they are known, and wraps with _isLoop.</summary>
     public void MoveGroup(int _move, int _axis = 0, bool _isLoop = false, bool _isSe = false, int _limit = -1)
     {
-        int m_count = _limit > 0 ? _limit : GetButtons().Count;
+        List<ButtonController> m_list = GetButtons(_axis == 1 ? group.ImageKind : group.Kind);
+        int m_count = _limit > 0 ? _limit : (m_list.Count == 0 ? 0 : m_list.Max(b => b.HardKeyGroupIndex) + 1);
         int m_now = (_axis == 1 ? group.ImageNumber : group.ButtonNumber) + _move;
         if (m_count > 0)
         {
@@ -188,16 +226,18 @@ public class HardKeyManager : SingletonMonoBehaviour<HardKeyManager>
         SetInputAxisDelay();
     }
 
+    /// <summary>The select number of the button under the cursor; the cursor's place where its buttons are not known.</summary>
     public int GetGroupButtonSelNumber()
     {
-        return group.ButtonNumber;
+        ButtonController m_button = GetButton(group.Kind, group.ButtonNumber);
+        return m_button != null ? m_button.SelectNumber : group.ButtonNumber;
     }
 
     /// <summary>The unique type of the button under the cursor.</summary>
     public UserUI.eButtonUniquType GetGroupButtonType()
     {
-        List<ButtonController> m_list = GetButtons();
-        return group.ButtonNumber < m_list.Count ? m_list[group.ButtonNumber].UniqueType : UserUI.eButtonUniquType.None;
+        ButtonController m_button = GetButton(group.Kind, group.ButtonNumber);
+        return m_button != null ? m_button.UniqueType : UserUI.eButtonUniquType.None;
     }
 
     /// <summary>A on the group's Yes (0) or No (1): true with the answer.</summary>
@@ -224,11 +264,11 @@ public class HardKeyManager : SingletonMonoBehaviour<HardKeyManager>
         return group.IsImageSelect;
     }
 
-    /// <summary>The chosen image's rect; null when its buttons are not known.</summary>
+    /// <summary>The chosen image's rect; null when it is not known.</summary>
     public RectTransform GetGroupImageRect()
     {
-        List<ButtonController> m_list = GetButtons();
-        return group.ImageNumber < m_list.Count ? (RectTransform)m_list[group.ImageNumber].transform : null;
+        ButtonController m_image = GetButton(group.ImageKind, group.ImageNumber);
+        return m_image != null ? (RectTransform)m_image.transform : null;
     }
 
     /// <summary>The button cursor back to the first button.</summary>
@@ -251,13 +291,13 @@ public class HardKeyManager : SingletonMonoBehaviour<HardKeyManager>
 
     public void SetGroupSave(int _slot)
     {
-        saveList[_slot] = new GroupState { Kind = group.Kind, ButtonNumber = group.ButtonNumber, ImageNumber = group.ImageNumber, IsImageSelect = group.IsImageSelect };
+        saveList[_slot] = new GroupState { Kind = group.Kind, ButtonNumber = group.ButtonNumber, ImageKind = group.ImageKind, ImageNumber = group.ImageNumber, IsImageSelect = group.IsImageSelect };
     }
 
     public void ResotreGroupSave(int _slot)
     {
         GroupState m_save;
-        if (saveList.TryGetValue(_slot, out m_save)) { group = m_save; }
+        if (saveList.TryGetValue(_slot, out m_save)) { group = new GroupState { Kind = m_save.Kind, ButtonNumber = m_save.ButtonNumber, ImageKind = m_save.ImageKind, ImageNumber = m_save.ImageNumber, IsImageSelect = m_save.IsImageSelect }; }
     }
     #endregion
 }

@@ -66,6 +66,38 @@ public class MenuTests
     }
 
     [Fact]
+    public void TheControllerEquipsFromTheStatusAndChangesADeepSetting()
+    {
+        using (var g = new Game())
+        {
+            g.StartGame();
+            Dt.SetItem(1, 1);
+            g.Key(eHardKeyKind.Start);
+            Assert.True(Player.RunUntil(() => SceneManager.Instance.GetScene<MenuScene>(UserScene.eSceneKind.Menu) != null && !SceneChangeManager.Instance.IsNowSceneChange && !LoadingManager.Instance.IsNowLoading, 600));
+            Player.Run(30);
+            // The top buttons (recovery, status, config): status; the first card; its weapon; A wears the sword under the cursor.
+            g.Key(eHardKeyKind.L_AxisD);
+            g.Key(eHardKeyKind.A);
+            g.Key(eHardKeyKind.A);
+            g.Key(eHardKeyKind.A);
+            g.Key(eHardKeyKind.A);
+            Assert.Equal(1, Dt.dataChara[0][2]);
+            // Back to the card, to the top; config, its row 4 (deep settings); row 2 (pad size), one step right.
+            g.Key(eHardKeyKind.B);
+            g.Key(eHardKeyKind.B);
+            g.Key(eHardKeyKind.L_AxisD);
+            g.Key(eHardKeyKind.A);
+            for (int i = 0; i < 4; i++) { g.Key(eHardKeyKind.L_AxisD); }
+            g.Key(eHardKeyKind.A);
+            g.Key(eHardKeyKind.L_AxisD);
+            g.Key(eHardKeyKind.L_AxisD);
+            g.Key(eHardKeyKind.A);
+            g.Key(eHardKeyKind.L_AxisR);
+            Assert.Equal(2, Dt.SysPadSize);
+        }
+    }
+
+    [Fact]
     public void VolumeAndDeepSettingsAreKeptAfterARestartAndBackToTitleGoesThere()
     {
         string save;

@@ -5,6 +5,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Reflection;
@@ -358,14 +359,42 @@ namespace UnityEngine
                         else prefabList[name] = line.Substring(i + 1).Split(new[] { ' ', '\t' }, StringSplitOptions.RemoveEmptyEntries);
                     }
             }
-            if (g == null || !prefabList.TryGetValue(key, out var names)) return;
-            foreach (var n in names.Where(n => !n.StartsWith("@")))
+            if (g == null) return;
+            if (prefabList.TryGetValue(key, out var names))
             {
-                var t = FindType(n);
-                if (t == null) Debug.LogError("Prefabs.txt: no class " + n);
-                else if (g.components.All(c => c.GetType() != t)) g.AddComponent(t);
+                // "member=value" among the names: the inspector's value, in place before Awake and OnEnable.
+                var members = names.Where(n => n.Contains('=')).ToList();
+                bool hold = members.Count > 0 && g.activeSelf;
+                if (hold) g.SetActive(false);
+                foreach (var n in names.Where(n => !n.StartsWith("@") && !n.Contains('=')))
+                {
+                    var t = FindType(n);
+                    if (t == null) Debug.LogError("Prefabs.txt: no class " + n);
+                    else if (g.components.All(c => c.GetType() != t)) g.AddComponent(t);
+                }
+                foreach (var m in members) SetMember(g, m.Substring(0, m.IndexOf('=')), m.Substring(m.IndexOf('=') + 1));
+                if (prefabTexts.TryGetValue(key, out var text)) SetMember(g, "text", text);
+                if (hold) g.SetActive(true);
             }
-            if (prefabTexts.TryGetValue(key, out var text)) g.GetComponent<UI.Text>().text = text;
+            // The children listed as "key/path" are made with it, in the file's order.
+            foreach (var k in prefabList.Keys.Where(k => k.StartsWith(key + "/")).ToList()) g.transform.Find(k.Substring(key.Length + 1));
+        }
+
+        private static void SetMember(GameObject g, string name, string value)
+        {
+            const BindingFlags all = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
+            foreach (var c in g.components)
+                for (var t = c.GetType(); t != null && t != typeof(Object); t = t.BaseType)
+                {
+                    var f = t.GetField(name, all);
+                    var p = f == null ? t.GetProperty(name, all) : null;
+                    var type = f != null ? f.FieldType : p?.PropertyType;
+                    if (type == null || (p != null && !p.CanWrite)) continue;
+                    var v = type.IsEnum ? Enum.Parse(type, value) : Convert.ChangeType(value, type, CultureInfo.InvariantCulture);
+                    if (f != null) f.SetValue(c, v); else p.SetValue(c, v);
+                    return;
+                }
+            Debug.LogError("Prefabs.txt: no member " + name + " on " + g.name);
         }
 
         internal static Type FindType(string name)
