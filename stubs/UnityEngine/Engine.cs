@@ -1,8 +1,8 @@
-// Stand-in for Unity's engine services: Time (by frames of 1/60 s, 1/30 s at vSyncCount 2, never the wall clock), Debug
-// (a line on standard output), Application (an Android phone; persistentDataPath chosen by the
-// start or the test), Screen (1334 x 750), QualitySettings, PlayerPrefs (kept in a file in
-// persistentDataPath), the inspector attributes, and the scene loader (progress over a few frames,
-// holding at 0.9 while activation is not allowed).
+// Stand-in for Unity's engine services: Time (by frames of 1/60 s, 1/30 s at vSyncCount 2, never
+// the wall clock), Debug (a line on standard output), Application (an Android phone;
+// persistentDataPath chosen by the start or the test), Screen (1334 x 750), QualitySettings,
+// PlayerPrefs (kept in a file in persistentDataPath), the inspector attributes, and the scene loader
+// (progress over a few frames, holding at 0.9 while activation is not allowed).
 using System;
 using System.Collections.Generic;
 using System.Globalization;

@@ -1,5 +1,6 @@
 // Stand-in for Unity's Input: the start and the tests set key, touch and pad state for the coming
-// frames (Hold, Touch, Drag, Press on a UI object, Axis), and the game reads it through the members Unity has.
+// frames (Hold, Touch, Drag, Press on a UI object, Axis), and the game reads it through the members
+// Unity has.
 using System;
 using System.Collections.Generic;
 using System.Linq;
