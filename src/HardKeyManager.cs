@@ -26,6 +26,8 @@ public class HardKeyManager : SingletonMonoBehaviour<HardKeyManager>
         public eHardKeyButtonKind ImageKind;
         public int ImageNumber;
         public bool IsImageSelect;
+
+        public GroupState Copy() { return (GroupState)MemberwiseClone(); }
     }
 
     /// <summary>The groups whose cursor chooses a part of the screen (its image), not a button.</summary>
@@ -291,13 +293,13 @@ public class HardKeyManager : SingletonMonoBehaviour<HardKeyManager>
 
     public void SetGroupSave(int _slot)
     {
-        saveList[_slot] = new GroupState { Kind = group.Kind, ButtonNumber = group.ButtonNumber, ImageKind = group.ImageKind, ImageNumber = group.ImageNumber, IsImageSelect = group.IsImageSelect };
+        saveList[_slot] = group.Copy();
     }
 
     public void ResotreGroupSave(int _slot)
     {
         GroupState m_save;
-        if (saveList.TryGetValue(_slot, out m_save)) { group = new GroupState { Kind = m_save.Kind, ButtonNumber = m_save.ButtonNumber, ImageKind = m_save.ImageKind, ImageNumber = m_save.ImageNumber, IsImageSelect = m_save.IsImageSelect }; }
+        if (saveList.TryGetValue(_slot, out m_save)) { group = m_save.Copy(); }
     }
     #endregion
 }

@@ -9,6 +9,11 @@ public class MenuTests
     internal static void OpenMenu(Game g)
     {
         g.Press(UserUI.eButtonUniquType.Filed_Menu);
+        WaitForMenu();
+    }
+
+    private static void WaitForMenu()
+    {
         Assert.True(Player.RunUntil(() => SceneManager.Instance.GetScene<MenuScene>(UserScene.eSceneKind.Menu) != null && !SceneChangeManager.Instance.IsNowSceneChange && !LoadingManager.Instance.IsNowLoading, 600));
         Player.Run(30);
     }
@@ -73,8 +78,7 @@ public class MenuTests
             g.StartGame();
             Dt.SetItem(1, 1);
             g.Key(eHardKeyKind.Start);
-            Assert.True(Player.RunUntil(() => SceneManager.Instance.GetScene<MenuScene>(UserScene.eSceneKind.Menu) != null && !SceneChangeManager.Instance.IsNowSceneChange && !LoadingManager.Instance.IsNowLoading, 600));
-            Player.Run(30);
+            WaitForMenu();
             // The top buttons (recovery, status, config): status; the first card; its weapon; A wears the sword under the cursor.
             g.Key(eHardKeyKind.L_AxisD);
             g.Key(eHardKeyKind.A);
