@@ -40,8 +40,10 @@ public class ButtonController : MonoBehaviour
         if (hardKeyKind != eHardKeyButtonKind.None && HardKeyManager.Instance != null) { HardKeyManager.Instance.RemoveGroupButton(hardKeyKind, this); }
     }
 
+    /// <summary>A tap: it is a touch, so the controller hands control back to the screen.</summary>
     public void OnClick()
     {
+        HardKeyManager.Instance.SetTouch();
         UIManager.Instance.SetButtonEvent(UniqueType, SelectNumber, YesNo, ButtonGroup);
     }
 }

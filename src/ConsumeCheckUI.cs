@@ -498,12 +498,6 @@ public class ConsumeCheckUI : MonoBehaviour
             }
         }
 
-        // A Yes that is off (too little held) is not taken, whether tapped or chosen with the keys.
-        if( select == 0 && !( IsShowOnly ? ShowOnlyYes : DefYes ).interactable )
-        {
-            select = -1;
-        }
-
         // プレミアムショップをクリック中
         if( IsShopGoDialog )
         {

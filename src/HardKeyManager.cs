@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using System.Linq;
 using UnityEngine;
 
 /// <summary>
@@ -91,6 +90,12 @@ public class HardKeyManager : SingletonMonoBehaviour<HardKeyManager>
         }
     }
 
+    /// <summary>A touch on a button: control goes back to the screen.</summary>
+    public void SetTouch()
+    {
+        isKeyMode = false;
+    }
+
     /// <summary>True when a controller is connected.</summary>
     public bool IsCheckHardKeyDevice()
     {
@@ -107,14 +112,17 @@ public class HardKeyManager : SingletonMonoBehaviour<HardKeyManager>
         return IsProc && isKeyMode;
     }
 
-    /// <summary>The key's state this frame; _isGroup and _group are the caller's context and do not change it.</summary>
+    /// <summary>
+    /// The key's state this frame; _isGroup and _group are the caller's context and do not change it.
+    /// A press is not taken again in the frame it opened a group or moved a message on.
+    /// </summary>
     public bool GetInputKey(eHardKeyKind _kind, eHardKeyInput _input, bool _isGroup = false, int _group = -1)
     {
         if (!IsProc) { return false; }
         KeyCode m_key = GetKeyCode(_kind);
         switch (_input)
         {
-        case eHardKeyInput.Down: return Input.GetKeyDown(m_key);
+        case eHardKeyInput.Down: return !isGroupSetWait && Input.GetKeyDown(m_key);
         case eHardKeyInput.Up: return Input.GetKeyUp(m_key);
         default: return Input.GetKey(m_key);
         }
@@ -180,8 +188,8 @@ public class HardKeyManager : SingletonMonoBehaviour<HardKeyManager>
 
     /// <summary>
     /// Moves the cursor to a group: an image group (a part of the screen) sets the image cursor,
-    /// any other the button cursor inside it. The keys wait a frame so the press that got here
-    /// does not act in it.
+    /// any other the button cursor inside it. The keys wait for the rest of the frame, so the
+    /// press that got here does not act in it.
     /// </summary>
     public void SetGroup(eHardKeyButtonKind _kind, int _number = 0, bool _isImageSelect = false, bool _isWait = false, bool _isImage = false)
     {
@@ -196,7 +204,7 @@ public class HardKeyManager : SingletonMonoBehaviour<HardKeyManager>
             group.Kind = _kind;
             group.ButtonNumber = _number;
         }
-        isGroupSetWait = _isWait;
+        isGroupSetWait = true;
     }
 
     public bool IsGroupSetWaiting()
@@ -213,7 +221,11 @@ public class HardKeyManager : SingletonMonoBehaviour<HardKeyManager>
     public void MoveGroup(int _move, int _axis = 0, bool _isLoop = false, bool _isSe = false, int _limit = -1)
     {
         List<ButtonController> m_list = GetButtons(_axis == 1 ? group.ImageKind : group.Kind);
-        int m_count = _limit > 0 ? _limit : (m_list.Count == 0 ? 0 : m_list.Max(b => b.HardKeyGroupIndex) + 1);
+        int m_count = _limit;
+        if (m_count <= 0)
+        {
+            foreach (ButtonController m_button in m_list) { m_count = Mathf.Max(m_count, m_button.HardKeyGroupIndex + 1); }
+        }
         int m_now = (_axis == 1 ? group.ImageNumber : group.ButtonNumber) + _move;
         if (m_count > 0)
         {
@@ -228,18 +240,19 @@ public class HardKeyManager : SingletonMonoBehaviour<HardKeyManager>
         SetInputAxisDelay();
     }
 
-    /// <summary>The select number of the button under the cursor; the cursor's place where its buttons are not known.</summary>
+    /// <summary>The select number of the button under the cursor (-1 when it is off); the cursor's place where its buttons are not known.</summary>
     public int GetGroupButtonSelNumber()
     {
         ButtonController m_button = GetButton(group.Kind, group.ButtonNumber);
-        return m_button != null ? m_button.SelectNumber : group.ButtonNumber;
+        if (m_button == null) { return group.ButtonNumber; }
+        return m_button.GetComponent<UnityEngine.UI.Button>().interactable ? m_button.SelectNumber : -1;
     }
 
     /// <summary>The unique type of the button under the cursor.</summary>
     public UserUI.eButtonUniquType GetGroupButtonType()
     {
         ButtonController m_button = GetButton(group.Kind, group.ButtonNumber);
-        return m_button != null ? m_button.UniqueType : UserUI.eButtonUniquType.None;
+        return m_button != null && m_button.GetComponent<UnityEngine.UI.Button>().interactable ? m_button.UniqueType : UserUI.eButtonUniquType.None;
     }
 
     /// <summary>A on the group's Yes (0) or No (1): true with the answer.</summary>

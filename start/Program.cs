@@ -2,7 +2,10 @@
 // commands from standard input, one a line (see README). At the end of its input it exits.
 using System;
 using System.IO;
+using System.Linq;
 using UnityEngine;
+using UnityEngine.UI;
+using Object = UnityEngine.Object;
 
 public static class Program
 {
@@ -23,10 +26,10 @@ public static class Program
             {
                 case "wait": Player.Run(int.Parse(p[1])); break;
                 case "show": Console.Write(Player.Show()); break;
-                case "press": Tap((UserUI.eButtonUniquType)Enum.Parse(typeof(UserUI.eButtonUniquType), p[1]), -1, -1, p.Length > 2 ? int.Parse(p[2]) : -1); break;
-                case "select": Tap(UserUI.eButtonUniquType.None, int.Parse(p[1]), -1, p.Length > 2 ? int.Parse(p[2]) : -1); break;
-                case "yes": Tap(UserUI.eButtonUniquType.None, -1, 1); break;
-                case "no": Tap(UserUI.eButtonUniquType.None, -1, 0); break;
+                case "press": TapButton((UserUI.eButtonUniquType)Enum.Parse(typeof(UserUI.eButtonUniquType), p[1]), -1, -1, p.Length > 2 ? int.Parse(p[2]) : -1); Player.Step(); break;
+                case "select": TapButton(UserUI.eButtonUniquType.None, int.Parse(p[1]), -1, p.Length > 2 ? int.Parse(p[2]) : -1); Player.Step(); break;
+                case "yes": TapButton(UserUI.eButtonUniquType.None, -1, 1); Player.Step(); break;
+                case "no": TapButton(UserUI.eButtonUniquType.None, -1, 0); Player.Step(); break;
                 case "tap": Input.Touch(new Vector2(Screen.width / 2f, Screen.height / 2f), 1); Player.Run(2); break;
                 case "move":
                     var centre = new Vector2(Screen.width / 2f, Screen.height / 2f);
@@ -51,10 +54,19 @@ public static class Program
         return 0;
     }
 
-    /// <summary>A tap on a button: it hands its event to UIManager in the next frame's Update phase.</summary>
-    private static void Tap(UserUI.eButtonUniquType unique, int select, int yesNo, int group = -1)
+    /// <summary>
+    /// A tap on a button object on the screen, as a finger's, in the next frame's Update phase: the
+    /// button of that unique type and group, the Yes (1) or No (0), or row _select of the rows (the
+    /// buttons with a select number, of that group or of none). A disabled button ignores it; a
+    /// hidden one is not on the screen.
+    /// </summary>
+    public static void TapButton(UserUI.eButtonUniquType _unique, int _select, int _yesNo, int _group = -1)
     {
-        Player.OnNextUpdate(() => UIManager.Instance.SetButtonEvent(unique, select, yesNo, group));
-        Player.Step();
+        var buttons = Object.FindObjectsOfType<ButtonController>().Where(b => b.UniqueType == _unique && b.YesNo == _yesNo
+            && (_group >= 0 ? b.ButtonGroup == _group : _select < 0 || b.ButtonGroup < 0) && (_select < 0 || b.SelectNumber >= 0)).ToList();
+        if (_select >= 0) buttons = buttons.Skip(_select).Take(1).ToList();
+        var button = buttons.FirstOrDefault(b => b.GetComponent<Button>().interactable) ?? buttons.FirstOrDefault();
+        if (button == null) Console.WriteLine("no such button on the screen");
+        else Player.OnNextUpdate(() => button.GetComponent<Button>().Tap());
     }
 }

@@ -32,12 +32,10 @@ public class BootTests
             save = g.Save;
             var title = g.BootToTitle();
             Assert.True(title.IsEulaWait);
-            UIManager.Instance.SetButtonEvent(UserUI.eButtonUniquType.None, -1, 0);
-            Player.Run(30);
+            g.Press(yesNo: 0);
             Assert.True(title.IsEulaWait);
             Assert.False(EulaLib.Instance.IsAgree());
-            UIManager.Instance.SetButtonEvent(UserUI.eButtonUniquType.None, -1, 1);
-            Player.Step();
+            g.Press(yesNo: 1, frames: 1);
             Assert.False(title.IsEulaWait);
         }
         using (var g = new Game(save))

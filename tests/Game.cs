@@ -43,7 +43,7 @@ public sealed class Game : IDisposable
     public FieldScene StartGame()
     {
         var title = BootToTitle();
-        if (title.IsEulaWait) { UIManager.Instance.SetButtonEvent(UserUI.eButtonUniquType.None, -1, 1); Player.Step(); }
+        if (title.IsEulaWait) { Press(yesNo: 1, frames: 1); }
         Input.Touch(new Vector2(100, 100), 1);
         Player.Run(2);
         Assert.True(Player.RunUntil(() => SceneManager.Instance.GetScene<FieldScene>(UserScene.eSceneKind.Field) != null
@@ -75,10 +75,10 @@ public sealed class Game : IDisposable
         Player.Run(frames);
     }
 
-    /// <summary>A tap on a button: it hands its event to UIManager in the next frame's Update phase, then the frames run.</summary>
+    /// <summary>A tap on a button object, as the start's press, select, yes and no, then the frames run.</summary>
     public void Press(UserUI.eButtonUniquType unique = UserUI.eButtonUniquType.None, int select = -1, int yesNo = -1, int frames = 30, int group = -1)
     {
-        Player.OnNextUpdate(() => UIManager.Instance.SetButtonEvent(unique, select, yesNo, group));
+        Program.TapButton(unique, select, yesNo, group);
         Player.Run(frames);
     }
 

@@ -47,6 +47,22 @@ public class MenuTests
     }
 
     [Fact]
+    public void ADisabledButtonIgnoresTheKeyAndTheTap()
+    {
+        using (var g = new Game())
+        {
+            g.StartGame();
+            Dt.SetItem(0, 2);
+            g.Key(eHardKeyKind.Start);
+            WaitForMenu();
+            // The party is whole: the recovery button is off, for the key and for a tap.
+            g.Key(eHardKeyKind.A);
+            g.Press(UserUI.eButtonUniquType.Menu_Recovary);
+            Assert.True(UIManager.Instance.GetUIChild<UnityEngine.UI.Button>(UserUI.eUIKind.Canvas_Menu_Top, "BackButton").interactable);
+        }
+    }
+
+    [Fact]
     public void StatusShowsThePartyInOrderAndEquippingChangesAttack()
     {
         using (var g = new Game())
@@ -64,7 +80,7 @@ public class MenuTests
             g.Press(UserUI.eButtonUniquType.Menu_Status_At, group: 0);
             // The sword, the only thing to wear, starts chosen: its change shows, and a tap wears it.
             Assert.Equal("↑5", g.Text(UserUI.eUIKind.Canvas_Menu_Equip, "PlayerSpace/Player1/ATChange"));
-            g.Press(select: 1);
+            g.Press(select: 0);
             Assert.Equal(1, Dt.dataChara[0][2]);
             Assert.Equal(at + 5, Dt.CalcAT(0));
         }

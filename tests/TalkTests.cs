@@ -24,6 +24,29 @@ public class TalkTests
 
     private static string TalkText { get { return UIManager.Instance.GetUIChild<UnityEngine.UI.Text>(UserUI.eUIKind.Canvas_Talk, "Window/Text").text; } }
 
+    [Fact]
+    public void WithTheKeysAloneTheChoiceShowsAndTheTalkEndsOnItsLastPress()
+    {
+        using (var g = new Game())
+        {
+            g.StartGame();
+            Input.Hold(HardKeyManager.GetKeyCode(eHardKeyKind.L_AxisR), 52);
+            Player.Run(82);
+            Input.Hold(HardKeyManager.GetKeyCode(eHardKeyKind.L_AxisU), 2);
+            Player.Run(2);
+            for (int i = 0; i < 4; i++) { g.Key(eHardKeyKind.A, 60); }
+            // The press that closes the question line does not also take the first answer.
+            Assert.True(GEvent.Instance.SelCtrl.IsCheckProc());
+            Assert.Equal("おります", g.Text(UserUI.eUIKind.Canvas_Select, "SelCtrl/ButtonList0"));
+            g.Key(eHardKeyKind.L_AxisL, 5);
+            g.Key(eHardKeyKind.A, 60);
+            Assert.Equal("ならば広場のリナを訪ねるがよい。", TalkText);
+            // Its last press ends the talk, and the talk does not start again.
+            g.Key(eHardKeyKind.A, 100);
+            Assert.Equal("", TalkText);
+        }
+    }
+
     [Theory]
     [InlineData(0, 110, "それは心強い。広場で待っておるぞ。")]
     [InlineData(1, 111, "ならば広場のリナを訪ねるがよい。")]
@@ -36,8 +59,7 @@ public class TalkTests
             Assert.Equal("よく来たな、旅の者よ。", TalkText);
             Tap(); Tap(); Tap(30);
             Assert.True(GEvent.Instance.SelCtrl.IsCheckProc());
-            UIManager.Instance.SetButtonEvent(UserUI.eButtonUniquType.None, answer);
-            Player.Run(60);
+            g.Press(select: answer, frames: 60);
             Assert.Equal(line, TalkText);
             Assert.True(GEvent.Instance.CheckFlag(flag));
             Assert.False(GEvent.Instance.CheckFlag(221 - flag));
@@ -109,10 +131,9 @@ public class TalkTests
             Assert.True(OriginalGameData.Instance.SysGameClear);
             // The chapter's clear reaches analytics once, under its number.
             Assert.Single(Firebase.Analytics.FirebaseAnalytics.LoggedEvents, e => e == "chapter1_clear");
-            UIManager.Instance.SetButtonEvent(UserUI.eButtonUniquType.None, -1, 1);
-            Player.Step();
+            g.Press(yesNo: 1, frames: 1);
             Assert.Contains("OpenURL: market://details?id=com.example.fieldgame", g.Log);
-            UIManager.Instance.SetButtonEvent(UserUI.eButtonUniquType.None, -1, 0);
+            g.Press(yesNo: 0, frames: 1);
             Assert.True(Player.RunUntil(() => SceneManager.Instance.GetScene<TitleScene>(UserScene.eSceneKind.Title) != null, 600));
         }
     }

@@ -72,6 +72,8 @@ namespace UserLibrary
 		public void MessageProc(int _speed, bool _isNext, bool _isAuto)
 		{
 			if (!IsActive) { return; }
+			// The press that moves the message on acts once (HardKeyManager's wait for the frame).
+			if (_isNext) { HardKeyManager.Instance.SetMissNextLimit(); }
 			if (ShowLength < TalkText.Length)
 			{
 				ShowLength = _isNext ? TalkText.Length : Mathf.Min(TalkText.Length, ShowLength + Mathf.Max(1, _speed));

@@ -1,7 +1,8 @@
 // Stand-in for the EULA plug-in component priritecEulaUnity, as EulaLib.cs calls it: eulaInit,
 // eulaCheck (has the user agreed to this version?), eulaCheckOK (the user agrees), eulaVer and
 // eulaView. The agreement is kept in PlayerPrefs as the version agreed to, so it lasts across runs
-// and a newer EULA version asks again. The EULA is shown by logging it; nothing is drawn.
+// and a newer EULA version asks again. The EULA is shown by logging it; nothing is drawn. While it is
+// not agreed, the view is an object "EulaView" whose agree button Resources/Prefabs.txt gives.
 using UnityEngine;
 
 public class priritecEulaUnity : MonoBehaviour
@@ -22,6 +23,7 @@ public class priritecEulaUnity : MonoBehaviour
     }
 
     private bool initialised;
+    private GameObject view;
 
     public void eulaInit()
     {
@@ -38,6 +40,7 @@ public class priritecEulaUnity : MonoBehaviour
     {
         PlayerPrefs.SetString(AgreedVersionKey, Version);
         PlayerPrefs.Save();
+        Destroy(view);
         Debug.Log("eula: agreed to version " + Version);
     }
 
@@ -50,6 +53,7 @@ public class priritecEulaUnity : MonoBehaviour
     {
         if (!initialised) Debug.Log("eula: shown before eulaInit");
         ViewCount++;
+        if (!eulaCheck() && view == null) view = new GameObject("EulaView");
         Debug.Log("eula: shown, version " + Version + (eulaCheck() ? " (agreed)" : " (not agreed)"));
     }
 }

@@ -343,6 +343,9 @@ namespace UnityEngine
             return prefabList.TryGetValue(key, out var names) ? names : new string[0];
         }
 
+        /// <summary>"m_IsActive=0" among the names: the object was saved inactive in its scene or prefab.</summary>
+        private const string SavedInactive = "m_IsActive=0";
+
         internal static void ApplyPrefabList(GameObject g, string key)
         {
             if (prefabList == null)
@@ -363,7 +366,7 @@ namespace UnityEngine
             if (prefabList.TryGetValue(key, out var names))
             {
                 // "member=value" among the names: the inspector's value, in place before Awake and OnEnable.
-                var members = names.Where(n => n.Contains('=')).ToList();
+                var members = names.Where(n => n.Contains('=') && n != SavedInactive).ToList();
                 bool hold = members.Count > 0 && g.activeSelf;
                 if (hold) g.SetActive(false);
                 foreach (var n in names.Where(n => !n.StartsWith("@") && !n.Contains('=')))
@@ -375,9 +378,14 @@ namespace UnityEngine
                 foreach (var m in members) SetMember(g, m.Substring(0, m.IndexOf('=')), m.Substring(m.IndexOf('=') + 1));
                 if (prefabTexts.TryGetValue(key, out var text)) SetMember(g, "text", text);
                 if (hold) g.SetActive(true);
+                if (names.Contains(SavedInactive)) g.SetActive(false);
             }
-            // The children listed as "key/path" are made with it, in the file's order.
-            foreach (var k in prefabList.Keys.Where(k => k.StartsWith(key + "/")).ToList()) g.transform.Find(k.Substring(key.Length + 1));
+            // The children listed as "key/path" are made with it, in the file's order (a field's object's children by that key).
+            foreach (var k in prefabList.Keys.Where(k => k.StartsWith(key + "/")).ToList())
+            {
+                var child = g.transform.Find(k.Substring(key.Length + 1));
+                if (child.Path() != k) ApplyPrefabList(child.gameObject, k);
+            }
         }
 
         private static void SetMember(GameObject g, string name, string value)
