@@ -242,6 +242,7 @@ public class OriginalGameData : SingletonMonoBehaviour<OriginalGameData>
     {
         if (!_isForce && (IsAutoSaveNowEventSkip || IsEventAutoSaveSkip)) { return; }
         Debug.Log("autosave (" + _location + ")");
+        MainPlayerPositionSave();
         SaveGameData(true, _kind, _no);
     }
 

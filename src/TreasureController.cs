@@ -505,7 +505,7 @@ public class TreasureController : NonPlayerController
         // メッセージ表示
         ShowSystemMessage(text);
 
-        // Opened state is set and saved before the sound, minimap and auto-save steps.
+        // Opened state is set before the sound and minimap; the auto-save waits a frame for a payment.
         IsOpen = true;
         _gameData.SetTreasureOn(TreasureID);
         SetAnimation();
@@ -518,10 +518,10 @@ public class TreasureController : NonPlayerController
         _scene.MinimapCtrl.DestroyMinimapIcon(this.transform);
 
         // 自動セーブ
-        _gameData.ProcAutoSave((int) OriginalGameData.eLocationKind.Field,
+        StartCoroutine(Util.DelayMethodFrame(1, () => _gameData.ProcAutoSave((int) OriginalGameData.eLocationKind.Field,
                             (int) eCharacterKind.Player0,
                             (int) NonPlayerController.eNpcKind.Treasure,
-                            true);
+                            true)));
     }
 
     private void SetWait()

@@ -1,3 +1,4 @@
+using System.IO;
 using UnityEngine;
 using UserLibrary;
 using Xunit;
@@ -65,6 +66,8 @@ public class TreasureShopTests
             g.Press(select: 0);
             Assert.Equal(10, Dt.UserGold);
             Assert.Equal(1, Dt.GetItem(1));
+            // The chest's autosave follows the payment.
+            Assert.Contains("UserGold=10", File.ReadAllLines(Path.Combine(g.Save, "save_1.txt")));
         }
     }
 
@@ -79,6 +82,8 @@ public class TreasureShopTests
             Player.Run(30);
             Assert.Equal(1, Dt.GetItem(0));
             Assert.True(Dt.GetFieldItem(0));
+            // The pickup's autosave keeps the cell walked to, not the one the map was entered on.
+            Assert.Contains("UseMap=13,10", File.ReadAllLines(Path.Combine(g.Save, "save_1.txt")));
             g.Move(-1, 0, 18); Player.Run(20); g.Move(1, 0, 18); Player.Run(30);
             Assert.Equal(1, Dt.GetItem(0));
         }
