@@ -5,14 +5,14 @@ using AUDIO;
 /// </summary>
 public class SeList : SingletonMonoBehaviour<SeList>
 {
-    public eSeName TalkStart = eSeName.none;
-    public eSeName TalkNow = eSeName.none;
-    public eSeName CanselSe = eSeName.none;
-    public eSeName CameraSe = eSeName.none;
-    public eSeName GetSe = eSeName.none;
-    public eSeName RecovarySe = eSeName.none;
-    public eSeName ShopSe = eSeName.none;
-    public eSeName WindowScaleLimit = eSeName.none;
+    public eSeName TalkStart = eSeName.se_talk;
+    public eSeName TalkNow = eSeName.se_page;
+    public eSeName CanselSe = eSeName.se_cancel;
+    public eSeName CameraSe = eSeName.se_camera;
+    public eSeName GetSe = eSeName.se_get;
+    public eSeName RecovarySe = eSeName.se_heal;
+    public eSeName ShopSe = eSeName.se_shop;
+    public eSeName WindowScaleLimit = eSeName.se_window;
 
     void Awake()
     {

@@ -31,6 +31,7 @@ public class MenuTests
             g.Press(UserUI.eButtonUniquType.Menu_Recovary_Signle);
             Assert.Equal(1, Dt.GetItem(0));
             Assert.True(Dt.GetPartyHP() > 5);
+            Assert.Contains("se: se_heal (volume 1)", g.Log);
             Dt.SetPartyHp(5);
             // Without ★ the spend dialog's Yes is off.
             g.Press(UserUI.eButtonUniquType.Menu_Recovary_Hero, frames: 200);

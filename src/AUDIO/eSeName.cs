@@ -11,5 +11,11 @@ namespace AUDIO
         se_get,
         se_open,
         se_encount,
+        se_talk,
+        se_page,
+        se_cancel,
+        se_camera,
+        se_shop,
+        se_window,
     }
 }

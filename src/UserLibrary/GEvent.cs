@@ -113,6 +113,7 @@ namespace UserLibrary
 			m_window.SetChangeData(true);
 			StopCoroutine("CloseSystemMessage");
 			if (_isAutoClose) { StartCoroutine(CloseSystemMessage(_time)); }
+			if (_se != -1) { AudioManager.Instance.PlaySe(((AUDIO.eSeName)_se).GetName()); }
 		}
 
 		/// <summary>The system message shrinks away after _time seconds.</summary>

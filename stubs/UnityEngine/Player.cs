@@ -297,7 +297,10 @@ namespace UnityEngine
             if (assetTypes.Contains(t)) return Asset(t, fieldName);
             if (t == typeof(GameObject))
             {
-                var g = new GameObject(fieldName, true);
+                // "@path" among its names in Prefabs.txt makes it an object of the scene under that path of its owner ("@": right under it).
+                var place = ownerComp == null ? null : PrefabListEntries(owner.GetType().Name + "." + fieldName).FirstOrDefault(n => n.StartsWith("@"));
+                var g = new GameObject(fieldName, place == null || ownerComp.gameObject.isTemplate);
+                if (place != null) g.transform.SetParent(ownerComp.transform.Find(place.Substring(1)), false);
                 ApplyPrefabList(g, owner.GetType().Name + "." + fieldName);
                 return g;
             }
