@@ -107,7 +107,6 @@ public class BattleScene : BaseScene
         startItem = (int[])dt.dataItem.Clone();
         for (int i = 0; i < dt.BattlePartyLength; i++) { dt.SetPlayerSkillData(dt.dataParty[i]); }
         AudioManager.Instance.PlayBgm(((eBgmName)dt.TableBGM).GetName());
-        SetText(CommandUI, BTSH.BUTTON_AUTO_PATH + "/Text", BTSH.AUTO_OFF_TEXT);
         UpdateHp();
         ChangeTurn(BTSH.TURN_ENEMY_APPEAR);
     }
@@ -132,6 +131,12 @@ public class BattleScene : BaseScene
         SetText(HpUI, BTSH.HP_NUM_NOW_PATH, dt.GetPartyHP().ToString());
         SetText(HpUI, BTSH.HP_NUM_MAX_PATH, dt.GetPartyMaxHP().ToString());
         HpUI.Find(BTSH.HP_NUM_NOW_PATH).GetComponent<GaugeNumberCreator>().SetNumber(this, dt.GetPartyHP());
+    }
+
+    /// <summary>The wait after a battle line: its time at the normal talk speed, half as long when fast, half again when slow (SysTalkTime 0, 1, 2).</summary>
+    private WaitForSeconds TalkWait(float _time)
+    {
+        return new WaitForSeconds(_time * (dt.SysTalkTime + 1) / 2f);
     }
 
     private StateIconCreator StateArea { get { return HpUI.Find(BTSH.STATE_AREA_PATH).GetComponent<StateIconCreator>(); } }
@@ -203,6 +208,8 @@ public class BattleScene : BaseScene
         case BTSH.TURN_WIN_RESULT_UI_SHOW: TurnResult(); break;
         case BTSH.TURN_LOSE_INPUT: TurnLoseInput(); break;
         }
+        // While auto plays the turns, a press of Auto ends it: the commands come back at the next command turn.
+        if (isAuto && exData[I_TURN_STATE] != BTSH.TURN_INPUT_COMMAND && ui.GetButtonEventUnique() == eButtonUniquType.Battle_Auto) { isAuto = false; }
         UpdateAfter();
     }
 
@@ -215,11 +222,11 @@ public class BattleScene : BaseScene
     private IEnumerator EnemyAppear()
     {
         SetComment(BTSH.COMMENT_ENEMY_APPEAR);
-        yield return new WaitForSeconds(0.5f);
+        yield return TalkWait(0.5f);
         foreach (EnemyState m_enemy in enemyList)
         {
             SetComment(dt.enemyStr[m_enemy.ID, DLDH.EN_STR_TALK]);
-            yield return new WaitForSeconds(0.5f);
+            yield return TalkWait(0.5f);
         }
         StartCommand();
     }
@@ -229,7 +236,8 @@ public class BattleScene : BaseScene
         commandList.Clear();
         isGuard = false;
         ChangeTurn(BTSH.TURN_INPUT_COMMAND);
-        SetCommandActive(!isAuto);
+        SetCommandActive(true);
+        SetText(CommandUI, BTSH.BUTTON_AUTO_PATH + "/Text", isAuto ? BTSH.AUTO_ON_TEXT : BTSH.AUTO_OFF_TEXT);
         HardKeyManager.Instance.SetGroup(eHardKeyButtonKind.Battle_Command, 0);
     }
 
@@ -280,7 +288,6 @@ public class BattleScene : BaseScene
         case eButtonUniquType.Battle_Auto:
             isAuto = true;
             SetText(CommandUI, BTSH.BUTTON_AUTO_PATH + "/Text", BTSH.AUTO_ON_TEXT);
-            SetCommandActive(false);
             break;
         case eButtonUniquType.Battle_Cansel:
             // Back to the member before.
@@ -393,7 +400,7 @@ public class BattleScene : BaseScene
             case eButtonUniquType.Battle_Guard:
                 isGuard = true;
                 SetComment(m_name + " は身を守っている！");
-                yield return new WaitForSeconds(0.5f);
+                yield return TalkWait(0.5f);
                 break;
             case eButtonUniquType.Battle_Skill:
                 SetComment(m_name + " の " + dt.skillStr[m_cmd.Value, DLDH.SK_STR_NAME] + "！");
@@ -408,6 +415,12 @@ public class BattleScene : BaseScene
             if (FrontEnemy() == null) { break; }
         }
         if (FrontEnemy() == null) { yield return StartCoroutine(Win()); yield break; }
+        yield return StartCoroutine(EnemyTurn());
+    }
+
+    /// <summary>The enemies act, then the states count down; then the next turn, or the battle's end.</summary>
+    private IEnumerator EnemyTurn()
+    {
         yield return StartCoroutine(EnemyAction());
         if (dt.GetPartyHP() <= 0) { yield return StartCoroutine(Lose()); yield break; }
         yield return StartCoroutine(CountStates());
@@ -422,7 +435,7 @@ public class BattleScene : BaseScene
         if (Random.Range(0, 100) < dt.enemyData[m_enemy, DLDH.EN_AV])
         {
             SetComment(_name + " の攻撃！ " + EnemyName(_target) + " はかわした！");
-            yield return new WaitForSeconds(0.5f);
+            yield return TalkWait(0.5f);
             yield break;
         }
         bool m_isCritical = isCritical || Random.Range(0, 100) < CRITICAL_RATE;
@@ -464,7 +477,7 @@ public class BattleScene : BaseScene
             {
                 if (_isParty) { _target.PoisonTurn = STATE_TURN; SetComment(EnemyName(_target) + " は" + BTSH.COMMENT_PO); }
                 else { SetPartyPoison(); }
-                yield return new WaitForSeconds(0.3f);
+                yield return TalkWait(0.3f);
             }
         }
     }
@@ -526,7 +539,7 @@ public class BattleScene : BaseScene
             ViewDamageNumber();
             partyPoisonTurn--;
             StateArea.UpdateState(this);
-            yield return new WaitForSeconds(0.3f);
+            yield return TalkWait(0.3f);
         }
         foreach (EnemyState m_enemy in enemyList)
         {
@@ -535,7 +548,7 @@ public class BattleScene : BaseScene
             pendingDamage = Mathf.Max(1, m_enemy.MaxHp / 10);
             ViewDamageNumber();
             m_enemy.PoisonTurn--;
-            yield return new WaitForSeconds(0.3f);
+            yield return TalkWait(0.3f);
         }
     }
 
@@ -545,7 +558,7 @@ public class BattleScene : BaseScene
         if (dt.IsBossBattle)
         {
             SetComment(BTSH.ESCAPE_BOSS_TEXT);
-            yield return new WaitForSeconds(0.5f);
+            yield return TalkWait(0.5f);
             StartCommand();
             yield break;
         }
@@ -553,16 +566,14 @@ public class BattleScene : BaseScene
         {
             ChangeTurn(BTSH.TURN_ESCAPE_SUCCESS);
             SetComment(BTSH.COMMENT_PLEYAR + "逃げ出した！");
-            yield return new WaitForSeconds(0.5f);
+            yield return TalkWait(0.5f);
             ChangeField();
             yield break;
         }
         ChangeTurn(BTSH.TURN_ESCAPE_FAILURE);
         SetComment("逃げられなかった！");
-        yield return new WaitForSeconds(0.5f);
-        yield return StartCoroutine(EnemyAction());
-        if (dt.GetPartyHP() <= 0) { yield return StartCoroutine(Lose()); yield break; }
-        StartCommand();
+        yield return TalkWait(0.5f);
+        yield return StartCoroutine(EnemyTurn());
     }
     #endregion
 
@@ -574,6 +585,7 @@ public class BattleScene : BaseScene
     private IEnumerator Win()
     {
         ChangeTurn(BTSH.TURN_WIN_ENEMY_HIED);
+        SetCommandActive(false);
         ui.SetUIActive(UserUI.eUIKind.Canvas_Battle_EnemyParent, false);
         resultExp = 0;
         resultGold = 0;
@@ -593,7 +605,7 @@ public class BattleScene : BaseScene
             SetText(ResultUI, "Drop", dt.itemStr[m_drop, DLDH.IT_STR_NAME] + " ×" + dt.enemyData[m_enemy.ID, DLDH.EN_DROP_NUM] + " を手に入れた！");
             Debug.Log("battle: " + dt.itemStr[m_drop, DLDH.IT_STR_NAME] + " を手に入れた！");
         }
-        yield return new WaitForSeconds(0.5f);
+        yield return TalkWait(0.5f);
         ChangeTurn(BTSH.TURN_WIN_RESULT_UI_SHOW);
         Evt.SetConsumeUI(false, ConsumeCheckUI.CONSUME_AC_KIND_EXP, EXP_COST, (int)GameDefine.eItemData.HEROPOINT, () =>
         {
@@ -615,6 +627,7 @@ public class BattleScene : BaseScene
                 Debug.Log("battle: " + dt.charStr[m_chara, DLDH.CH_STR_NAME] + " のレベルが " + dt.GetLevel(m_chara) + " に上がった！");
             }
         }
+        UpdateHp();
         ResultUI.gameObject.SetActive(true);
         SetText(ResultUI, "Exp", "EXP + " + resultExp);
         SetText(ResultUI, "Gold", "GOLD + " + resultGold);
@@ -639,9 +652,10 @@ public class BattleScene : BaseScene
     private IEnumerator Lose()
     {
         ChangeTurn(BTSH.TURN_LOSE_UI_SHOW);
+        SetCommandActive(false);
         SetComment("パーティは力尽きた…");
         FbAnalytics.Instance.AnalyticsSend(FbAnalytics.ANALYTICS_DEAD);
-        yield return new WaitForSeconds(0.5f);
+        yield return TalkWait(0.5f);
         ShowLoseQuestion(0);
     }
 

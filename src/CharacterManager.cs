@@ -23,6 +23,11 @@ public class CharacterManager : SingletonMonoBehaviour<CharacterManager>
     public bool IsMainPlayerActionConfirm { get; private set; }
 
     private readonly List<Action> deleters = new List<Action>();
+    /// <summary>An eventer started its event during the player's step: that step is no encounter step.</summary>
+    private bool isEventStep;
+    /// <summary>The way the pad is held and since when: a hold shorter than the direction time (SysDirTime) only turns the player.</summary>
+    private Vector2 dirHold;
+    private float dirHoldStart;
 
     void Awake()
     {
@@ -125,7 +130,7 @@ public class CharacterManager : SingletonMonoBehaviour<CharacterManager>
     {
         foreach (FiledEventer m_evt in CtrlEventer.ToArray())
         {
-            if (m_evt != null && m_evt.isActiveAndEnabled) { m_evt.UpdateEventer(); }
+            if (m_evt != null && m_evt.isActiveAndEnabled) { isEventStep |= m_evt.UpdateEventer() && CtrlMain != null && CtrlMain.IsNowMove; }
         }
         foreach (Action m_del in deleters.ToArray()) { m_del(); }
         deleters.Clear();
@@ -164,6 +169,7 @@ public class CharacterManager : SingletonMonoBehaviour<CharacterManager>
     public void OnStepStart(BaseCharacterController _ctrl)
     {
         List<BaseCharacterController> m_line = GetFollowers();
+        if (_ctrl == CtrlMain) { isEventStep = false; }
         if (_ctrl != CtrlMain && !m_line.Contains(_ctrl)) { return; }
         int m_next = _ctrl == CtrlMain ? 0 : m_line.IndexOf(_ctrl) + 1;
         if (m_next < m_line.Count) { m_line[m_next].FollowFront(_ctrl.StepFrom); }
@@ -174,7 +180,7 @@ public class CharacterManager : SingletonMonoBehaviour<CharacterManager>
         if (_ctrl != CtrlMain) { return; }
         Vector2 m_cell = _ctrl.GetCell();
         Debug.Log("player: cell (" + m_cell.x + ", " + m_cell.y + ")");
-        if (IsNonEncount) { return; }
+        if (IsNonEncount || isEventStep) { return; }
         foreach (EncountData m_enc in CtrlEncount)
         {
             if (m_enc == null || !m_enc.IsCheckStep(m_cell)) { continue; }
@@ -219,7 +225,9 @@ public class CharacterManager : SingletonMonoBehaviour<CharacterManager>
     public void SetMainPlayerMoveDirection(Vector2 _dir)
     {
         if (CtrlMain == null) { return; }
+        if (_dir != dirHold) { dirHold = _dir; dirHoldStart = Time.time; }
         CtrlMain.MoveDirection = _dir;
+        if (!CtrlMain.IsNowMove && Time.time - dirHoldStart < OriginalGameData.Instance.SysDirTime * 0.1f) { CtrlMain.UpdateDirectionAnimation(); CtrlMain.MoveDirection = Vector3.zero; }
     }
 
     public void SetMainPlayerActionConfirm(bool _isConfirm)

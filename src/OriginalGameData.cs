@@ -400,7 +400,7 @@ public class OriginalGameData : SingletonMonoBehaviour<OriginalGameData>
         return _id < dataItem.Length ? dataItem[_id] : 0;
     }
 
-    /// <summary>Fills the character's skill slots from its entries in the character data.</summary>
+    /// <summary>Fills the character's skill slots from its entries in the character data; a skill is usable from its level on.</summary>
     public void SetPlayerSkillData(int _char)
     {
         int m_chars = charSkillData.GetLength(0);
@@ -410,7 +410,7 @@ public class OriginalGameData : SingletonMonoBehaviour<OriginalGameData>
             int m_id = _char < m_chars ? charSkillData[_char, j * DataListDataHeader.DLDH.CH_SK_MAX_LENGTH + DataListDataHeader.DLDH.CH_SK_ID] : -1;
             btSK_PL[_char, j, 0] = m_id;
             btSK_PL[_char, j, 1] = m_id < 0 ? 0 : charSkillData[_char, j * DataListDataHeader.DLDH.CH_SK_MAX_LENGTH + DataListDataHeader.DLDH.CH_SK_LV];
-            btSK_PL[_char, j, 2] = m_id < 0 ? 0 : 1;
+            btSK_PL[_char, j, 2] = m_id < 0 || GetLevel(_char) < btSK_PL[_char, j, 1] ? 0 : 1;
         }
     }
 

@@ -9,6 +9,8 @@ public class BattleTests
 
     private static bool IsCommandWait { get { return GameObject.Find("BattleScene/CommandUI") != null; } }
 
+    private static string AutoLabel { get { return GameObject.Find("BattleScene/CommandUI/Group2/AutoButton/Text").GetComponent<UnityEngine.UI.Text>().text; } }
+
     /// <summary>From the field into a battle against the enemies, until the party's command is asked.</summary>
     private static BattleScene StartBattle(Game g, int[] enemies, bool boss)
     {
@@ -66,15 +68,21 @@ public class BattleTests
     }
 
     [Fact]
-    public void ASkillAnItemAGuardAndAutoEachAct()
+    public void ASkillFromItsLevelAnItemAGuardAndAutoOnAndOffEachAct()
     {
         using (var g = new Game())
         {
             g.StartGame();
-            Dt.dataChara[0][0] = 10;
-            Dt.SetPartyHp(50);
             Dt.SetItem(0, 1);
             StartBattle(g, new[] { 2 }, true);
+            // The heal is learnt at level 3: at level 1 choosing it does nothing.
+            g.Press(UserUI.eButtonUniquType.Battle_Skill, frames: 5);
+            g.Press(select: 1, frames: 5);
+            g.Press(select: 1, frames: 60);
+            Assert.DoesNotContain("battle: アレン の ヒール！", g.Log);
+            g.Press(UserUI.eButtonUniquType.Back, frames: 5);
+            Dt.dataChara[0][0] = 10;
+            Dt.SetPartyHp(50);
             // The second skill is the heal: the first tap moves to its row, the second uses it.
             g.Press(UserUI.eButtonUniquType.Battle_Skill, frames: 5);
             g.Press(select: 1, frames: 5);
@@ -93,8 +101,14 @@ public class BattleTests
             Assert.Contains("battle: アレン は身を守っている！", g.Log);
             g.Log.Clear();
             g.Press(UserUI.eButtonUniquType.Battle_Auto);
-            Player.Run(600);
-            Assert.True(g.Log.Count(l => l == "battle: アレン の攻撃！" || l == "battle: アレン の攻撃！ クリティカル！") >= 2);
+            Assert.Equal(BattleSceneHeader.BTSH.AUTO_ON_TEXT, AutoLabel);
+            Assert.True(Player.RunUntil(() => g.Log.Count(l => l.StartsWith("battle: アレン の攻撃！")) >= 2, 600));
+            // A second press ends auto: the next turn waits for the commands, under the label オート.
+            g.Press(UserUI.eButtonUniquType.Battle_Auto);
+            Assert.True(Player.RunUntil(() => AutoLabel == BattleSceneHeader.BTSH.AUTO_OFF_TEXT, 900));
+            g.Log.Clear();
+            Player.Run(300);
+            Assert.DoesNotContain(g.Log, l => l.StartsWith("battle: アレン の攻撃！"));
         }
     }
 
@@ -125,6 +139,24 @@ public class BattleTests
             {
                 Assert.Equal(battle.StateIconNumSprite[1], icon.Find("StateTurn").GetComponent<UnityEngine.UI.Image>().sprite);
             }
+        }
+    }
+
+    [Fact]
+    public void TheBattleTalkSettingSetsTheWaitBetweenLines()
+    {
+        using (var g = new Game())
+        {
+            g.StartGame();
+            Dt.SysTalkTime = 2;
+            g.Teleport(0, 2, 7, 1);
+            Dt.SetBattleEnemy(new[] { 0 }, false);
+            SceneManager.Instance.GetScene<FieldScene>(UserScene.eSceneKind.Field).SetEncount(true);
+            Assert.True(Player.RunUntil(() => g.Log.Contains("battle: 敵出現！！！"), 900));
+            int frames = 0;
+            Assert.True(Player.RunUntil(() => g.Log.Contains("battle: スライムがあらわれた！") || ++frames < 0, 120));
+            // The slow talk waits 0.75 s (45 frames), half again the normal 0.5 s.
+            Assert.InRange(frames, 45, 46);
         }
     }
 

@@ -37,6 +37,22 @@ public class FieldTests
     }
 
     [Fact]
+    public void UnderTheDirectionTimeAShortPressTurnsAndAHoldWalks()
+    {
+        using (var g = new Game())
+        {
+            g.StartGame();
+            OriginalGameData.Instance.SysDirTime = 2;
+            g.Key(eHardKeyKind.L_AxisU);
+            Assert.Equal(new Vector2(5, 5), g.PlayerCell);
+            Assert.Equal(new Vector2(5, 4), CharacterManager.Instance.CtrlMain.GetFrontCell());
+            Input.Hold(HardKeyManager.GetKeyCode(eHardKeyKind.L_AxisU), 30);
+            Player.Run(60);
+            Assert.Equal(new Vector2(5, 4), g.PlayerCell);
+        }
+    }
+
+    [Fact]
     public void TheGateChangesTheMapAndContinueRestoresIt()
     {
         string save;
