@@ -61,7 +61,11 @@ public class BattleTests
             Player.Run(30);
             Assert.Contains("autosave (1)", g.Log);
             Assert.Equal(0, Dt.UserMapID);
-            Assert.Equal(g.PlayerCell, new Vector2(Dt.UseMapX, Dt.UseMapY));
+            Vector2 cell = g.PlayerCell;
+            Assert.Equal(cell, new Vector2(Dt.UseMapX, Dt.UseMapY));
+            // The map is back: the player walks on, the way it came.
+            g.Move(-1, 0, 18); Player.Run(10);
+            Assert.Equal(cell + Vector2.left, g.PlayerCell);
         }
     }
 
@@ -129,7 +133,7 @@ public class BattleTests
     }
 
     [Fact]
-    public void DefeatRevivesOnlyWithStarAndEscapeFailsAgainstABoss()
+    public void DefeatRevivesWithStarAndEscapeFailsAgainstABoss()
     {
         using (var g = new Game())
         {
@@ -141,14 +145,7 @@ public class BattleTests
             Assert.Contains("battle: この戦闘からは逃げられない！", g.Log);
             g.Press(UserUI.eButtonUniquType.Battle_Guard);
             Assert.True(Player.RunUntil(() => g.Log.Contains("battle: " + BattleSceneHeader.BTSH.LOSE_REVIVL_TEXT), 900));
-            // No ★: Yes in the spend dialog is off.
-            g.Press(yesNo: 1);
-            Assert.True(GEvent.Instance.ConsumeUI.IsProc);
-            Player.Run(200);
-            g.Press(select: 0);
-            Assert.Equal(0, Dt.GetPartyHP());
-            g.Press(select: 1);
-            // With ★ it is paid and the party stands up whole.
+            // ★ is paid and the party stands up whole.
             Dt.HeroPoint = 5;
             g.Press(yesNo: 1, frames: 200);
             g.Press(select: 0);

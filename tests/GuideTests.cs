@@ -36,6 +36,8 @@ public class GuideTests
             Assert.Contains("firebase event: chapter1_seeGuideSuccess", g.Log);
             int arrows = field.GuideParent.childCount;
             Assert.Equal(4, arrows);
+            // Each points on toward the target (listed target first): right, up at the corner (7, 4), right, right.
+            Assert.Equal(new[] { -90f, 0f, -90f, -90f }, field.GuideParent.Cast<Transform>().Select(t => t.localEulerAngles.z));
             for (int step = 0; step < 4; step++)
             {
                 // The arrow next to the player shows the way.

@@ -12,6 +12,8 @@ public class LogoTests
             var logo = Object.FindObjectOfType<LogoScene>();
             var first = logo.transform.Find("PriritecLogo").GetComponent<Image>();
             var second = logo.transform.Find("HitpointLogo").GetComponent<Image>();
+            // Clear until the scene shows them, so only the alphas it sets count.
+            first.color = second.color = Color.clear;
             float firstPeak = 0, secondPeak = 0;
             int firstHidden = -1, secondHidden = -1, asked = -1;
             for (int f = 1; f <= 300 && asked < 0; f++)
@@ -28,7 +30,7 @@ public class LogoTests
             Assert.InRange(secondHidden, 164, 170);
             Assert.InRange(asked, secondHidden + 20, secondHidden + 30);
             Assert.True(firstPeak > 0.95f && secondPeak > 0.95f, $"peaks {firstPeak} {secondPeak}");
-            Assert.Equal(0f, first.color.a, 1);
+            Assert.True(first.color.a < 0.05f && second.color.a < 0.05f, $"ends {first.color.a} {second.color.a}");
         }
     }
 }

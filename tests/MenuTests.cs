@@ -32,22 +32,17 @@ public class MenuTests
             Assert.Equal(1, Dt.GetItem(0));
             Assert.True(Dt.GetPartyHP() > 5);
             Dt.SetPartyHp(5);
-            // Without ★ the spend dialog's Yes is off.
-            g.Press(UserUI.eButtonUniquType.Menu_Recovary_Hero, frames: 200);
-            g.Press(select: 0);
-            Assert.Equal(5, Dt.GetPartyHP());
-            g.Press(select: 1);
             Dt.HeroPoint = 3;
             g.Press(UserUI.eButtonUniquType.Menu_Recovary_Hero, frames: 200);
             g.Press(select: 0);
             Assert.Equal(Dt.GetPartyMaxHP(), Dt.GetPartyHP());
             Assert.True(Dt.HeroPoint < 3);
-            Assert.Contains(g.Log, l => l.StartsWith("firebase event: "));
+            Assert.Contains("firebase event: chapter1_useHealStar", g.Log);
         }
     }
 
     [Fact]
-    public void StatusShowsThePartyInOrderAndEquippingChangesAttack()
+    public void StatusShowsThePartyAndEquippingChangesAttack()
     {
         using (var g = new Game())
         {

@@ -26,6 +26,8 @@ public class PhoneTests
             g.Press(yesNo: 1, frames: 200);
             Assert.Contains(g.Log, l => l.Contains("requested: not paid, failed"));
             Assert.False(Dt.IsPremium());
+            // The shop's end, once its timer has run, saves the purchases.
+            Assert.True(File.Exists(Path.Combine(g.Save, "save_1.txt")));
             // No closes the shop's dialog; the restore finds nothing bought.
             g.Press(yesNo: 0);
             g.Press(UserUI.eButtonUniquType.Billing_Check, frames: 200);
