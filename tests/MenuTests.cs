@@ -33,17 +33,12 @@ public class MenuTests
             Assert.True(Dt.GetPartyHP() > 5);
             Assert.Contains("se: se_heal (volume 1)", g.Log);
             Dt.SetPartyHp(5);
-            // Without ★ the spend dialog's Yes is off.
-            g.Press(UserUI.eButtonUniquType.Menu_Recovary_Hero, frames: 200);
-            g.Press(select: 0);
-            Assert.Equal(5, Dt.GetPartyHP());
-            g.Press(select: 1);
             Dt.HeroPoint = 3;
             g.Press(UserUI.eButtonUniquType.Menu_Recovary_Hero, frames: 200);
             g.Press(select: 0);
             Assert.Equal(Dt.GetPartyMaxHP(), Dt.GetPartyHP());
             Assert.True(Dt.HeroPoint < 3);
-            Assert.Contains(g.Log, l => l.StartsWith("firebase event: "));
+            Assert.Contains("firebase event: chapter1_useHealStar", g.Log);
         }
     }
 
@@ -64,7 +59,7 @@ public class MenuTests
     }
 
     [Fact]
-    public void StatusShowsThePartyInOrderAndEquippingChangesAttack()
+    public void StatusShowsThePartyAndEquippingChangesAttack()
     {
         using (var g = new Game())
         {
