@@ -133,7 +133,6 @@ public class AudioManager : SingletonMonoBehaviour<AudioManager>
 
     public string NowBgmName { get; set; }
     private string NextBgmName { get; set; }
-    private string NextSeName { get; set; }
     public bool IsFadeInNow
     {
         get { return this.isFadeInNow; }
@@ -257,10 +256,11 @@ public class AudioManager : SingletonMonoBehaviour<AudioManager>
 
     /* ----------Pvivate----------*/
     //ディレイ再生
-    private void DelayPlaySe()
+    private System.Collections.IEnumerator DelayPlaySe(string _seName, float _delay)
     {
+        yield return new WaitForSeconds(_delay);
         //ロード
-        this.LoadSe(this.NextSeName);
+        this.LoadSe(_seName);
         // 再生中でないオーディオソース探して
         foreach (AudioSource audioSource in this.SeSourceList)
         {
@@ -268,7 +268,7 @@ public class AudioManager : SingletonMonoBehaviour<AudioManager>
             if (!audioSource.isPlaying)
             {
                 // 再生中でないオーディオソース見つかったら再生してループくるくる
-                audioSource.PlayOneShot(this.SeDic[this.NextSeName].Clip);
+                audioSource.PlayOneShot(this.SeDic[_seName].Clip);
                 break;
             }
         }
@@ -541,12 +541,8 @@ public class AudioManager : SingletonMonoBehaviour<AudioManager>
 
         Debug.Log("PLAY_SE :" + _seName);
 
-        // The name is read only when the delayed call runs.
-        this.NextSeName = _seName;
-
-        // Only one name is kept, so several PlaySe calls inside the delay window all play
-        // whichever name was set last.
-        Invoke("DelayPlaySe", _delay);
+        // Each call keeps its own name until its delay ends.
+        StartCoroutine(DelayPlaySe(_seName, _delay));
     }
 
     
