@@ -1174,47 +1174,128 @@ public class MenuScene : BaseScene
         EquipChangeDfText.text = string.Empty;
         if (isEx[IS_EQ_AT])
         {
-            now = dt.dataChara[exData[I_EQUIP_CHAR_ID]][2];
+            now = (dt.dataChara[exData[I_EQUIP_CHAR_ID]][2] == -1) ? -1 : dt.itemData[dt.dataChara[exData[I_EQUIP_CHAR_ID]][2], 8];
         }
         else
         {
-            now = dt.dataChara[exData[I_EQUIP_CHAR_ID]][3];
+            now = (dt.dataChara[exData[I_EQUIP_CHAR_ID]][3] == -1) ? -1 : dt.itemData[dt.dataChara[exData[I_EQUIP_CHAR_ID]][3], 8];
         }
-        nex = exData[I_EQUIP_LIST_ID];
-        // The net change per effect type (0 and 1 HP, 2 AT, 3 DF) over both effect slots, so two
-        // effects on one stat add up; nothing worn counts as no effect.
-        int[] m_net = new int[4];
-        AddEquipNet(m_net, now, -1);
-        AddEquipNet(m_net, nex, 1);
-        SetEquipNetText(EquipChangeHpText, m_net[0] + m_net[1]);
-        SetEquipNetText(EquipChangeAtText, m_net[2]);
-        SetEquipNetText(EquipChangeDfText, m_net[3]);
+        nex = dt.itemData[exData[I_EQUIP_LIST_ID], 8];
+        EquipStatusChangeText(1, now, nex);
+        EquipStatusChangeText(3, now, nex);
     }
-    /// <summary>Adds (or with _sign -1 takes away) the item's two effects to the net change per type.</summary>
-    private void AddEquipNet(int[] _net, int _item, int _sign)
+    /// <summary>
+    /// _num 1 compares the first effect (target column 1, value column 2). Any other value compares
+    /// the second (columns 3 and 4). With matching effect types, the difference is shown on one
+    /// stat, for example AT 5 to AT 8 shows ↑3. With different types, the old stat shows a loss and
+    /// the new stat a gain.
+    /// </summary>
+    private void EquipStatusChangeText(int _num, int _now, int _new)
     {
-        if (_item < 0) { return; }
-        int m_weapon = dt.itemData[_item, 8];
-        for (int target = 1; target <= 3; target += 2)
+        int target = (_num == 1) ? 1 : 3;
+        int value = (_num == 1) ? 2 : 4;
+        int calc_1 = 0;
+        int calc_2 = 0;
+        Text text = null;
+        Text text_2 = null;
+        // Effect types other than 0 to 3 leave the text null, so nothing is shown for that stat.
+        if (_now != -1 && dt.weaponData[_now, target] == dt.weaponData[_new, target])
         {
-            int m_type = dt.weaponData[m_weapon, target];
-            if (0 <= m_type && m_type < _net.Length) { _net[m_type] += _sign * dt.weaponData[m_weapon, target + 1]; }
+            switch (dt.weaponData[_now, target])
+            {
+            case 0:
+            case 1:
+                {
+                    text = EquipChangeHpText;
+                    break;
+                }
+            case 2:
+                {
+                    text = EquipChangeAtText;
+                    break;
+                }
+            case 3:
+                {
+                    text = EquipChangeDfText;
+                    break;
+                }
+            }
+            calc_1 = dt.weaponData[_new, value] - dt.weaponData[_now, value];
         }
-    }
-    /// <summary>Shows a change as ↑ or ↓ in its colours; no change leaves the text empty.</summary>
-    private void SetEquipNetText(Text _text, int _calc)
-    {
-        if (_calc > 0)
+        else
         {
-            _text.text = "↑" + _calc;
-            _text.color = EquipUpColor;
-            _text.gameObject.GetComponent<CircleOutline>().m_EffectColor = EquipUpEdgeColor;
+            switch ((_now == -1) ? -1 : dt.weaponData[_now, target])
+            {
+            case 0:
+            case 1:
+                {
+                    text = EquipChangeHpText;
+                    break;
+                }
+            case 2:
+                {
+                    text = EquipChangeAtText;
+                    break;
+                }
+            case 3:
+                {
+                    text = EquipChangeDfText;
+                    break;
+                }
+            }
+            calc_1 = (_now == -1) ? 0 : -dt.weaponData[_now, value];
+
+            switch (dt.weaponData[_new, target])
+            {
+            case 0:
+            case 1:
+                {
+                    text_2 = EquipChangeHpText;
+                    break;
+                }
+            case 2:
+                {
+                    text_2 = EquipChangeAtText;
+                    break;
+                }
+            case 3:
+                {
+                    text_2 = EquipChangeDfText;
+                    break;
+                }
+            }
+            calc_2 = dt.weaponData[_new, value];
         }
-        else if (_calc < 0)
+        if (text != null)
         {
-            _text.text = "↓" + Mathf.Abs(_calc);
-            _text.color = EquipDownColor;
-            _text.gameObject.GetComponent<CircleOutline>().m_EffectColor = EquipDownEdgeColor;
+            // A difference of 0 leaves the text empty, as cleared earlier by the caller.
+            if (calc_1 > 0)
+            {
+                text.text = "↑" + calc_1;
+                text.color = EquipUpColor;
+                text.gameObject.GetComponent<CircleOutline>().m_EffectColor = EquipUpEdgeColor;
+            }
+            else if (calc_1 < 0)
+            {
+                text.text = "↓" + Mathf.Abs(calc_1);
+                text.color = EquipDownColor;
+                text.gameObject.GetComponent<CircleOutline>().m_EffectColor = EquipDownEdgeColor;
+            }
+        }
+        if (text_2 != null)
+        {
+            if (calc_2 > 0)
+            {
+                text_2.text = "↑" + calc_2;
+                text_2.color = EquipUpColor;
+                text_2.gameObject.GetComponent<CircleOutline>().m_EffectColor = EquipUpEdgeColor;
+            }
+            else if (calc_2 < 0)
+            {
+                text_2.text = "↓" + Mathf.Abs(calc_2);
+                text_2.color = EquipDownColor;
+                text_2.gameObject.GetComponent<CircleOutline>().m_EffectColor = EquipDownEdgeColor;
+            }
         }
     }
 
