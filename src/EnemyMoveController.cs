@@ -100,7 +100,7 @@ public class EnemyMoveController : MonoBehaviour
 		for( int i = 0 ; i < m_count ; i++ )
 		{
 			//	移動しない
-			if( MoveList[i].MoveAction == null ) { continue; }
+			if( MoveList[i].MoveType < 0 ) { continue; }
 
 			//	Wait判定中だったら
 			if( MoveList[i].IsInitMove == true )
