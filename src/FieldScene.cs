@@ -3265,6 +3265,13 @@ public class FieldScene : BaseScene
 		DeleteGuide();
     }
 
+    /// <summary>True when the cell can be walked on (IsMapWalk); a cell off the map can't.</summary>
+    public bool IsCheckMapWalk(int _x, int _y)
+    {
+        if (_x < 0 || _y < 0 || _x >= MapData.MapTileWidth || _y >= MapData.MapTileHeight) { return false; }
+        return IsMapWalk[_x + (_y * MapData.MapTileWidth)];
+    }
+
     // ガイド消す
     private void DeleteGuide()
     {

@@ -1,7 +1,6 @@
 // Stand-in for the RPG Map Editor asset's AutoTileMap (CreativeSpore.RpgMapEditor): the scene
 // component that shows an AutoTileMapData. FieldScene swaps its MapData on a map change, reads the
-// size in cells and the cell size, and asks the collision kind at a world position (CharacterManager
-// asks whether it is blocked, FieldScene sorts the kinds itself). A cell is
+// size in cells and the cell size, and asks the collision kind at a world position. A cell is
 // 0.24 units; the map's top-left corner is at the object's position, so cell (x, y) has its centre
 // at (x*0.24+0.12, -(y*0.24+0.12)) from there. Setting MapData also remakes the child "Minimap"'s
 // sprite (FieldScene shows it): a blank one of one pixel a cell.
@@ -43,13 +42,6 @@ namespace CreativeSpore.RpgMapEditor
             int x = Mathf.FloorToInt(local.x / CellSize.x);
             int y = Mathf.FloorToInt(-local.y / CellSize.y);
             return mapData.GetCollisionType(x, y);
-        }
-
-        /// <summary>True when the cell under a world position can't be walked on: neither PASSABLE nor OVERLAY.</summary>
-        public bool IsBlocked(Vector3 position)
-        {
-            var c = GetAutotileCollisionAtPosition(position);
-            return c != eTileCollisionType.PASSABLE && c != eTileCollisionType.OVERLAY;
         }
     }
 }
