@@ -5,7 +5,7 @@ using UserLibrary;
 /// <summary>
 /// What an eventer plays and when: its event, the wait before it plays, how many times it plays
 /// before it is removed, whether it holds the player, and its conditions: a rect meeting another
-/// (the player, the party, a person), flags, and a game-data value.
+/// (the player, the party, a person) and flags.
 /// </summary>
 [System.Serializable]
 public class EventerData
@@ -61,11 +61,7 @@ public class EventerData
         }
     }
 
-    /// <summary>
-    /// The game-data condition: the value DataA of target TargetA (0 gold, 1 an item's count with
-    /// NumA its id, 2 the party's size, 3 the chapter step) compared by TypeB (0 at least, 1 at
-    /// most, 2 equal, 3 not equal) with DataB. DataC is kept for the script.
-    /// </summary>
+    /// <summary>The game-data condition FieldScene reads from an eventer's data; no eventer sets one, so it is not checked.</summary>
     [System.Serializable]
     public class GameDataClass
     {
@@ -158,7 +154,6 @@ public class EventerData
     {
         if (isActive != null && !isActive()) { return false; }
         if (IsFlag && !IsCheckFlag()) { return false; }
-        if (IsGameData && !IsCheckGameData()) { return false; }
         if (IsRect && !IsCheckRect()) { return false; }
         return true;
     }
@@ -172,26 +167,6 @@ public class EventerData
             if (m_evt.CheckFlag(Mathf.Abs(m_param)) == m_param > 0) { m_hold++; }
         }
         return FlagMode == 1 ? m_hold > 0 : m_hold == FlagParam.Count;
-    }
-
-    private bool IsCheckGameData()
-    {
-        OriginalGameData dt = OriginalGameData.Instance;
-        int m_value;
-        switch (GameDataSetting.TargetA)
-        {
-        case 0: m_value = dt.UserGold; break;
-        case 1: m_value = dt.GetItem(GameDataSetting.NumA); break;
-        case 2: m_value = dt.GetPartyLength(); break;
-        default: m_value = dt.UserChapterSmall; break;
-        }
-        switch (GameDataSetting.TypeB)
-        {
-        case 0: return m_value >= GameDataSetting.DataB;
-        case 1: return m_value <= GameDataSetting.DataB;
-        case 2: return m_value == GameDataSetting.DataB;
-        default: return m_value != GameDataSetting.DataB;
-        }
     }
 
     /// <summary>The rect condition: the self rect meets the target's (any of the party's for PlayerParty).</summary>

@@ -496,17 +496,6 @@ public class OriginalGameData : SingletonMonoBehaviour<OriginalGameData>
         return true;
     }
 
-    /// <summary>The character leaves; those behind move up.</summary>
-    public void DelParty(int _id)
-    {
-        int m_slot = System.Array.IndexOf(dataParty, _id);
-        if (m_slot <= 0) { return; }
-        for (int i = m_slot; i < PARTY_MAX - 1; i++) { dataParty[i] = dataParty[i + 1]; }
-        dataParty[PARTY_MAX - 1] = -1;
-        SetBattlePartyLength();
-        SetPartyHp(partyHp);
-    }
-
     public int GetLevel(int _id)
     {
         return dataChara[_id][0];

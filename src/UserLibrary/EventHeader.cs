@@ -6,14 +6,10 @@ namespace UserLibrary
     /// </summary>
     public class EventHeader : UserLibraryEvent.AdventureEventHeader
     {
-        public const int EV_END = 0;            // イベント終了	[]
         public const int EV_JUMP = 1;           // 指定位置へ	[N4位置]
         public const int EV_JUMP_FLAG_OFF = 2;  // フラグOFFなら指定位置へ	[N2フラグ,N4位置]
-        public const int EV_JUMP_FLAG_ON = 3;   // フラグONなら指定位置へ	[N2フラグ,N4位置]
         public const int EV_JUMP_SELECT = 4;    // 選んだ答えが違えば指定位置へ	[N2答え,N4位置]
         public const int EV_FLAG_ON = 5;        // フラグON	[N2フラグ]
-        public const int EV_FLAG_OFF = 6;       // フラグOFF	[N2フラグ]
-        public const int EV_WAIT = 7;           // 待機	[N2フレーム]
         public const int EV_TALK = 10;          // 会話	[S名前,S文章]
     }
 }

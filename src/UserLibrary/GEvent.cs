@@ -222,16 +222,6 @@ namespace UserLibrary
 				m_chara.IsWaitHolding = false;
 				return true;
 			}
-			case GEventHeader.EV_C_NPC_ADD_PARTY:
-				// 【キャラID,隊列番号】
-				GetChara((short)ReadEvent(2)).AddParty((short)ReadEvent(2));
-				return true;
-			case GEventHeader.EV_C_NPC_DEL_PARTY:
-				GetChara((short)ReadEvent(2)).DelParty();
-				return true;
-			case GEventHeader.EV_C_CHANGE_PARTY_NUMBER:
-				GetChara((short)ReadEvent(2)).ChangePartyNumber((short)ReadEvent(2));
-				return true;
 			case GEventHeader.EV_ON_ENCOUNT:
 			{
 				// 【敵の数,敵ID...】 a fixed battle (a boss: no escape); the script goes on after it
@@ -241,12 +231,6 @@ namespace UserLibrary
 				Field.SetEncount(true, true);
 				return false;
 			}
-			case GEventHeader.EV_C_PAD_ZERO_ON:
-			case GEventHeader.EV_C_PAD_ZERO_OFF:
-				// 【キャラID】 the pad's walking is held while on
-				ReadEvent(2);
-				Field.SetPadZero(_nowEvent == GEventHeader.EV_C_PAD_ZERO_ON);
-				return true;
 			default:
 				return UnknownEvent(_nowEvent);
 			}
@@ -255,76 +239,11 @@ namespace UserLibrary
 		//#####################################################
 		// ゲームデータ
 		//#####################################################
-		/// <summary>
-		/// A game-data value by kind: 0 gold, 1 the count of item _sub, 2 ★, 3 flag _sub (0 or 1),
-		/// 4 the party's size.
-		/// </summary>
-		private int GetGameData(int _kind, int _sub)
-		{
-			OriginalGameData dt = OriginalGameData.Instance;
-			switch (_kind)
-			{
-			case 0: return dt.UserGold;
-			case 1: return dt.GetItem(_sub);
-			case 2: return dt.HeroPoint;
-			case 3: return CheckFlag(_sub) ? 1 : 0;
-			default: return dt.GetPartyLength();
-			}
-		}
-
-		private void SetGameData(int _kind, int _sub, int _value)
-		{
-			OriginalGameData dt = OriginalGameData.Instance;
-			switch (_kind)
-			{
-			case 0: dt.UserGold = Mathf.Max(0, _value); break;
-			case 1: dt.SetItem(_sub, _value); break;
-			case 2: dt.HeroPoint = Mathf.Max(0, _value); break;
-			case 3: if (_value != 0) { ms_EV_EF_ON(_sub); } else { ms_EV_EF_OFF(_sub); } break;
-			}
-		}
-
 		private bool PlayEventGameData(int _nowEvent)
 		{
 			OriginalGameData dt = OriginalGameData.Instance;
 			switch (_nowEvent)
 			{
-			case GEventHeader.EV_GD_SET:
-			case GEventHeader.EV_GD_ADD:
-			case GEventHeader.EV_GD_SUB:
-			case GEventHeader.EV_GD_MUL:
-			case GEventHeader.EV_GD_DIV:
-			{
-				// 【種類,サブ番号,値】
-				int m_kind = (short)ReadEvent(2);
-				int m_sub = (short)ReadEvent(2);
-				int m_value = ReadEvent(4);
-				int m_now = GetGameData(m_kind, m_sub);
-				switch (_nowEvent)
-				{
-				case GEventHeader.EV_GD_ADD: m_value = m_now + m_value; break;
-				case GEventHeader.EV_GD_SUB: m_value = m_now - m_value; break;
-				case GEventHeader.EV_GD_MUL: m_value = m_now * m_value; break;
-				case GEventHeader.EV_GD_DIV: m_value = m_value == 0 ? m_now : m_now / m_value; break;
-				}
-				SetGameData(m_kind, m_sub, m_value);
-				return true;
-			}
-			case GEventHeader.EV_GD_DEL:
-				// 【種類,サブ番号】
-				SetGameData((short)ReadEvent(2), (short)ReadEvent(2), 0);
-				return true;
-			case GEventHeader.EV_GD_CHECK:
-			{
-				// 【種類,サブ番号,比較(0以上 1以下 2同じ 3違う),値,外れた時の位置】
-				int m_now = GetGameData((short)ReadEvent(2), (short)ReadEvent(2));
-				int m_compare = (short)ReadEvent(2);
-				int m_value = ReadEvent(4);
-				int m_pos = ReadEvent(4);
-				bool m_isHold = m_compare == 0 ? m_now >= m_value : m_compare == 1 ? m_now <= m_value : m_compare == 2 ? m_now == m_value : m_now != m_value;
-				if (!m_isHold) { readPosition[playingNumber] = m_pos; }
-				return true;
-			}
 			case GEventHeader.EV_CHANGE_MAP:
 				// 【マップ,X,Y,向き】
 				Field.SetMapChange((short)ReadEvent(2), (short)ReadEvent(2), (short)ReadEvent(2), (short)ReadEvent(2));
@@ -336,25 +255,6 @@ namespace UserLibrary
 				if (dt.AddParty(m_id)) { Field.AddParty(m_id); }
 				return true;
 			}
-			case GEventHeader.EV_DEL_PARTY:
-			{
-				// 【キャラID】
-				int m_id = (short)ReadEvent(2);
-				dt.DelParty(m_id);
-				BaseCharacterController m_sub = CharacterManager.Instance.GetCharCtrlClass(1, m_id);
-				if (m_sub != null)
-				{
-					CharacterManager.Instance.CtrlSub.Remove((SubPlayerController)m_sub);
-					Destroy(m_sub.gameObject);
-				}
-				return true;
-			}
-			case GEventHeader.EV_SET_WEATHER:
-				// 【天候,0OFF/1ON】
-				dt.UserWeather = (short)ReadEvent(2);
-				if ((short)ReadEvent(2) == 0) { dt.UserWeather = 0; }
-				UIManager.Instance.GetUI<WeatherController>(UserUI.eUIKind.Canvas_Weather).SetWeather(dt.UserWeather);
-				return true;
 			case GEventHeader.EV_CHAPTER_UPDATE:
 				Field.ChapterUpdate();
 				return true;
@@ -377,33 +277,12 @@ namespace UserLibrary
 				EffectManager.Instance.PlayWaitingAnimetion(effectSlot[(short)ReadEvent(2)]);
 				return true;
 			case GEventHeader.EV_WAIT_EFF_USE_ID:
-			case GEventHeader.EV_HERO_WAIT:
 			{
-				// 【番号】 (the hero's effect: none) the event waits until the effect has ended
-				int m_index = _nowEvent == GEventHeader.EV_HERO_WAIT ? heroEffect : effectSlot[(short)ReadEvent(2)];
+				// 【番号】 the event waits until the effect has ended
+				int m_index = effectSlot[(short)ReadEvent(2)];
 				if (m_index >= 0 && EffectManager.Instance.ViewList[m_index].IsView) { return Wait(); }
 				return true;
 			}
-			case GEventHeader.EV_DEL_EFF_USE_ID:
-				EffectManager.Instance.RequestDestory(effectSlot[(short)ReadEvent(2)]);
-				return true;
-			case GEventHeader.EV_HERO_SET:
-			{
-				// 【エフェクトID】 an effect on the player, played at once
-				Vector3 m_pos = CharacterManager.Instance.GetMainPlayerPosition();
-				heroEffect = EffectManager.Instance.CreateEffectDataList((short)ReadEvent(2), new Vector2(m_pos.x, m_pos.y), false, 0, 0, false);
-				EffectManager.Instance.PlayWaitingAnimetion(heroEffect);
-				return true;
-			}
-			case GEventHeader.EV_AUTO_SAVE_DISABLE:
-				dt.IsEventAutoSaveSkip = true;
-				return true;
-			case GEventHeader.EV_AUTO_SAVE_ENABLE:
-				dt.IsEventAutoSaveSkip = false;
-				return true;
-			case GEventHeader.EV_RUN_AUTO_SAVE:
-				dt.ProcAutoSave(4, 1, 11, true);
-				return true;
 			case GEventHeader.EV_SET_SHOP:
 			{
 				// 【種類の数,種類...】 the kinds of item the shop sells
@@ -420,9 +299,6 @@ namespace UserLibrary
 			case GEventHeader.EV_ON_SHOP_SELL:
 				Field.OnShop(1);
 				return true;
-			case GEventHeader.EV_MINIMAP_INIT:
-				Field.SetMiniMap();
-				return true;
 			case GEventHeader.EV_GO_TO_TITLE:
 				Field.SceneChangeTitle();
 				return true;
@@ -434,7 +310,6 @@ namespace UserLibrary
 		private const int EFFECT_SLOT_COUNT = 8;
 		/// <summary>The effects a script made, by its numbers.</summary>
 		private readonly int[] effectSlot = new int[EFFECT_SLOT_COUNT];
-		private int heroEffect = -1;
 
 		private static Vector2 CellPosition(int _x, int _y)
 		{

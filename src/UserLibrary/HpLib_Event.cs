@@ -26,7 +26,6 @@ namespace UserLibrary
 		public int[] readPosition;
 		protected string[] eventBin;
 		protected string[] eventName;
-		private int[] waitCount;
 		/// <summary>Where the command now running began in each slot.</summary>
 		private int[] commandStart;
 
@@ -55,7 +54,6 @@ namespace UserLibrary
 			readPosition = new int[n];
 			eventBin = new string[n];
 			eventName = new string[n];
-			waitCount = new int[n];
 			commandStart = new int[n];
 			SetUseEventNumber(UserScene.eSceneKind.Init);
 		}
@@ -112,7 +110,6 @@ namespace UserLibrary
 				readPosition[i] = 0;
 				eventBin[i] = _binName;
 				eventName[i] = _evName;
-				waitCount[i] = 0;
 				return true;
 			}
 			Debug.LogError("no free event slot for " + _binName + "/" + _evName);
@@ -169,7 +166,6 @@ namespace UserLibrary
 		public void Play(int _slot)
 		{
 			if (!isEventActive[_slot]) { return; }
-			if (waitCount[_slot] > 0) { waitCount[_slot]--; return; }
 			int m_prevPlaying = playingNumber;
 			playingNumber = _slot;
 			while (isEventActive[_slot])
@@ -189,18 +185,14 @@ namespace UserLibrary
 		{
 			switch (_code)
 			{
-			case EventHeader.EV_END:
-				DeleteEventer(playingNumber);
-				return false;
 			case EventHeader.EV_JUMP:
 				readPosition[playingNumber] = ReadEvent(4);
 				return true;
 			case EventHeader.EV_JUMP_FLAG_OFF:
-			case EventHeader.EV_JUMP_FLAG_ON:
 			{
 				bool m_flag = CheckFlag((short)ReadEvent(2));
 				int m_pos = ReadEvent(4);
-				if (m_flag == (_code == EventHeader.EV_JUMP_FLAG_ON)) { readPosition[playingNumber] = m_pos; }
+				if (!m_flag) { readPosition[playingNumber] = m_pos; }
 				return true;
 			}
 			case EventHeader.EV_JUMP_SELECT:
@@ -213,12 +205,6 @@ namespace UserLibrary
 			case EventHeader.EV_FLAG_ON:
 				ms_EV_EF_ON((short)ReadEvent(2));
 				return true;
-			case EventHeader.EV_FLAG_OFF:
-				ms_EV_EF_OFF((short)ReadEvent(2));
-				return true;
-			case EventHeader.EV_WAIT:
-				waitCount[playingNumber] = (short)ReadEvent(2);
-				return false;
 			case EventHeader.EV_TALK:
 				return ms_EV_TALK();
 			}
