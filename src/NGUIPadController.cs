@@ -32,7 +32,6 @@ public class NGUIPadController : MonoBehaviour
     private bool isMoved;
     private Vector2 moveFlag;
     private bool confirmFlag;
-    private bool isEnable = true;
 
     public void Init()
     {
@@ -47,7 +46,6 @@ public class NGUIPadController : MonoBehaviour
 
     public void DoEnable(bool _isEnable, bool _isShow)
     {
-        isEnable = true;
         PadImage.gameObject.SetActive(_isShow || PadOption.IsNonInvisible);
     }
 
@@ -87,7 +85,6 @@ public class NGUIPadController : MonoBehaviour
     {
         moveFlag = Vector2.zero;
         confirmFlag = false;
-        if (!isEnable) { return; }
         TouchManager m_touch = TouchManager.Instance;
         if (m_touch.GetTouch(TouchManager.eTouchState.Began))
         {

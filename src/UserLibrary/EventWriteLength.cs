@@ -5,8 +5,6 @@ namespace UserLibrary
     /// </summary>
     public static class EventWriteLength
     {
-        public const int I_8 = 1;
         public const int I_16 = 2;
-        public const int I_32 = 4;
     }
 }

@@ -18,7 +18,6 @@ namespace UserLibrary
 		public bool IsActive { get; private set; }
 		public bool IsTalkingNow { get { return IsActive && ShowLength < TalkText.Length; } }
 		public bool IsWindowOn { get; private set; }
-		public bool IsShadow { get; private set; }
 		public float WindowAlpha { get; private set; }
 		public string TalkName { get; private set; }
 		public string TalkText { get; private set; }
@@ -36,8 +35,6 @@ namespace UserLibrary
 		public HorizontalWrapMode[] WidthOverMode = new HorizontalWrapMode[LAYER_COUNT];
 		public VerticalWrapMode[] HeightOverMode = new VerticalWrapMode[LAYER_COUNT];
 		public Color[] DefaultColor = { Color.white, Color.white };
-		public Vector3 ShadowSetting { get; private set; }
-		public bool IsShadowOutline { get; private set; }
 
 		protected void Awake()
 		{
@@ -105,13 +102,10 @@ namespace UserLibrary
 		public void SetDefaultColor(byte _layer, Color _color) { DefaultColor[_layer] = _color; }
 		public void OnMessageWindow() { IsWindowOn = true; }
 		public void OffMessageWindow() { IsWindowOn = false; }
-		public void OnMessageShadow() { IsShadow = true; }
-		public void OffMessageShadow() { IsShadow = false; }
-		public void SetMessageShadow(short _x, short _y, short _depth, bool _isOutline)
-		{
-			ShadowSetting = new Vector3(_x, _y, _depth);
-			IsShadowOutline = _isOutline;
-		}
+		// Nothing draws the text's shadow here, so its settings are not kept.
+		public void OnMessageShadow() { }
+		public void OffMessageShadow() { }
+		public void SetMessageShadow(short _x, short _y, short _depth, bool _isOutline) { }
 		public void TextWindowShow() { IsWindowOn = true; }
 		public void TextWindowHide() { IsWindowOn = false; }
 		public void TextWindowSetAlpha(float _alpha) { WindowAlpha = _alpha; }
