@@ -9,17 +9,8 @@ public class priritecEulaUnity : MonoBehaviour
     /// <summary>The PlayerPrefs key holding the EULA version the user agreed to.</summary>
     public const string AgreedVersionKey = "priritecEula.agreedVersion";
 
-    /// <summary>The EULA's current version; a test may set a newer one.</summary>
-    public static string Version { get; set; } = "1";
-
-    /// <summary>How many times the EULA has been shown.</summary>
-    public static int ViewCount { get; private set; }
-
-    public static void Reset()
-    {
-        Version = "1";
-        ViewCount = 0;
-    }
+    /// <summary>The EULA's current version.</summary>
+    private const string Version = "1";
 
     private bool initialised;
 
@@ -49,7 +40,6 @@ public class priritecEulaUnity : MonoBehaviour
     public void eulaView()
     {
         if (!initialised) Debug.Log("eula: shown before eulaInit");
-        ViewCount++;
         Debug.Log("eula: shown, version " + Version + (eulaCheck() ? " (agreed)" : " (not agreed)"));
     }
 }

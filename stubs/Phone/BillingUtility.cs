@@ -42,8 +42,6 @@ namespace Phone
             Current = null;
         }
 
-        public static bool IsMarkedBought(string itemId) { return account.Contains(itemId); }
-
         private readonly HashSet<string> inventory = new HashSet<string>();
         private readonly List<string> requested = new List<string>();
 
@@ -51,11 +49,8 @@ namespace Phone
         public int MaxPoint { get; private set; }
         public int Point { get; private set; }
         public int RetCoin { get; private set; }
-        public int RestoreCount { get; private set; }
         /// <summary>The item codes of every purchase request, in order.</summary>
         public IReadOnlyList<string> Requested { get { return requested; } }
-        /// <summary>What the plug-in knows to be owned.</summary>
-        public IReadOnlyCollection<string> Inventory { get { return inventory; } }
 
         public BillingUtility()
         {
@@ -89,7 +84,6 @@ namespace Phone
         /// <summary>A restore: reads the account again. Without a test's MarkBought it finds nothing.</summary>
         public void RestoreRequest()
         {
-            RestoreCount++;
             if (!IsCreated)
             {
                 RetCoin = RET_FAILED;

@@ -1,7 +1,7 @@
 // Stand-in for the phone's media scanner, the Java class android.media.MediaScannerConnection, as
 // CaptureManager.cs calls it: the static scanFile(context, paths, mimeTypes, callback) adds files to
-// the gallery. Here the gallery is a list: each existing file scanned is entered with its MIME type
-// (given, or else inferred from the file's extension); a missing file is logged and left out.
+// the gallery. Here the gallery is a list: each existing file scanned is entered and logged with its
+// MIME type (given, or else inferred from the file's extension); a missing file is logged and left out.
 using System.Collections.Generic;
 using System.IO;
 using UnityEngine;
@@ -14,7 +14,6 @@ namespace Phone
         public sealed class Entry
         {
             public string Path { get; internal set; }
-            public string MimeType { get; internal set; }
         }
 
         private static readonly List<Entry> gallery = new List<Entry>();
@@ -37,7 +36,7 @@ namespace Phone
                 }
                 var mime = mimeTypes != null && i < mimeTypes.Length && mimeTypes[i] != null ? mimeTypes[i] : MimeOf(path);
                 gallery.RemoveAll(e => e.Path == path);
-                gallery.Add(new Entry { Path = path, MimeType = mime });
+                gallery.Add(new Entry { Path = path });
                 Debug.Log("media scan: " + path + " (" + (mime ?? "unknown type") + ")");
             }
         }

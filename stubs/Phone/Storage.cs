@@ -1,7 +1,7 @@
 // Stand-in for the phone's shared storage as CaptureManager.cs reaches it: the Java classes
 // android.os.Environment (DIRECTORY_PICTURES, getExternalStoragePublicDirectory,
 // getExternalStorageDirectory) and java.io.File (toString). The phone's external storage is a real
-// folder here, so files written there can be read back: Root, by default the folder "storage" in
+// folder here, so files written there can be read back: Root, the folder "storage" in
 // Application.persistentDataPath (the save folder the start or the test chose).
 using System.IO;
 using UnityEngine;
@@ -13,14 +13,8 @@ namespace Phone
     {
         public static readonly string DIRECTORY_PICTURES = "Pictures";
 
-        private static string root;
-
-        /// <summary>The external storage's folder; set by a test, or under persistentDataPath.</summary>
-        public static string Root
-        {
-            get { return root ?? Path.Combine(Application.persistentDataPath, "storage"); }
-            set { root = value; }
-        }
+        /// <summary>The external storage's folder, under persistentDataPath.</summary>
+        public static string Root { get { return Path.Combine(Application.persistentDataPath, "storage"); } }
 
         public static JavaFile getExternalStorageDirectory()
         {

@@ -11,9 +11,6 @@ namespace SocialConnector
     {
         public sealed class Shared
         {
-            public string Text { get; internal set; }
-            public string Url { get; internal set; }
-            public string ImagePath { get; internal set; }
             public bool ImageFound { get; internal set; }
         }
 
@@ -27,7 +24,7 @@ namespace SocialConnector
         public static void Share(string text, string url = null, string textureUrl = null)
         {
             bool found = !string.IsNullOrEmpty(textureUrl) && File.Exists(textureUrl);
-            shares.Add(new Shared { Text = text, Url = url, ImagePath = textureUrl, ImageFound = found });
+            shares.Add(new Shared { ImageFound = found });
             Debug.Log("share: " + text + " " + url + (string.IsNullOrEmpty(textureUrl) ? "" : " image " + textureUrl + (found ? "" : " (missing)")));
         }
     }

@@ -29,9 +29,9 @@ public class Script_SpriteStudio_Root : MonoBehaviour
     public bool FlagHideForce { get; set; }
     /// <summary>False: the animation starts playing by itself at Start. True: it waits for AnimationPlay.</summary>
     public bool FlagAnimationStopInitial { get; set; }
-    /// <summary>The animation in the data file that a play starts (read when a play starts).</summary>
+    /// <summary>The animation's number, handed on with its user data (a data file holds one animation).</summary>
     public int IndexAnimation { get; set; }
-    /// <summary>True: each play runs the frames forwards and then back (the way back reports FlagWayBack).</summary>
+    /// <summary>Kept: a play runs its frames forwards only (no effect plays them back).</summary>
     public bool FlagPingpong { get; set; }
     /// <summary>The speed a play starts at: 1.0 is 60 frames a second.</summary>
     public float RateSpeedInitial { get; set; } = 1f;
@@ -43,8 +43,7 @@ public class Script_SpriteStudio_Root : MonoBehaviour
     public UserDataHandler FunctionUserData { get; set; }
 
     // The play under way.
-    private EffectData data;
-    private EffectData.Animation animation;
+    private EffectData animation;      // read at the first play
     private int animationNo;
     private bool begun;          // a play has begun and has not ended
     private bool playing;        // it is advancing (false: stopped by AnimationStop)
@@ -60,7 +59,7 @@ public class Script_SpriteStudio_Root : MonoBehaviour
         if (!begun)
         {
             animationNo = IndexAnimation;
-            animation = Load(animationNo);
+            if (animation == null) animation = Load();
             rate = RateSpeedInitial;
             position = 0f;
             nextStep = 0;
@@ -94,7 +93,7 @@ public class Script_SpriteStudio_Root : MonoBehaviour
         if (fresh) fresh = false;
         else position += Time.deltaTime * 60f * rate;
 
-        int length = animation.Frames * (FlagPingpong ? 2 : 1);
+        int length = animation.Frames;
         if (length <= 0) { End(); return; }
         while (true)
         {
@@ -115,13 +114,11 @@ public class Script_SpriteStudio_Root : MonoBehaviour
     /// <summary>Hands the user data of one frame step to FunctionUserData.</summary>
     private void Fire(int step)
     {
-        bool back = step >= animation.Frames;
-        int frame = back ? 2 * animation.Frames - 1 - step : step;
         foreach (var key in animation.Keys.ToArray())
         {
             if (!begun) return;
-            if (key.Frame != frame) continue;
-            FunctionUserData?.Invoke(this, key.Part, key.PartId, animationNo, frame, key.Frame, key.Data, back);
+            if (key.Frame != step) continue;
+            FunctionUserData?.Invoke(this, key.Part, key.PartId, animationNo, step, key.Frame, key.Data, false);
         }
     }
 
@@ -133,23 +130,14 @@ public class Script_SpriteStudio_Root : MonoBehaviour
         if (end != null && !end(this, gameObject)) Destroy(gameObject);
     }
 
-    private EffectData.Animation Load(int index)
+    private EffectData Load()
     {
         var prefab = gameObject.name;
         while (prefab.EndsWith("(Clone)")) prefab = prefab.Substring(0, prefab.Length - "(Clone)".Length).TrimEnd();
         var path = DataFolder + prefab + DataSuffix;
-        if (data == null)
-        {
-            var asset = Resources.Load<TextAsset>(path);
-            if (asset == null)
-            {
-                Debug.LogError("SpriteStudio: no animation data Resources/" + path + ".txt for " + gameObject.name + "; it plays no frames");
-                data = new EffectData();
-            }
-            else data = EffectData.Parse("Resources/" + path + ".txt", asset.text);
-        }
-        if (data.Animations.TryGetValue(index, out var anim)) return anim;
-        if (data.Animations.Count > 0) Debug.LogError("SpriteStudio: Resources/" + path + ".txt has no animation " + index + "; it plays no frames");
-        return new EffectData.Animation { Frames = 0 };
+        var asset = Resources.Load<TextAsset>(path);
+        if (asset != null) return EffectData.Parse("Resources/" + path + ".txt", asset.text);
+        Debug.LogError("SpriteStudio: no animation data Resources/" + path + ".txt for " + gameObject.name + "; it plays no frames");
+        return new EffectData { Frames = 0 };
     }
 }

@@ -13,23 +13,14 @@ namespace UnityEngine.Advertisements
 
     public static class Advertisement
     {
-        public static bool isInitialized { get; private set; } = true;
-        public static bool isShowing { get; private set; }
-        public static void Initialize(string gameId, bool testMode = false) { isInitialized = true; }
         public static bool IsReady() { return true; }
-        public static bool IsReady(string placement) { return true; }
-        public static void Show() { Show(null, null); }
-        public static void Show(string placement) { Show(placement, null); }
-        public static void Show(ShowOptions options) { Show(null, options); }
-        public static void Show(string placement, ShowOptions options)
+        public static void Show(ShowOptions options)
         {
-            Debug.Log("ad: playing " + (placement ?? "video"));
-            isShowing = true;
+            Debug.Log("ad: playing video");
             Action once = null;
             once = () =>
             {
                 Player.BeforeFrame -= once;
-                isShowing = false;
                 Debug.Log("ad: finished");
                 options?.resultCallback?.Invoke(ShowResult.Finished);
             };
