@@ -20,8 +20,6 @@ namespace UnityEngine
         public Texture2D() { }
         public Texture2D(int width, int height) { this.width = width; this.height = height; }
         public Texture2D(int width, int height, TextureFormat format, bool mipmap) : this(width, height) { }
-        public void ReadPixels(Rect r, int x, int y) { }
-        public void Apply() { }
         public void Apply(bool updateMipmaps, bool makeNoLongerReadable) { }
         public bool LoadImage(byte[] data)
         {
@@ -79,30 +77,18 @@ namespace UnityEngine
         public float length { get { return 1f; } }
     }
     public class Font : Object { }
-    public class Shader : Object
-    {
-        public static Shader Find(string name) { return new Shader { name = name }; }
-    }
     public class Material : Object
     {
         private readonly System.Collections.Generic.Dictionary<string, object> props = new System.Collections.Generic.Dictionary<string, object>();
         public Material() { }
-        public Material(Material m) { name = m.name; foreach (var kv in m.props) props[kv.Key] = kv.Value; }
-        public Material(Shader s) { name = s?.name ?? ""; }
-        public Color color { get { return GetColor("_Color"); } set { SetColor("_Color", value); } }
         public void SetFloat(string n, float v) { props[n] = v; }
-        public float GetFloat(string n) { return props.TryGetValue(n, out var v) ? (float)v : 0f; }
         public void SetColor(string n, Color v) { props[n] = v; }
-        public Color GetColor(string n) { return props.TryGetValue(n, out var v) ? (Color)v : Color.white; }
         public void SetTexture(string n, Texture v) { props[n] = v; }
-        public Texture GetTexture(string n) { return props.TryGetValue(n, out var v) ? (Texture)v : null; }
     }
     public class TextAsset : Object
     {
         private readonly byte[] data;
-        public TextAsset() : this(new byte[0]) { }
         public TextAsset(byte[] data) { this.data = data; }
-        public TextAsset(string text) : this(Encoding.UTF8.GetBytes(text)) { }
         public byte[] bytes { get { return data; } }
         public string text { get { return Encoding.UTF8.GetString(data); } }
     }
@@ -146,14 +132,9 @@ namespace UnityEngine
         }
 
         public static T[] LoadAll<T>(string path) where T : Object { var o = Load<T>(path); return o == null ? new T[0] : new[] { o }; }
-        public static void UnloadUnusedAssets() { }
-        public static void UnloadAsset(Object o) { }
     }
 
-    public class AudioListener : Behaviour
-    {
-        public static float volume { get; set; } = 1f;
-    }
+    public class AudioListener : Behaviour { }
 
     public class AudioSource : Behaviour
     {
@@ -161,11 +142,9 @@ namespace UnityEngine
         private bool oneShot;
         public AudioClip clip { get; set; }
         public float volume { get; set; } = 1f;
-        public float pitch { get; set; } = 1f;
         public bool loop { get; set; }
         public bool mute { get; set; }
         public bool playOnAwake { get; set; } = true;
-        public float time { get; set; }
         /// <summary>A blank clip lasts 1 s; a looping one plays until stopped.</summary>
         public bool isPlaying { get { return endTime >= 0 && (loop && !oneShot || Time.realtimeSinceStartup < endTime); } }
         public void Play()
@@ -184,11 +163,7 @@ namespace UnityEngine
             Debug.Log("se: " + c.name + " (volume " + (volume * scale).ToString("0.##") + (mute ? ", muted" : "") + ")");
         }
         public void Stop() { endTime = -1f; }
-        public void Pause() { endTime = -1f; }
-        public void UnPause() { }
     }
-
-    public enum CameraClearFlags { Skybox = 1, SolidColor = 2, Depth = 3, Nothing = 4 }
 
     public class Camera : Behaviour
     {
@@ -201,28 +176,6 @@ namespace UnityEngine
                 if (main_ == null) main_ = new GameObject("Main Camera").AddComponent<Camera>();
                 return main_;
             }
-        }
-        public float orthographicSize { get; set; } = 5f;
-        public bool orthographic { get; set; } = true;
-        public Color backgroundColor { get; set; }
-        public CameraClearFlags clearFlags { get; set; }
-        public float aspect { get { return (float)Screen.width / Screen.height; } }
-        public Vector3 WorldToScreenPoint(Vector3 p)
-        {
-            var c = transform.position;
-            var k = Screen.height / (2f * orthographicSize);
-            return new Vector3((p.x - c.x) * k + Screen.width / 2f, (p.y - c.y) * k + Screen.height / 2f, p.z);
-        }
-        public Vector3 ScreenToWorldPoint(Vector3 p)
-        {
-            var c = transform.position;
-            var k = (2f * orthographicSize) / Screen.height;
-            return new Vector3((p.x - Screen.width / 2f) * k + c.x, (p.y - Screen.height / 2f) * k + c.y, p.z);
-        }
-        public Vector3 WorldToViewportPoint(Vector3 p)
-        {
-            var s = WorldToScreenPoint(p);
-            return new Vector3(s.x / Screen.width, s.y / Screen.height, s.z);
         }
     }
 }

@@ -18,10 +18,7 @@ namespace UnityEngine
         public static float deltaTime { get { return unscaledDeltaTime * timeScale; } }
         /// <summary>A frame of the display: 1/60 s, or 1/30 s while QualitySettings.vSyncCount is 2.</summary>
         public static float unscaledDeltaTime { get { return FrameTime * Math.Max(1, QualitySettings.vSyncCount); } }
-        public static float fixedDeltaTime { get; set; } = 0.02f;
         public static float realtimeSinceStartup { get; private set; }
-        public static float unscaledTime { get { return realtimeSinceStartup; } }
-        public static float timeSinceLevelLoad { get { return time; } }
         public static float timeScale { get; set; } = 1f;
         public static int frameCount { get; private set; }
 
@@ -39,17 +36,9 @@ namespace UnityEngine
         /// <summary>Every line printed, so the tests can read the log.</summary>
         public static event Action<string> Logged;
         public static void Log(object message) { Write(message?.ToString() ?? "Null"); }
-        public static void Log(object message, Object context) { Log(message); }
         public static void LogWarning(object message) { Write("warning: " + message); }
-        public static void LogWarning(object message, Object context) { LogWarning(message); }
         public static void LogError(object message) { Write("error: " + message); }
-        public static void LogError(object message, Object context) { LogError(message); }
         public static void LogException(Exception e) { Write("exception: " + e); }
-        public static void LogFormat(string format, params object[] args) { Log(string.Format(format, args)); }
-        public static void Assert(bool condition) { if (!condition) LogError("Assertion failed"); }
-        public static void Assert(bool condition, object message) { if (!condition) LogError(message); }
-        public static void DrawLine(Vector3 a, Vector3 b, Color c) { }
-        public static bool isDebugBuild { get { return false; } }
         private static void Write(string s)
         {
             Console.WriteLine(s);
@@ -59,22 +48,16 @@ namespace UnityEngine
 
     public enum NetworkReachability { NotReachable, ReachableViaCarrierDataNetwork, ReachableViaLocalAreaNetwork }
     public enum RuntimePlatform { OSXEditor, OSXPlayer, WindowsPlayer, WindowsEditor, IPhonePlayer, Android, LinuxPlayer, LinuxEditor }
-    public enum SystemLanguage { Japanese, English, Unknown }
 
     public static class Application
     {
         public static RuntimePlatform platform { get { return RuntimePlatform.Android; } }
         public static string persistentDataPath { get; internal set; } = "save";
-        public static string temporaryCachePath { get { return persistentDataPath; } }
         public static string version { get { return "1.0.0"; } }
         public static string identifier { get { return "com.example.rpg"; } }
         public static int targetFrameRate { get; set; } = -1;
-        public static bool isEditor { get { return false; } }
         public static NetworkReachability internetReachability { get { return NetworkReachability.ReachableViaLocalAreaNetwork; } }
-        public static bool isMobilePlatform { get { return true; } }
-        public static SystemLanguage systemLanguage { get { return SystemLanguage.Japanese; } }
         public static void OpenURL(string url) { Debug.Log("OpenURL: " + url); }
-        public static void Quit() { Debug.Log("Application.Quit"); }
         /// <summary>Writes a blank PNG of the screen's size.</summary>
         public static void CaptureScreenshot(string file, int superSize) { CaptureScreenshot(file); }
         public static void CaptureScreenshot(string file)
@@ -89,11 +72,7 @@ namespace UnityEngine
     {
         public static int width { get { return 1334; } }
         public static int height { get { return 750; } }
-        public static float dpi { get { return 326f; } }
-        public static int sleepTimeout { get; set; }
     }
-
-    public static class SleepTimeout { public const int NeverSleep = -1; public const int SystemSetting = -2; }
 
     /// <summary>Scene-view drawing: nothing is drawn.</summary>
     public static class Gizmos
@@ -134,15 +113,8 @@ namespace UnityEngine
                 Uri.EscapeDataString(Convert.ToString(kv.Value, CultureInfo.InvariantCulture))));
         }
         private static void Set(string key, object v) { values[key] = v; Save(); }
-        public static void SetInt(string key, int v) { Set(key, v); }
-        public static void SetFloat(string key, float v) { Set(key, v); }
         public static void SetString(string key, string v) { Set(key, v ?? ""); }
-        public static int GetInt(string key, int def = 0) { return values.TryGetValue(key, out var v) && v is int i ? i : def; }
-        public static float GetFloat(string key, float def = 0f) { return values.TryGetValue(key, out var v) && v is float f ? f : def; }
         public static string GetString(string key, string def = "") { return values.TryGetValue(key, out var v) && v is string s ? s : def; }
-        public static bool HasKey(string key) { return values.ContainsKey(key); }
-        public static void DeleteKey(string key) { if (values.Remove(key)) Save(); }
-        public static void DeleteAll() { values.Clear(); Save(); }
     }
 
     public class AsyncOperation : YieldInstruction
@@ -151,7 +123,6 @@ namespace UnityEngine
         public float progress { get; private set; }
         public bool isDone { get; private set; }
         public bool allowSceneActivation { get; set; } = true;
-        public int priority { get; set; }
         internal AsyncOperation(string scene) { this.scene = scene; }
 
         /// <summary>Progress climbs 0.3 a frame to 0.9, then the scene activates once allowed.</summary>
@@ -167,7 +138,6 @@ namespace UnityEngine
     }
 
     public sealed class SerializeField : Attribute { }
-    [AttributeUsage(AttributeTargets.Field)] public sealed class HideInInspector : Attribute { }
     [AttributeUsage(AttributeTargets.Field)]
     public sealed class TooltipAttribute : Attribute { public TooltipAttribute(string t) { } }
     [AttributeUsage(AttributeTargets.Field)]
@@ -178,34 +148,11 @@ namespace UnityEngine
     public sealed class SpaceAttribute : Attribute { public SpaceAttribute() { } public SpaceAttribute(float h) { } }
     [AttributeUsage(AttributeTargets.Field, AllowMultiple = true)]
     public sealed class ContextMenuItemAttribute : Attribute { public ContextMenuItemAttribute(string n, string f) { } }
-    [AttributeUsage(AttributeTargets.Field)]
-    public sealed class MultilineAttribute : Attribute { public MultilineAttribute() { } public MultilineAttribute(int l) { } }
-    [AttributeUsage(AttributeTargets.Field)]
-    public sealed class TextAreaAttribute : Attribute { public TextAreaAttribute() { } public TextAreaAttribute(int a, int b) { } }
-    [AttributeUsage(AttributeTargets.Method)]
-    public sealed class ContextMenu : Attribute { public ContextMenu(string n) { } }
     [AttributeUsage(AttributeTargets.Class)] public sealed class DisallowMultipleComponent : Attribute { }
-    [AttributeUsage(AttributeTargets.Class)] public sealed class ExecuteInEditMode : Attribute { }
-    [AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]
-    public sealed class RequireComponent : Attribute
-    {
-        internal readonly Type[] types;
-        public RequireComponent(Type a) { types = new[] { a }; }
-        public RequireComponent(Type a, Type b) { types = new[] { a, b }; }
-    }
-    [AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]
-    public sealed class AddComponentMenu : Attribute { public AddComponentMenu(string m) { } }
 }
 
 namespace UnityEngine.SceneManagement
 {
-    public struct Scene
-    {
-        public string name { get; internal set; }
-    }
-
-    public enum LoadSceneMode { Single, Additive }
-
     /// <summary>Loads a scene by its file name: the scene is one GameObject holding the MonoBehaviour named after the file.</summary>
     public static class SceneManager
     {
@@ -216,8 +163,6 @@ namespace UnityEngine.SceneManagement
             Debug.Log("LoadSceneAsync: " + sceneName);
             return op;
         }
-        public static AsyncOperation LoadSceneAsync(string sceneName, LoadSceneMode mode) { return LoadSceneAsync(sceneName); }
         public static void LoadScene(string sceneName) { Player.ActivateScene(sceneName); }
-        public static Scene GetActiveScene() { return new Scene { name = Player.ActiveSceneName }; }
     }
 }

@@ -1,5 +1,5 @@
 // Stand-in for Unity's Input: the start and the tests set key, touch and pad state for the coming
-// frames (Hold, Touch, Drag, Press on a UI object, Axis), and the game reads it through the members
+// frames (Hold, Touch, Drag, Press on a UI object), and the game reads it through the members
 // Unity has.
 using System;
 using System.Collections.Generic;
@@ -21,9 +21,7 @@ namespace UnityEngine
 
     public struct Touch
     {
-        public int fingerId { get; set; }
         public Vector2 position { get; set; }
-        public Vector2 deltaPosition { get; set; }
         public TouchPhase phase { get; set; }
         public int tapCount { get; set; }
     }
@@ -32,8 +30,6 @@ namespace UnityEngine
     {
         private static readonly Dictionary<KeyCode, int> held = new Dictionary<KeyCode, int>();
         private static readonly HashSet<KeyCode> wasHeld = new HashSet<KeyCode>();
-        private static readonly Dictionary<string, float> axes = new Dictionary<string, float>();
-        private static int axisFrames;
         private static Vector2? touchAt, lastTouch, dragTo;
         private static int touchFrames;
         private static bool touchEnded;
@@ -41,15 +37,13 @@ namespace UnityEngine
 
         internal static void Reset()
         {
-            held.Clear(); wasHeld.Clear(); wasTouching = false; axes.Clear();
-            touchAt = lastTouch = dragTo = null; pressed = null; touchFrames = 0; touchEnded = false; axisFrames = 0;
+            held.Clear(); wasHeld.Clear(); wasTouching = false;
+            touchAt = lastTouch = dragTo = null; pressed = null; touchFrames = 0; touchEnded = false;
             Joysticks = new string[0];
         }
 
         /// <summary>Holds a key for the coming frames (1 = a press of one frame).</summary>
         public static void Hold(KeyCode key, int frames) { held[key] = frames; }
-        /// <summary>Holds axes (for example "Horizontal", "Vertical") for the coming frames.</summary>
-        public static void Axis(float x, float y, int frames) { axes["Horizontal"] = x; axes["Vertical"] = y; axisFrames = frames; }
         /// <summary>Holds a touch at a screen position for the coming frames; it ends on the frame after.</summary>
         public static void Touch(Vector2 position, int frames) { touchAt = position; touchFrames = frames; dragTo = null; }
         /// <summary>A touch that begins at from and is held at to for the frames after.</summary>
@@ -73,7 +67,6 @@ namespace UnityEngine
             }
             wasTouching = touchAt != null;
             if (dragTo != null && touchAt != null) { touchAt = dragTo; dragTo = null; }
-            if (axisFrames > 0 && --axisFrames == 0) axes.Clear();
             touchEnded = false;
             if (touchAt != null && --touchFrames <= 0) { lastTouch = touchAt; touchAt = null; touchEnded = true; }
             if (touchEnded && pressed != null)
@@ -88,11 +81,6 @@ namespace UnityEngine
         public static bool GetKeyDown(KeyCode k) { return IsHeld(k) && !wasHeld.Contains(k); }
         public static bool GetKeyUp(KeyCode k) { return !IsHeld(k) && wasHeld.Contains(k); }
         public static bool anyKey { get { return held.Count > 0 || touchAt != null; } }
-        public static bool anyKeyDown { get { return held.Keys.Any(GetKeyDown); } }
-        public static float GetAxis(string name) { return axes.TryGetValue(name, out var v) ? v : 0f; }
-        public static float GetAxisRaw(string name) { return GetAxis(name); }
-        public static bool GetButton(string name) { return false; }
-        public static bool GetButtonDown(string name) { return false; }
         public static string[] GetJoystickNames() { return Joysticks; }
 
         public static int touchCount { get { return touchAt != null || touchEnded ? 1 : 0; } }
@@ -103,10 +91,5 @@ namespace UnityEngine
         }
         private static bool touchStarted { get { return touchAt != null && !wasTouching; } }
         private static bool wasTouching;
-        public static Vector3 mousePosition { get { var p = touchAt ?? lastTouch ?? Vector2.zero; return new Vector3(p.x, p.y, 0); } }
-        public static bool GetMouseButton(int b) { return b == 0 && touchAt != null; }
-        public static bool GetMouseButtonDown(int b) { return b == 0 && touchStarted; }
-        public static bool GetMouseButtonUp(int b) { return b == 0 && touchEnded; }
-        public static bool multiTouchEnabled { get; set; }
     }
 }

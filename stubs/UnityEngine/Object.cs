@@ -28,7 +28,6 @@ namespace UnityEngine
 
         public static void Destroy(Object o) { Destroy(o, 0f); }
         public static void Destroy(Object o, float t) { if (!(o is null)) Player.DestroyLater(o, t); }
-        public static void DestroyImmediate(Object o) { if (!(o is null)) Player.DestroyNow(o); }
         public static void DontDestroyOnLoad(Object o)
         {
             var go = o is Component c ? c.gameObject : o as GameObject;
@@ -69,12 +68,7 @@ namespace UnityEngine
         internal bool keep;
         internal bool isTemplate;
 
-        public GameObject() : this("New Game Object") { }
         public GameObject(string name) : this(name, false) { Player.ApplyPrefabList(this, name); }
-        public GameObject(string name, params Type[] types) : this(name, false)
-        {
-            foreach (var t in types) AddComponent(t);
-        }
         internal GameObject(string name, bool template)
         {
             this.name = name;
@@ -86,7 +80,6 @@ namespace UnityEngine
         }
 
         public Transform transform { get { return (Transform)components[0]; } }
-        public GameObject gameObject { get { return this; } }
         public bool activeSelf { get { return activeSelf_; } }
         public bool activeInHierarchy
         {
@@ -98,7 +91,6 @@ namespace UnityEngine
         }
         public string tag { get; set; } = "Untagged";
         public int layer { get; set; }
-        public bool CompareTag(string t) { return tag == t; }
 
         public void SetActive(bool value)
         {
@@ -121,21 +113,10 @@ namespace UnityEngine
                 return AddComponent(t);
             return null;
         }
-        public Component GetComponent(string type)
-        {
-            return components.FirstOrDefault(x => !x.destroyed && x.GetType().Name == type);
-        }
         public T[] GetComponents<T>() { return components.Where(x => !x.destroyed).OfType<T>().ToArray(); }
         public T GetComponentInChildren<T>(bool includeInactive = false) { return transform.GetComponentInChildren<T>(includeInactive); }
         public T[] GetComponentsInChildren<T>(bool includeInactive = false) { return transform.GetComponentsInChildren<T>(includeInactive); }
         public T GetComponentInParent<T>() { return transform.GetComponentInParent<T>(); }
-
-        public void SendMessage(string method, object value = null) { Player.Send(this, method, value); }
-        public void SendMessage(string method, object value, SendMessageOptions options) { Player.Send(this, method, value); }
-        public void BroadcastMessage(string method, object value = null)
-        {
-            foreach (var t in transform.Descend()) Player.Send(t.gameObject, method, value);
-        }
 
         public static GameObject Find(string path)
         {
@@ -147,26 +128,18 @@ namespace UnityEngine
             }
             return null;
         }
-        public static GameObject FindWithTag(string tag) { return Player.AllObjects.FirstOrDefault(g => g.tag == tag && g.activeInHierarchy && !g.isTemplate); }
-        public static GameObject[] FindGameObjectsWithTag(string tag) { return Player.AllObjects.Where(g => g.tag == tag && g.activeInHierarchy && !g.isTemplate).ToArray(); }
     }
-
-    public enum SendMessageOptions { RequireReceiver, DontRequireReceiver }
 
     public class Component : Object
     {
         public GameObject gameObject { get; internal set; }
         public Transform transform { get { return gameObject.transform; } }
         public new string name { get { return gameObject.name; } set { gameObject.name = value; } }
-        public string tag { get { return gameObject.tag; } set { gameObject.tag = value; } }
-        public bool CompareTag(string t) { return gameObject.tag == t; }
         public T GetComponent<T>() { return gameObject.GetComponent<T>(); }
-        public Component GetComponent(Type t) { return gameObject.GetComponent(t); }
         public T[] GetComponents<T>() { return gameObject.GetComponents<T>(); }
         public T GetComponentInChildren<T>(bool includeInactive = false) { return gameObject.GetComponentInChildren<T>(includeInactive); }
         public T[] GetComponentsInChildren<T>(bool includeInactive = false) { return gameObject.GetComponentsInChildren<T>(includeInactive); }
         public T GetComponentInParent<T>() { return gameObject.GetComponentInParent<T>(); }
-        public void SendMessage(string method, object value = null) { gameObject.SendMessage(method, value); }
     }
 
     public class Behaviour : Component
@@ -190,7 +163,7 @@ namespace UnityEngine
     {
         internal bool awakened, started;
         internal List<Coroutine> coroutines = new List<Coroutine>();
-        internal List<(string method, float time, float repeat)> invokes = new List<(string, float, float)>();
+        internal List<(string method, float time)> invokes = new List<(string, float)>();
 
         public Coroutine StartCoroutine(IEnumerator routine)
         {
@@ -199,39 +172,20 @@ namespace UnityEngine
             c.Step();
             return c;
         }
-        public Coroutine StartCoroutine(string method)
-        {
-            var c = StartCoroutine((IEnumerator)Player.Invoke(this, method));
-            c.method = method;
-            return c;
-        }
         public void StopCoroutine(Coroutine c) { if (c != null) { c.done = true; coroutines.Remove(c); } }
-        public void StopCoroutine(IEnumerator routine)
-        {
-            foreach (var c in coroutines.Where(c => c.stack.Contains(routine)).ToList()) StopCoroutine(c);
-        }
-        public void StopCoroutine(string method)
-        {
-            foreach (var c in coroutines.Where(c => c.method == method).ToList()) StopCoroutine(c);
-        }
+        /// <summary>Stops the coroutines started by this name; none is (each starts from an IEnumerator), so nothing stops.</summary>
+        public void StopCoroutine(string method) { }
         public void StopAllCoroutines()
         {
             foreach (var c in coroutines) c.done = true;
             coroutines.Clear();
         }
 
-        public void Invoke(string method, float time) { invokes.Add((method, Time.time + time, -1f)); }
-        public void InvokeRepeating(string method, float time, float repeat) { invokes.Add((method, Time.time + time, repeat)); }
-        public void CancelInvoke() { invokes.Clear(); }
-        public void CancelInvoke(string method) { invokes.RemoveAll(i => i.method == method); }
-        public bool IsInvoking(string method) { return invokes.Any(i => i.method == method); }
-
-        public static void print(object message) { Debug.Log(message); }
+        public void Invoke(string method, float time) { invokes.Add((method, Time.time + time)); }
     }
 
     public class YieldInstruction { }
     public sealed class WaitForEndOfFrame : YieldInstruction { }
-    public sealed class WaitForFixedUpdate : YieldInstruction { }
     public sealed class WaitForSeconds : YieldInstruction
     {
         internal float seconds;
@@ -250,18 +204,6 @@ namespace UnityEngine
         public WaitForSecondsRealtime(float time) { until = Time.realtimeSinceStartup + time; }
         public override bool keepWaiting { get { return Time.realtimeSinceStartup < until; } }
     }
-    public sealed class WaitUntil : CustomYieldInstruction
-    {
-        private readonly Func<bool> predicate;
-        public WaitUntil(Func<bool> predicate) { this.predicate = predicate; }
-        public override bool keepWaiting { get { return !predicate(); } }
-    }
-    public sealed class WaitWhile : CustomYieldInstruction
-    {
-        private readonly Func<bool> predicate;
-        public WaitWhile(Func<bool> predicate) { this.predicate = predicate; }
-        public override bool keepWaiting { get { return predicate(); } }
-    }
 
     /// <summary>A running coroutine: a stack of nested enumerators and what the top one waits for.</summary>
     public sealed class Coroutine : YieldInstruction
@@ -271,7 +213,6 @@ namespace UnityEngine
         internal object wait;
         internal float waitUntil;
         internal bool done;
-        internal string method;
 
         internal Coroutine(MonoBehaviour owner, IEnumerator routine)
         {

@@ -103,7 +103,6 @@ namespace UnityEngine
             {
                 if (inv.time > Time.time || !b.invokes.Contains(inv)) continue;
                 b.invokes.Remove(inv);
-                if (inv.repeat > 0) b.invokes.Add((inv.method, inv.time + inv.repeat, inv.repeat));
                 Invoke(b, inv.method);
             }
         }
@@ -126,8 +125,6 @@ namespace UnityEngine
             var c = (Component)Activator.CreateInstance(t, true);
             c.gameObject = g;
             g.components.Add(c);
-            foreach (var req in t.GetCustomAttributes<RequireComponent>(true))
-                foreach (var rt in req.types) if (rt != null && g.components.All(x => !rt.IsInstanceOfType(x))) AddComponent(g, rt);
             Fill(c, 0);
             if (c is MonoBehaviour mb)
             {
@@ -229,17 +226,6 @@ namespace UnityEngine
         }
 
         internal static object Invoke(MonoBehaviour b, string name) { return Call(b, name); }
-
-        internal static void Send(GameObject g, string name, object value)
-        {
-            foreach (var mb in g.components.OfType<MonoBehaviour>().ToList())
-            {
-                var m = Find(mb.GetType(), name, value == null ? 0 : 1) ?? Find(mb.GetType(), name, 1);
-                if (m == null) continue;
-                try { m.Invoke(mb, m.GetParameters().Length == 0 ? null : new[] { value }); }
-                catch (TargetInvocationException e) { Debug.LogException(e.InnerException); }
-            }
-        }
 
         // ---- serialised fields (shared/DESIGN.md, rule 3) ----
         private static readonly HashSet<Type> assetTypes = new HashSet<Type> { typeof(Sprite), typeof(Texture), typeof(Texture2D), typeof(AudioClip), typeof(Material), typeof(Font), typeof(TextAsset) };

@@ -8,8 +8,6 @@ using System.Linq;
 
 namespace UnityEngine
 {
-    public enum Space { World, Self }
-
     public class Transform : Component, IEnumerable
     {
         internal Transform parent_;
@@ -19,12 +17,10 @@ namespace UnityEngine
         public Vector3 localEulerAngles { get; set; }
         public Quaternion localRotation { get { return Quaternion.Euler(localEulerAngles); } set { localEulerAngles = value.eulerAngles; } }
         public Quaternion rotation { get { return localRotation; } set { localRotation = value; } }
-        public Vector3 eulerAngles { get { return localEulerAngles; } set { localEulerAngles = value; } }
 
         public Transform parent { get { return parent_; } set { SetParent(value); } }
         public Transform root { get { var t = this; while (t.parent_ != null) t = t.parent_; return t; } }
         public int childCount { get { return children.Count; } }
-        public Transform GetChild(int i) { return children[i]; }
         public IEnumerator GetEnumerator() { return children.ToList().GetEnumerator(); }
 
         public Vector3 lossyScale
@@ -54,11 +50,6 @@ namespace UnityEngine
             if (worldPositionStays) position = world;
             if (was != gameObject.activeInHierarchy) Player.ActiveChanged(gameObject, !was);
         }
-        public void SetAsLastSibling() { if (parent_ != null) { parent_.children.Remove(this); parent_.children.Add(this); } }
-        public void SetAsFirstSibling() { if (parent_ != null) { parent_.children.Remove(this); parent_.children.Insert(0, this); } }
-        public void SetSiblingIndex(int i) { if (parent_ != null) { parent_.children.Remove(this); parent_.children.Insert(Mathf.Clamp(i, 0, parent_.children.Count), this); } }
-        public int GetSiblingIndex() { return parent_ == null ? 0 : parent_.children.IndexOf(this); }
-        public bool IsChildOf(Transform p) { for (var t = this; t != null; t = t.parent_) if (t == p) return true; return false; }
         public void DetachChildren() { foreach (var c in children.ToList()) c.SetParent(null); }
 
         /// <summary>Finds a child by a path of names; the missing part of the path is created.</summary>
@@ -80,15 +71,8 @@ namespace UnityEngine
             }
             return t;
         }
-        public Transform FindChild(string path) { return Find(path); }
 
-        public void Translate(Vector3 v) { localPosition += v; }
-        public void Translate(Vector3 v, Space space) { localPosition += v; }
-        public void Translate(float x, float y, float z) { localPosition += new Vector3(x, y, z); }
         public void Rotate(Vector3 e) { localEulerAngles += e; }
-        public void Rotate(Vector3 e, Space space) { localEulerAngles += e; }
-        public void Rotate(float x, float y, float z) { localEulerAngles += new Vector3(x, y, z); }
-        public void Rotate(float x, float y, float z, Space space) { localEulerAngles += new Vector3(x, y, z); }
 
         internal IEnumerable<Transform> Descend()
         {
@@ -136,10 +120,5 @@ namespace UnityEngine
         public Vector2 offsetMin { get; set; }
         public Vector2 offsetMax { get; set; }
         public Rect rect { get { return new Rect(-pivot.x * sizeDelta.x, -pivot.y * sizeDelta.y, sizeDelta.x, sizeDelta.y); } }
-        public void SetSizeWithCurrentAnchors(Axis axis, float size)
-        {
-            sizeDelta = axis == Axis.Horizontal ? new Vector2(size, sizeDelta.y) : new Vector2(sizeDelta.x, size);
-        }
-        public enum Axis { Horizontal, Vertical }
     }
 }
