@@ -17,7 +17,6 @@ namespace UnityEngine
     public enum TextureFormat { RGB24, RGBA32, ARGB32 }
     public class Texture2D : Texture
     {
-        public Texture2D() { }
         public Texture2D(int width, int height) { this.width = width; this.height = height; }
         public Texture2D(int width, int height, TextureFormat format, bool mipmap) : this(width, height) { }
         public void Apply(bool updateMipmaps, bool makeNoLongerReadable) { }
