@@ -254,7 +254,7 @@ public class Billing : SingletonMonoBehaviour<Billing>
         }
     }
     /// <summary>
-    /// Resets GShop and starts it; IsShopProc stays true until GShop reaches its end step.
+    /// Resets GShop and starts it; IsShopProc stays true until GShop.ProcEnd.
     /// </summary>
     public void ShopStartUp( int _connect )
     {
