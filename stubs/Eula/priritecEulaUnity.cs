@@ -2,7 +2,7 @@
 // eulaCheck (has the user agreed to this version?), eulaCheckOK (the user agrees), eulaVer and
 // eulaView. The agreement is kept in PlayerPrefs as the version agreed to, so it lasts across runs
 // and a newer EULA version asks again. The EULA is shown by logging it; nothing is drawn. While it is
-// not agreed, the view is an object "EulaView" whose agree button Resources/Prefabs.txt gives.
+// not agreed, the view is an object "EulaView" whose agree and disagree buttons Resources/Prefabs.txt gives.
 using UnityEngine;
 
 public class priritecEulaUnity : MonoBehaviour
