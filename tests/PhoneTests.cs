@@ -60,6 +60,12 @@ public class PhoneTests
             Assert.Contains("ad: finished", g.Log);
             Assert.Equal(star + 1, Dt.HeroPoint);
             Assert.Equal((star + 1).ToString(), g.Text(UserUI.eUIKind.Canvas_Field, "StarCount/Text"));
+            // The window's No closes it, and the field walks again.
+            g.Press(select: 1, frames: 60);
+            Assert.False(GEvent.Instance.ConsumeUI.IsProc);
+            Vector2 cell = g.PlayerCell;
+            g.Move(1, 0, 60);
+            Assert.NotEqual(cell, g.PlayerCell);
         }
     }
 
