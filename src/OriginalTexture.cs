@@ -36,10 +36,6 @@ public class OriginalTexture : SingletonMonoBehaviour<OriginalTexture>
             ItemSprite = LoadKinds("Item");
             SkIconSprite = LoadKinds("SkillIcon");
             break;
-        case 3:
-            // The battle: the enemies' pictures.
-            EnemySprite = Load("Enemy", ENEMY_COUNT);
-            break;
         case 4:
             PartySprite = Load("Party", PARTY_COUNT);
             EnemySprite = Load("Enemy", ENEMY_COUNT);
