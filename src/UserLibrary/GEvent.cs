@@ -111,8 +111,9 @@ namespace UserLibrary
 			UIManager.Instance.GetUIChild<Text>(UserUI.eUIKind.Canvas_Talk, SYS_MES_PATH + "/SelfText").text = _text;
 			m_window.gameObject.SetActive(true);
 			m_window.SetChangeData(true);
-			StopCoroutine("CloseSystemMessage");
-			if (_isAutoClose) { StartCoroutine(CloseSystemMessage(_time)); }
+			// A new message restarts the close: the one before's timer no longer runs.
+			if (sysMesClose != null) { StopCoroutine(sysMesClose); }
+			sysMesClose = _isAutoClose ? StartCoroutine(CloseSystemMessage(_time)) : null;
 			if (_se != -1) { AudioManager.Instance.PlaySe(((AUDIO.eSeName)_se).GetName()); }
 		}
 
@@ -128,6 +129,7 @@ namespace UserLibrary
 		}
 
 		private const string SYS_MES_PATH = "SystemMessage";
+		private Coroutine sysMesClose;
 
 		public override bool GameOriEvent(int _nowEvent)
 		{

@@ -173,8 +173,6 @@ namespace UnityEngine
             return c;
         }
         public void StopCoroutine(Coroutine c) { if (c != null) { c.done = true; coroutines.Remove(c); } }
-        /// <summary>Stops the coroutines started by this name; none is (each starts from an IEnumerator), so nothing stops.</summary>
-        public void StopCoroutine(string method) { }
         public void StopAllCoroutines()
         {
             foreach (var c in coroutines) c.done = true;
