@@ -1,6 +1,6 @@
 // Stand-in for Unity's UnityEngine.Object, GameObject, Component, Behaviour and MonoBehaviour:
 // a headless object model with Unity's lifecycle (Awake, OnEnable, Start, Update, LateUpdate,
-// OnDisable, OnDestroy), coroutines, Invoke and Destroy at the end of the frame, run by Player.
+// OnDisable, OnDestroy), coroutines and Destroy at the end of the frame, run by Player.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -163,7 +163,6 @@ namespace UnityEngine
     {
         internal bool awakened, started;
         internal List<Coroutine> coroutines = new List<Coroutine>();
-        internal List<(string method, float time)> invokes = new List<(string, float)>();
 
         public Coroutine StartCoroutine(IEnumerator routine)
         {
@@ -178,8 +177,6 @@ namespace UnityEngine
             foreach (var c in coroutines) c.done = true;
             coroutines.Clear();
         }
-
-        public void Invoke(string method, float time) { invokes.Add((method, Time.time + time)); }
     }
 
     public class YieldInstruction { }

@@ -69,7 +69,6 @@ namespace UnityEngine
             foreach (var b in Live()) if (b.started) Call(b, "FixedUpdate");
             var tap = nextUpdate; nextUpdate = null; tap?.Invoke();
             foreach (var b in Live()) if (b.started) Call(b, "Update");
-            foreach (var b in Behaviours.ToList()) RunInvokes(b);
             foreach (var b in Behaviours.ToList()) RunCoroutines(b, false);
             foreach (var op in sceneOps.ToList()) op.Advance();
             foreach (var b in Live()) if (b.started) Call(b, "LateUpdate");
@@ -94,17 +93,6 @@ namespace UnityEngine
         private static List<MonoBehaviour> Live()
         {
             return Behaviours.Where(b => !b.destroyed && b.enabled_ && b.awakened && b.gameObject.activeInHierarchy).ToList();
-        }
-
-        private static void RunInvokes(MonoBehaviour b)
-        {
-            if (b.destroyed || !b.gameObject.activeInHierarchy || b.invokes.Count == 0) return;
-            foreach (var inv in b.invokes.ToList())
-            {
-                if (inv.time > Time.time || !b.invokes.Contains(inv)) continue;
-                b.invokes.Remove(inv);
-                Invoke(b, inv.method);
-            }
         }
 
         private static void RunCoroutines(MonoBehaviour b, bool endOfFrame)
@@ -196,7 +184,6 @@ namespace UnityEngine
             {
                 if (mb.awakened && mb.enabled_ && mb.gameObject.activeInHierarchy) Call(mb, "OnDisable");
                 mb.StopAllCoroutines();
-                mb.invokes.Clear();
                 c.destroyed = true;
                 if (mb.awakened) Call(mb, "OnDestroy");
                 Behaviours.Remove(mb);
@@ -224,8 +211,6 @@ namespace UnityEngine
             try { return m.Invoke(b, null); }
             catch (TargetInvocationException e) { Debug.LogException(e.InnerException); return null; }
         }
-
-        internal static object Invoke(MonoBehaviour b, string name) { return Call(b, name); }
 
         // ---- serialised fields (shared/DESIGN.md, rule 3) ----
         private static readonly HashSet<Type> assetTypes = new HashSet<Type> { typeof(Sprite), typeof(Texture), typeof(Texture2D), typeof(AudioClip), typeof(Material), typeof(Font), typeof(TextAsset) };
