@@ -3787,7 +3787,7 @@ public class FieldScene : BaseScene
     }
 
     // マップ座標問題解決
-    private Vector3 GetMapNumberPosition(int _x, int _y, float _z)
+    public Vector3 GetMapNumberPosition(int _x, int _y, float _z)
     {
         return new Vector3((_x * 0.24f) + 0.12f, ((_y * 0.24f) + 0.12f) * -1, _z);
     }

@@ -272,7 +272,7 @@ namespace UserLibrary
 				int m_x = (short)ReadEvent(2);
 				int m_y = (short)ReadEvent(2);
 				bool m_isLoop = GetReadEventBool();
-				effectSlot[m_slot] = EffectManager.Instance.CreateEffectDataList(m_id, CellPosition(m_x, m_y), m_isLoop, 0, 0, false);
+				effectSlot[m_slot] = EffectManager.Instance.CreateEffectDataList(m_id, Field.GetMapNumberPosition(m_x, m_y, 0f), m_isLoop, 0, 0, false);
 				return true;
 			}
 			case GEventHeader.EV_PLAY_EFF_USE_ID:
@@ -313,11 +313,6 @@ namespace UserLibrary
 		private const int EFFECT_SLOT_COUNT = 8;
 		/// <summary>The effects a script made, by its numbers.</summary>
 		private readonly int[] effectSlot = new int[EFFECT_SLOT_COUNT];
-
-		private static Vector2 CellPosition(int _x, int _y)
-		{
-			return new Vector2(_x * BaseCharacterController.CELL_SIZE + BaseCharacterController.CELL_SIZE / 2f, -(_y * BaseCharacterController.CELL_SIZE + BaseCharacterController.CELL_SIZE / 2f));
-		}
 
 		//#####################################################
 		// データリスト
