@@ -83,8 +83,13 @@ public abstract class BaseCharacterController : MonoBehaviour
     /// <summary>The cell the character stands on (or walks to).</summary>
     public Vector2 GetCell()
     {
-        Vector3 m_pos = IsNowMove ? StepTo : transform.localPosition;
-        return new Vector2(Mathf.FloorToInt(m_pos.x / CELL_SIZE), Mathf.FloorToInt(-m_pos.y / CELL_SIZE));
+        return CellOf(IsNowMove ? StepTo : transform.localPosition);
+    }
+
+    /// <summary>The cell a position is in (y grows downward).</summary>
+    public static Vector2 CellOf(Vector3 _pos)
+    {
+        return new Vector2(Mathf.FloorToInt(_pos.x / CELL_SIZE), Mathf.FloorToInt(-_pos.y / CELL_SIZE));
     }
 
     /// <summary>True when the character is on or walking to the cell.</summary>
@@ -140,9 +145,8 @@ public abstract class BaseCharacterController : MonoBehaviour
     /// <summary>The centre of the cell the position is in.</summary>
     public static Vector3 CellCentre(Vector3 _pos)
     {
-        int m_x = Mathf.FloorToInt(_pos.x / CELL_SIZE);
-        int m_y = Mathf.FloorToInt(-_pos.y / CELL_SIZE);
-        return new Vector3(m_x * CELL_SIZE + CELL_SIZE / 2f, -(m_y * CELL_SIZE + CELL_SIZE / 2f), _pos.z);
+        Vector2 m_cell = CellOf(_pos);
+        return new Vector3(m_cell.x * CELL_SIZE + CELL_SIZE / 2f, -(m_cell.y * CELL_SIZE + CELL_SIZE / 2f), _pos.z);
     }
 
     /// <summary>Turns the animation the way the character walks.</summary>

@@ -201,7 +201,7 @@ public class CharacterManager : SingletonMonoBehaviour<CharacterManager>
         // The line behind the player walks where the one in front walked.
         if (_ctrl is SubPlayerController || _ctrl.IsNowFrontTraking()) { return true; }
         FieldScene m_field = SceneManager.Instance.GetScene<FieldScene>(UserScene.eSceneKind.Field);
-        Vector2 m_cell = new Vector2(Mathf.FloorToInt(_to.x / BaseCharacterController.CELL_SIZE), Mathf.FloorToInt(-_to.y / BaseCharacterController.CELL_SIZE));
+        Vector2 m_cell = BaseCharacterController.CellOf(_to);
         if (m_field != null && !m_field.IsCheckMapWalk((int)m_cell.x, (int)m_cell.y)) { return false; }
         foreach (NonPlayerController m_non in CtrlNon)
         {

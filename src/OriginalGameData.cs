@@ -449,8 +449,9 @@ public class OriginalGameData : SingletonMonoBehaviour<OriginalGameData>
     /// <summary>Keeps the player's cell from its position on the map.</summary>
     public void SetUserMapPosition(Vector3 _pos)
     {
-        UseMapX = Mathf.FloorToInt(_pos.x / BaseCharacterController.CELL_SIZE);
-        UseMapY = Mathf.FloorToInt(-_pos.y / BaseCharacterController.CELL_SIZE);
+        Vector2 m_cell = BaseCharacterController.CellOf(_pos);
+        UseMapX = (int)m_cell.x;
+        UseMapY = (int)m_cell.y;
     }
 
     /// <summary>Keeps the player's cell, for the menu and the save.</summary>
