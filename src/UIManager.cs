@@ -103,18 +103,10 @@ public class UIManager : SingletonMonoBehaviour<UIManager>
     /// <summary>Shakes the canvas's T by _width for _time seconds.</summary>
     public void SetUIShake<T>(UserUI.eUIKind _kind, int _width, float _time) where T : Component
     {
-        StartCoroutine(Shake(GetUI<T>(_kind).transform, _width, _time));
-    }
-
-    private IEnumerator Shake(Transform _target, int _width, float _time)
-    {
-        Vector3 m_pos = _target.localPosition;
-        for (float t = 0; t < _time; t += Time.deltaTime)
-        {
-            _target.localPosition = m_pos + new Vector3(Random.Range(-_width, _width + 1), Random.Range(-_width, _width + 1), 0);
-            yield return null;
-        }
-        _target.localPosition = m_pos;
+        Transform m_target = GetUI<T>(_kind).transform;
+        Vector3 m_pos = m_target.localPosition;
+        StartCoroutine(Util.MultiShakeProc(_width, _time, new Vector2[] { m_pos },
+            new System.Action<float, float>[] { (x, y) => m_target.localPosition = new Vector3(x, y, m_pos.z) }));
     }
 
     public void EntryUIList(UIController _ui)
