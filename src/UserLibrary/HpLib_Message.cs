@@ -13,35 +13,20 @@ namespace UserLibrary
 		public const string WINDOW_PATH = "Window";
 		public const string NAME_PATH = "Window/Name";
 		public const string TEXT_PATH = "Window/Text";
-		private const int LAYER_COUNT = 2;
 
 		public bool IsActive { get; private set; }
 		public bool IsTalkingNow { get { return IsActive && ShowLength < TalkText.Length; } }
 		public bool IsWindowOn { get; private set; }
-		public float WindowAlpha { get; private set; }
 		public string TalkName { get; private set; }
 		public string TalkText { get; private set; }
 		protected int ShowLength { get; set; }
 		private bool isTalkStart;
-
-		// 各レイヤーの表示設定
-		public Vector2[] Position = new Vector2[LAYER_COUNT];
-		public int[] FontSize = new int[LAYER_COUNT];
-		public int[] LineLength = new int[LAYER_COUNT];
-		public int[] LineCount = new int[LAYER_COUNT];
-		public float[] LineSpace = new float[LAYER_COUNT];
-		public TextAnchor[] Alignment = new TextAnchor[LAYER_COUNT];
-		public bool[] AlignGeometry = new bool[LAYER_COUNT];
-		public HorizontalWrapMode[] WidthOverMode = new HorizontalWrapMode[LAYER_COUNT];
-		public VerticalWrapMode[] HeightOverMode = new VerticalWrapMode[LAYER_COUNT];
-		public Color[] DefaultColor = { Color.white, Color.white };
 
 		protected void Awake()
 		{
 			CheckInstance();
 			TalkName = string.Empty;
 			TalkText = string.Empty;
-			WindowAlpha = 1f;
 		}
 
 		/// <summary>The game's own step at a page turn; true lets the page turn.</summary>
@@ -92,25 +77,26 @@ namespace UserLibrary
 			m_text.text = IsActive ? TalkText.Substring(0, ShowLength) : string.Empty;
 		}
 
-		public void SetPosition(byte _layer, short _x, short _y) { Position[_layer] = new Vector2(_x, _y); }
-		public void SetFontSize(byte _layer, short _size) { FontSize[_layer] = _size; }
-		public void SetLineLength(byte _layer, short _length) { LineLength[_layer] = _length; }
-		public void SetLineCount(byte _layer, short _count) { LineCount[_layer] = _count; }
-		public void SetLineSpace(byte _layer, float _space) { LineSpace[_layer] = _space; }
-		public void SetAlignment(byte _layer, TextAnchor _anchor) { Alignment[_layer] = _anchor; }
-		public void SetAlignGeometry(byte _layer, bool _isOn) { AlignGeometry[_layer] = _isOn; }
-		public void SetWidthOverMode(byte _layer, HorizontalWrapMode _mode) { WidthOverMode[_layer] = _mode; }
-		public void SetHeightOverMode(byte _layer, VerticalWrapMode _mode) { HeightOverMode[_layer] = _mode; }
-		public void SetDefaultColor(byte _layer, Color _color) { DefaultColor[_layer] = _color; }
+		// The window's own Text draws the page, so the layers' layout, colour, alpha and shadow
+		// settings are not kept.
+		public void SetPosition(byte _layer, short _x, short _y) { }
+		public void SetFontSize(byte _layer, short _size) { }
+		public void SetLineLength(byte _layer, short _length) { }
+		public void SetLineCount(byte _layer, short _count) { }
+		public void SetLineSpace(byte _layer, float _space) { }
+		public void SetAlignment(byte _layer, TextAnchor _anchor) { }
+		public void SetAlignGeometry(byte _layer, bool _isOn) { }
+		public void SetWidthOverMode(byte _layer, HorizontalWrapMode _mode) { }
+		public void SetHeightOverMode(byte _layer, VerticalWrapMode _mode) { }
+		public void SetDefaultColor(byte _layer, Color _color) { }
 		public void OnMessageWindow() { IsWindowOn = true; }
 		public void OffMessageWindow() { IsWindowOn = false; }
-		// Nothing draws the text's shadow here, so its settings are not kept.
 		public void OnMessageShadow() { }
 		public void OffMessageShadow() { }
 		public void SetMessageShadow(short _x, short _y, short _depth, bool _isOutline) { }
 		public void TextWindowShow() { IsWindowOn = true; }
 		public void TextWindowHide() { IsWindowOn = false; }
-		public void TextWindowSetAlpha(float _alpha) { WindowAlpha = _alpha; }
+		public void TextWindowSetAlpha(float _alpha) { }
 
 		/// <summary>Clears the page; with _isAll the name too.</summary>
 		public void CleanText(bool _isAll)
