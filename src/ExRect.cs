@@ -32,7 +32,7 @@ public class ExRect
     /// <summary>The rect in map units, centred on _pos moved by the margin.</summary>
     public UnityEngine.Rect GetRect(UnityEngine.Vector3 _pos)
     {
-        const float CELL = 0.24f;
+        const float CELL = BaseCharacterController.CELL_SIZE;
         float w = sizeW * CELL;
         float h = sizeH * CELL;
         // A hair smaller than the cells, so rects on neighbouring cells do not touch.

@@ -8,7 +8,6 @@ using CreativeSpore.RpgMapEditor;
 /// </summary>
 public class GateController : NonPlayerController
 {
-    private int GateID = -1;
     private int NormalAnimIndex;
     private int OpenAnimIndex;
     private int SeID;
@@ -34,7 +33,6 @@ public class GateController : NonPlayerController
     /// </summary>
     public void CreateGate(int _id, UserLibrary.GEvent _evt)
     {
-        GateID = _id;
         NormalAnimIndex = (short)_evt.ReadEvent(2);
         OpenAnimIndex = (short)_evt.ReadEvent(2);
         SeID = (short)_evt.ReadEvent(2);
