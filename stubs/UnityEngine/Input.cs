@@ -23,7 +23,6 @@ namespace UnityEngine
     {
         public Vector2 position { get; set; }
         public TouchPhase phase { get; set; }
-        public int tapCount { get; set; }
     }
 
     public static class Input
@@ -87,7 +86,7 @@ namespace UnityEngine
         public static Touch GetTouch(int i)
         {
             var p = touchAt ?? lastTouch ?? Vector2.zero;
-            return new Touch { position = p, phase = touchEnded ? TouchPhase.Ended : touchStarted ? TouchPhase.Began : TouchPhase.Stationary, tapCount = 1 };
+            return new Touch { position = p, phase = touchEnded ? TouchPhase.Ended : touchStarted ? TouchPhase.Began : TouchPhase.Stationary };
         }
         private static bool touchStarted { get { return touchAt != null && !wasTouching; } }
         private static bool wasTouching;

@@ -89,7 +89,6 @@ namespace UnityEngine
                 return true;
             }
         }
-        public string tag { get; set; } = "Untagged";
         public int layer { get; set; }
 
         public void SetActive(bool value)

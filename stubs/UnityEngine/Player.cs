@@ -413,15 +413,14 @@ namespace UnityEngine
 
         private static GameObject CloneTree(GameObject src, Dictionary<object, object> map)
         {
-            var g = new GameObject(src.name, false) { tag = src.tag, layer = src.layer };
+            var g = new GameObject(src.name, false) { layer = src.layer };
             g.activeSelf_ = src.activeSelf_;
             map[src] = g;
             var st = src.transform;
             var rt = (RectTransform)g.transform;
             rt.localPosition = st.localPosition; rt.localScale = st.localScale; rt.localEulerAngles = st.localEulerAngles;
             var srt = (RectTransform)st;
-            rt.sizeDelta = srt.sizeDelta; rt.pivot = srt.pivot; rt.anchorMin = srt.anchorMin; rt.anchorMax = srt.anchorMax;
-            rt.offsetMin = srt.offsetMin; rt.offsetMax = srt.offsetMax;
+            rt.sizeDelta = srt.sizeDelta; rt.pivot = srt.pivot;
             map[st] = rt;
             foreach (var c in src.components.Skip(1).Where(c => !c.destroyed))
             {

@@ -90,14 +90,13 @@ namespace UnityEngine.UI
     {
         public string text { get; set; } = "";
         public int fontSize { get; set; } = 14;
-        public float lineSpacing { get; set; } = 1f;
         /// <summary>The longest line's characters times the font size.</summary>
         public float preferredWidth
         {
             get { float w = 0; foreach (var l in (text ?? "").Split('\n')) w = Mathf.Max(w, l.Length * fontSize); return w; }
         }
-        /// <summary>The lines times the font size and line spacing.</summary>
-        public float preferredHeight { get { return (text ?? "").Split('\n').Length * fontSize * lineSpacing; } }
+        /// <summary>The lines times the font size.</summary>
+        public float preferredHeight { get { return (text ?? "").Split('\n').Length * fontSize; } }
     }
 
     public class Shadow : UIBehaviour
@@ -108,23 +107,8 @@ namespace UnityEngine.UI
     [Serializable]
     public struct ColorBlock
     {
-        public Color normalColor { get; set; }
-        public Color highlightedColor { get; set; }
-        public Color pressedColor { get; set; }
         public Color disabledColor { get; set; }
-        public float colorMultiplier { get; set; }
-        public float fadeDuration { get; set; }
-        public static ColorBlock defaultColorBlock
-        {
-            get
-            {
-                return new ColorBlock
-                {
-                    normalColor = Color.white, highlightedColor = new Color(0.96f, 0.96f, 0.96f), pressedColor = new Color(0.78f, 0.78f, 0.78f),
-                    disabledColor = new Color(0.78f, 0.78f, 0.78f, 0.5f), colorMultiplier = 1f, fadeDuration = 0.1f
-                };
-            }
-        }
+        public static ColorBlock defaultColorBlock { get { return new ColorBlock { disabledColor = new Color(0.78f, 0.78f, 0.78f, 0.5f) }; } }
     }
 
     public class Selectable : UIBehaviour
@@ -157,16 +141,12 @@ namespace UnityEngine.UI
         [Serializable] public class SliderEvent : UnityEvent<float> { }
         private float value_;
         public SliderEvent onValueChanged { get; set; } = new SliderEvent();
-        public float minValue { get; set; }
-        public float maxValue { get; set; } = 1f;
-        public bool wholeNumbers { get; set; }
         public float value
         {
             get { return value_; }
             set
             {
-                var v = Mathf.Clamp(value, minValue, maxValue);
-                if (wholeNumbers) v = Mathf.Round(v);
+                var v = Mathf.Clamp01(value);
                 if (v == value_) return;
                 value_ = v;
                 onValueChanged.Invoke(v);
