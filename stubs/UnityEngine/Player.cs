@@ -266,22 +266,22 @@ namespace UnityEngine
         {
             var ownerComp = owner as Component;
             if (assetTypes.Contains(t)) return Asset(t, fieldName);
+            var key = owner.GetType().Name + "." + fieldName;
+            // "@path" among its names in Prefabs.txt places the object under that path of its owner ("@": right under it).
+            var place = ownerComp == null ? null : PrefabListEntries(key).FirstOrDefault(n => n.StartsWith("@"));
             if (t == typeof(GameObject))
             {
-                // "@path" among its names in Prefabs.txt makes it an object of the scene under that path of its owner ("@": right under it).
-                var place = ownerComp == null ? null : PrefabListEntries(owner.GetType().Name + "." + fieldName).FirstOrDefault(n => n.StartsWith("@"));
+                // A GameObject field is a prefab, unless it is placed: then it is an object of the scene.
                 var g = new GameObject(fieldName, place == null || ownerComp.gameObject.isTemplate);
                 if (place != null) g.transform.SetParent(ownerComp.transform.Find(place.Substring(1)), false);
-                ApplyPrefabList(g, owner.GetType().Name + "." + fieldName);
+                ApplyPrefabList(g, key);
                 return g;
             }
             if (typeof(Component).IsAssignableFrom(t) && ownerComp != null && !t.IsAbstract && !t.IsInterface && depth < 3)
             {
                 var g = new GameObject(fieldName, ownerComp.gameObject.isTemplate);
-                // Prefabs.txt may place the object deeper under its owner: "@path" among its names.
-                var place = PrefabListEntries(owner.GetType().Name + "." + fieldName).FirstOrDefault(n => n.StartsWith("@"));
                 g.transform.SetParent(place == null ? ownerComp.transform : ownerComp.transform.Find(place.Substring(1)), false);
-                ApplyPrefabList(g, owner.GetType().Name + "." + fieldName);
+                ApplyPrefabList(g, key);
                 return g.GetComponent(t);
             }
             if (IsSerialisableClass(t) && t.GetConstructor(Type.EmptyTypes) != null && depth < 4)
