@@ -399,6 +399,8 @@ public class AudioManager : SingletonMonoBehaviour<AudioManager>
             {
                 // フェードをするように設定する
                 this.IsFadeOutNow = true;
+                // A fade-in still running would hold the volume up against the fade-out.
+                this.IsFadeInNow = false;
                 // The fade-in speed is stored now and used only once the fade-out reaches zero.
                 this.FadeInSpeedUse = _fadeInSpeed;
                 this.FadeOutSpeedUse = _fadeOutSpeed;
@@ -469,9 +471,8 @@ public class AudioManager : SingletonMonoBehaviour<AudioManager>
         // 引数で渡されたリストから内部でロードしていく
         for (int i = 0; i < _bgmNames.Length; ++i)
         {
-            // Add throws on a key that is already present, so names in a batch must be unique and
-            // not yet cached unless _isReset is set.
-            this.BgmDic.Add(_bgmNames[i], new KeepData(_bgmNames[i], BGM_FILE_PATH + "/" + _bgmNames[i]));
+            // A name already cached is loaded again in its place.
+            this.BgmDic[_bgmNames[i]] = new KeepData(_bgmNames[i], BGM_FILE_PATH + "/" + _bgmNames[i]);
         }
     }
 
@@ -581,7 +582,7 @@ public class AudioManager : SingletonMonoBehaviour<AudioManager>
         // 引数で渡されたリストから内部でロードしていく
         for (int i = 0; i < _seNames.Length; ++i)
         {
-            this.SeDic.Add(_seNames[i], new KeepData(_seNames[i], SE_FILE_PATH + "/" + _seNames[i]));
+            this.SeDic[_seNames[i]] = new KeepData(_seNames[i], SE_FILE_PATH + "/" + _seNames[i]);
         }
     }
 

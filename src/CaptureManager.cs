@@ -275,6 +275,12 @@ public class CaptureManager : SingletonMonoBehaviour<CaptureManager>
         IsCaptureWait= false;         
         IsCaptureError = false;      
         IsCaptureCheck = false;       
+        // The shot shown on the check screen is released with it.
+        if (CaptureSprite != null)
+        {
+            Destroy(CaptureSprite.texture);
+            Destroy(CaptureSprite);
+        }
         CaptureSprite = null;         
         CaptureImagePath = string.Empty;       
         IsCaptureSave = false;       
@@ -501,7 +507,7 @@ public class CaptureManager : SingletonMonoBehaviour<CaptureManager>
 
                 float m_amountPos = (IconEndPosition - IconInitPosition);
                 float m_nowPos = m_amountPos * nowRate;
-                IconRect.anchoredPosition = new Vector2(m_nowPos, IconRect.anchoredPosition.y);
+                IconRect.anchoredPosition = new Vector2(IconEndPosition - m_nowPos, IconRect.anchoredPosition.y);
 
                 m_nowPos = TouchAreaExpandWidthMin * nowRate;
                 ChangeShotImageSize(ShotImage.sprite.rect.width - m_nowPos);
@@ -901,10 +907,9 @@ public class CaptureManager : SingletonMonoBehaviour<CaptureManager>
             outputPath += "/" + name + GetDataString() + GetImageExtention();
 
             //マルチメディアコンテンツディレクトリにメディアファイルをコピー
-            byte[] pngBytes = File.ReadAllBytes(path);
-
             try
             {
+                byte[] pngBytes = File.ReadAllBytes(path);
                 File.WriteAllBytes(outputPath, pngBytes);
             }
             catch (Exception e)
@@ -912,7 +917,7 @@ public class CaptureManager : SingletonMonoBehaviour<CaptureManager>
                 Debug.Log("StorageWriteError");
                 Debug.Log(e.Message);
 
-                // On a write failure the temporary capture is still deleted and state is reset, so
+                // On a read or write failure the temporary capture is still deleted and state is reset, so
                 // the shot is lost rather than left half-saved.
                 StartCoroutine(DeleteImage(path));
                 Init(false);

@@ -63,8 +63,11 @@ public class FbMessag : SingletonMonoBehaviour<FbMessag>
 
     public void OnMessageRecevied( object _sender, MessageReceivedEventArgs _e )
     {
-        // Reads Notification without a null check, so a data-only message would throw here.
+        // A data-only message has no notification part, so there is nothing to show.
         Debug.Log("FCM Message:" + _e.Message.Notification );
+        if( _e.Message.Notification == null ) {
+            return;
+        }
         Debug.Log("FCM Message:" + _e.Message.Notification.Body );
         Debug.Log("FCM Message:" + _e.Message.Notification.Title );
 
@@ -75,7 +78,7 @@ public class FbMessag : SingletonMonoBehaviour<FbMessag>
             {
                 Debug.Log("FCM localNotificationSet");
                 //レシーバ呼び出し全てはネイティブ側でやる
-                AndroidJavaClass m_lNotificationClass = new AndroidJavaClass("priritec.support.lib.localNotification");
+                using AndroidJavaClass m_lNotificationClass = new AndroidJavaClass("priritec.support.lib.localNotification");
                 // Passes the body to the native side, which shows it as a local notification.
                 m_lNotificationClass.CallStatic("localNotificationSet", m_activity ,  _e.Message.Notification.Body.ToString() );
             }
@@ -148,7 +151,7 @@ public class FbMessag : SingletonMonoBehaviour<FbMessag>
 
         using( AndroidJavaClass m_unityPlayer = new AndroidJavaClass("com.unity3d.player.UnityPlayer") ) {
             using( AndroidJavaObject m_activity = m_unityPlayer.GetStatic<AndroidJavaObject>("currentActivity") ) {
-                AndroidJavaClass m_lNotificationClass = new AndroidJavaClass( "priritec.support.lib.localNotification" );
+                using AndroidJavaClass m_lNotificationClass = new AndroidJavaClass( "priritec.support.lib.localNotification" );
                 m_lNotificationClass.CallStatic( "almOn" , m_activity, _title, _message , _delay );
             }
         }
@@ -164,7 +167,7 @@ public class FbMessag : SingletonMonoBehaviour<FbMessag>
 
         using( AndroidJavaClass m_unityPlayer = new AndroidJavaClass("com.unity3d.player.UnityPlayer") ) {
             using( AndroidJavaObject m_activity = m_unityPlayer.GetStatic<AndroidJavaObject>("currentActivity") ) {
-                AndroidJavaClass m_lNotificationClass = new AndroidJavaClass( "priritec.support.lib.localNotification" );
+                using AndroidJavaClass m_lNotificationClass = new AndroidJavaClass( "priritec.support.lib.localNotification" );
                 // Cancels the local notifications scheduled by almOn.
                 m_lNotificationClass.CallStatic( "almOff" , m_activity );
             }

@@ -97,10 +97,9 @@ public class InputFieldController : MonoBehaviour
 			//	サロゲート文字なら除去
 			if( char.IsSurrogate( m_char ) )
 			{
-				// Surrogate halves are replaced with a NUL character, not removed, so the string
-				// length stays the same. The foreach runs over the original string, which
-				// reassigning m_word does not change.
-				m_word = m_word.Replace( m_char , '\0' );
+				// The foreach runs over the original string, which reassigning m_word does not
+				// change.
+				m_word = m_word.Replace( m_char.ToString() , string.Empty );
 			}
 		}
 

@@ -118,7 +118,7 @@ public class LoadingManager : SingletonMonoBehaviour< LoadingManager >
 	/// <param name="_action">Action.</param>
 	public void AddAction( Func< IEnumerator< float > > _action , int _count )
 	{
-		// With a multicast Func, only the last delegate's return value is used when it is invoked.
+		// LoadProc steps each added action's enumerator in turn.
 		this.action	   += _action;
 		this.ProcCount = _count;
 	}
@@ -212,23 +212,26 @@ public class LoadingManager : SingletonMonoBehaviour< LoadingManager >
 			}
 
 			//	リスト処理開始
-			var m_result = this.action();
-			while( m_result.MoveNext() == true )
+			foreach( Func< IEnumerator< float > > m_action in this.action.GetInvocationList() )
 			{
-				// Current is the fraction done within the current step, so the bar shows
-				// (NowProcCount + fraction) / ProcCount, e.g. step 1 at 0.5 of 4 gives 0.375.
-				var m_time = m_result.Current;
-
-				//	保険
-				if( m_time < 0f ) { m_time = 0f; }
-
-				//	バーの更新
-				if( this.IsLoadBarView == true )
+				var m_result = m_action();
+				while( m_result.MoveNext() == true )
 				{
-					this.BarFrontImage.sizeDelta = GetBarSize( (this.NowProcCount + m_time) / this.ProcCount );
-				}
+					// Current is the fraction done within the current step, so the bar shows
+					// (NowProcCount + fraction) / ProcCount, e.g. step 1 at 0.5 of 4 gives 0.375.
+					var m_time = m_result.Current;
 
-				yield return null;
+					//	保険
+					if( m_time < 0f ) { m_time = 0f; }
+
+					//	バーの更新
+					if( this.IsLoadBarView == true )
+					{
+						this.BarFrontImage.sizeDelta = GetBarSize( (this.NowProcCount + m_time) / this.ProcCount );
+					}
+
+					yield return null;
+				}
 			}
 		}
 

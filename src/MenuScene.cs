@@ -770,8 +770,8 @@ public class MenuScene : BaseScene
 
     /// <summary>
     /// Updates both the top-page and the recovery-window counts. The single-use button needs at
-    /// least RecovarySingleItemCount items and HP below max. The hero point count is refreshed at
-    /// the same time.
+    /// least RecovarySingleItemCount items and HP below max, the full-recovery button
+    /// RecovaryAllItemCount. The hero point count is refreshed at the same time.
     /// </summary>
     private void UIRecovaryButtonState(int _count, bool _isHp)
     {
@@ -781,6 +781,9 @@ public class MenuScene : BaseScene
         UIRecovaryButtonState(
             ui.GetUIChild<Button>(UserUI.eUIKind.Canvas_Menu_Recovary, "Window/SingleButton"),
             RecovarySingleItemCount <= _count, _isHp);
+        UIRecovaryButtonState(
+            ui.GetUIChild<Button>(UserUI.eUIKind.Canvas_Menu_Recovary, "Window/AllButton"),
+            RecovaryAllItemCount <= _count, _isHp);
     }
     /// <summary>
     /// A button is clickable only when it can be used and HP is below max. The count turns red only

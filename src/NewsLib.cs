@@ -44,10 +44,9 @@ public class NewsLib {
 
 	// ニュースのレジュメ処理
 	public void NewsResume(){
+		// Resume may run before any show: there is no panel to resume yet.
 		if (JavaClass == null) {
-			// Resume may run before any show, so a bare instance is created without calling create
-			// or showNews.
-			JavaClass = new AndroidJavaObject (CLASS_PATH);
+			return;
 		}
 		JavaClass.Call (RESUME_METHOD_NAME);
 	}
@@ -57,10 +56,8 @@ public class NewsLib {
 		if (JavaClass == null) {
 			return;
 		}
+		// The handle is kept, so resume and hide reach the panel that is shown.
 		JavaClass.Call (PAUSE_METHOD_NAME);
-		// After a pause the handle is dropped, so a later NewsHide does nothing until the panel is
-		// shown or resumed again.
-		JavaClass = null;
 	}
 
 }

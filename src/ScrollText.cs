@@ -54,7 +54,10 @@ public class ScrollText : MonoBehaviour
 		if(SelfPosX < -(SelfText.rectTransform.sizeDelta.x)){
 			ScrollCount++;
 			if(LimitScrollCount != (-1) && LimitScrollCount < ScrollCount){
+				// The text stops back at its start, in view.
 				IsScroll = false;
+				SelfPosX = 0.0f;
+				SelfText.rectTransform.anchoredPosition = new Vector2(SelfPosX, SelfText.rectTransform.anchoredPosition.y);
 			}
 
 			EndTime = Time.realtimeSinceStartup + EndWaitTime;

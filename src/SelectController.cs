@@ -102,6 +102,7 @@ public class SelectController : MonoBehaviour
 		//End
 		IsProc = false;
 		IsEvent = false;
+		IsTimeWait = false;
 		UIManager.Instance.SetUIActive(UserUI.eUIKind.Canvas_Select, false);
 
 		return false;

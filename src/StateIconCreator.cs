@@ -96,16 +96,16 @@ public class StateIconCreator : MonoBehaviour{
 			//Remove check
 			bool isRemove = false;
 			// A state is removed when its count reaches exactly zero; a count that starts at zero
-			// becomes -1 and is kept.
+			// is kept, and its count stays at 0.
 			if(StateList[i].TurnCount == 0){ isRemove = true; }
 			switch(StateList[i].StateKind){
 			case (int)OriginalGameData.eStateIcon.Denfence:
 			case (int)OriginalGameData.eStateIcon.Guard:
-				// Defence and Guard are never removed by turns; their count stays at 0 or above.
+				// Defence and Guard are never removed by turns.
 				isRemove = false;
-				if(StateList[i].TurnCount < 0){ StateList[i].TurnCount = 0; }
 				break;
 			}
+			if(StateList[i].TurnCount < 0){ StateList[i].TurnCount = 0; }
 
 			if(isRemove){
 				Destroy(StateList[i].SelfRect.gameObject);

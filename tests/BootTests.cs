@@ -17,6 +17,11 @@ public class BootTests
             Assert.Equal(24, LoadingManager.Instance.NowProcCount);
             Assert.Contains("bgm: bgm_title (volume 1)", g.Log);
             Assert.True(Phone.NewsActivity.Visible);
+            // Music asked for while the title's still fades in follows its fade-out.
+            Assert.True(AudioManager.Instance.IsFadeInNow);
+            AudioManager.Instance.PlayBgm("bgm_town", 0.5f, 0.5f);
+            Player.Run(240);
+            Assert.True(g.LogIndex("bgm: bgm_town") >= 0);
         }
     }
 

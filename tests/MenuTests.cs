@@ -32,6 +32,10 @@ public class MenuTests
             Assert.Equal(1, Dt.GetItem(0));
             Assert.True(Dt.GetPartyHP() > 5);
             Assert.Contains("se: se_heal (volume 1)", g.Log);
+            // One herb is short of the full recovery's cost.
+            g.Press(UserUI.eButtonUniquType.Menu_Recovary_All);
+            Assert.Equal(1, Dt.GetItem(0));
+            Assert.True(Dt.GetPartyHP() < Dt.GetPartyMaxHP());
             Dt.SetPartyHp(5);
             Dt.HeroPoint = 3;
             g.Press(UserUI.eButtonUniquType.Menu_Recovary_Hero, frames: 200);
