@@ -108,15 +108,15 @@ public class ButtonFlashManager : SpriteFlashManager<ButtonFlashManager>
 
     protected override void Update()
     {
+        // The flash state is advanced before the colours are read, so NowColor reflects this
+        // frame; the images flash with or without buttons.
+        this.UpdateFlash();
+        this.SetImageColor();
+
         // 登録されているカウント
         int btnCount = this.ButtonList.Count;
         // Listが空だったら更新処理をやらない
         if(btnCount == 0) return;
-
-        // The flash state is advanced before the colours are read, so NowColor reflects this
-        // frame.
-        this.UpdateFlash();
-        this.SetImageColor();
 
         for (int i = 0; i < btnCount; ++i)
         {

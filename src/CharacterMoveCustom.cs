@@ -20,7 +20,7 @@ public class CharacterMoveCustom : BaseCharacterMove
     /// <summary>
     /// A negative value means the ramp has not started; it is reset to -1 whenever movement stops.
     /// </summary>
-    private float SpeedCurveTime { get; set; }
+    private float SpeedCurveTime { get; set; } = -1;
 
     /// <summary>
     /// 移動速度の最大値のプロパティです。

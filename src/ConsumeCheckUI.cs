@@ -513,8 +513,8 @@ public class ConsumeCheckUI : MonoBehaviour
                 {
                     IsShopGoDialog = false;
                     ShopDialog.gameObject.SetActive( false );
-                    // Focus returns to the consume window's group.
-                    hardMng.SetGroup( eHardKeyButtonKind.Comon_Consume_Top, 0, false, true, true );
+                    // Focus returns to the group of the consume window that is shown.
+                    hardMng.SetGroup( IsShowOnly ? eHardKeyButtonKind.Comon_Consume_ShowOnly : eHardKeyButtonKind.Comon_Consume_Top, 0, false, true, true );
                 }
             }
 

@@ -132,9 +132,8 @@ public class FPSManager : SingletonMonoBehaviour<FPSManager> {
                 FpsText.text = string.Empty;
             }
             FrameCount = 0;
-            // Adding one second here, rather than resetting from now, keeps the windows aligned
-            // even when a frame arrives late.
-            NextTime += 1.0f;
+            // The next window starts now, so after a stall the count is not reset on every frame.
+            NextTime = Time.realtimeSinceStartup + 1.0f;
         }
     }
 

@@ -87,7 +87,7 @@ public class FadeController : MonoBehaviour {
         float m_endTime = Time.realtimeSinceStartup + _time;
         WaitForEndOfFrame m_endFrame = new WaitForEndOfFrame();
 
-        while( Time.realtimeSinceStartup <= m_endTime )
+        while( Time.realtimeSinceStartup < m_endTime )
         {
             // For example, with _time 2, one second in gives (1/2) = 0.5.
             FadeRane = ( m_endTime - Time.realtimeSinceStartup ) / _time;
@@ -119,7 +119,7 @@ public class FadeController : MonoBehaviour {
         float m_endTime = Time.realtimeSinceStartup + _time;
         WaitForEndOfFrame m_endFrame = new WaitForEndOfFrame();
 
-        while( Time.realtimeSinceStartup <= m_endTime )
+        while( Time.realtimeSinceStartup < m_endTime )
         {
             FadeRane = 1 - (( m_endTime - Time.realtimeSinceStartup ) / _time);
             Fade.Range = FadeRane;

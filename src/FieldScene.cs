@@ -2090,7 +2090,7 @@ public class FieldScene : BaseScene
             }
 
             // 残念なキャラ
-            if (m_x != 0 && m_y != 0)
+            if (m_iX != 0 || m_iY != 0)
             {
                 Transform m_sprTra = m_clone.transform.Find("Sprite");
                 m_sprTra.localPosition = new Vector3(m_sprTra.localPosition.x + m_iX / 100f, m_sprTra.localPosition.y + m_iY / 100f, m_sprTra.localPosition.z);

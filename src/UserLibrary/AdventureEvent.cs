@@ -94,9 +94,6 @@ namespace UserLibrary{
 			int count = 0;
 			bool isMes = SingletonMonoBehaviour<GMessage>.Instance.IsActive;
 			for(i=0; i<EventMaxNumber; i++) {
-				// The incoming mask is always overwritten, so the caller's value has no effect
-				// here.
-				_stopFlag = 0;
 				if (isMes) {
 					// The event that started the current message is masked out while GMessage is
 					// active, so only the other events advance. Example: MessagePlayEventer 2
@@ -117,7 +114,6 @@ namespace UserLibrary{
 			// Limits the loop to the event numbers set for this scene kind.
 			SetUseEventNumber (_e);
 			for(i=UseEventNumberMin; i<UseEventNumberMax; i++) {
-				_stopFlag = 0;
 				if (isMes) {
 					_stopFlag |= 1 << MessagePlayEventer;
 				}
