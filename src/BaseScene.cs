@@ -201,7 +201,7 @@ public class BaseScene : MonoBehaviour {
 	/// <summary>イベントからデータ型int取得</summary>
 	protected int GetEventInt() {
 		
-		return (int)Evt.ReadEvent( 4 );
+		return Evt.ReadEvent( 4 );
 	}
 	/// <summary>イベントからデータ型short取得</summary>
 	protected short GetEventShort() {

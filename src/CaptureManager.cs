@@ -839,7 +839,7 @@ public class CaptureManager : SingletonMonoBehaviour<CaptureManager>
             }
 
             // チェック画面に表示するスプライトを生成しなおす
-            CaptureSprite = Sprite.Create(m_tex, new Rect(0f, 0f, (float)m_tex.width, (float)m_tex.height), Vector2.zero);
+            CaptureSprite = Sprite.Create(m_tex, new Rect(0f, 0f, m_tex.width, m_tex.height), Vector2.zero);
 
             // 2048サイズ対応
             m_tex.Apply(true, true);

@@ -72,7 +72,7 @@ public class EnemyCreator : MonoBehaviour
 
 
         // プレハブからInstantiate
-        RectTransform clone = ( Instantiate( EnemyPrefab ) as GameObject ).transform as RectTransform;
+        RectTransform clone = Instantiate( EnemyPrefab ).transform as RectTransform;
 
         // 生成する親を設定するのは忘れないように
         clone.SetParent( transform, false );

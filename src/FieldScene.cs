@@ -1925,7 +1925,7 @@ public class FieldScene : BaseScene
                 if (m_chara < 0) { continue; }
 
                 // 生成
-                GameObject m_sub = Instantiate(SubPlayerPrefab) as GameObject;
+                GameObject m_sub = Instantiate(SubPlayerPrefab);
                 m_sub.transform.SetParent(SubPlayerParent, false);
                 SubPlayerController m_subCtrl = m_sub.GetComponent<SubPlayerController>();
                 m_subCtrl.PartyNumber = m_index;
@@ -2052,7 +2052,7 @@ public class FieldScene : BaseScene
             bool m_isZ = _evt.GetReadEventBool();
 
             // 生成
-            GameObject m_clone = Instantiate(NpcPrefab) as GameObject;
+            GameObject m_clone = Instantiate(NpcPrefab);
             m_clone.transform.SetParent(NpcParent);
             m_clone.transform.localPosition = GetMapNumberPosition(m_x, m_y, 0f);
             NonPlayerController m_scr = m_clone.GetComponent<NonPlayerController>();
@@ -2240,7 +2240,7 @@ public class FieldScene : BaseScene
 			}
 			else
 			{
-                GameObject m_clone = Instantiate(EventerPrefab) as GameObject;
+                GameObject m_clone = Instantiate(EventerPrefab);
                 m_clone.transform.SetParent(EventerParent);
                 m_clone.transform.localPosition = GetMapNumberPosition(m_x, m_y, 0f);
                 m_evt = m_clone.GetComponent<FiledEventer>();
@@ -2326,7 +2326,7 @@ public class FieldScene : BaseScene
                 CharacterManager.Instance.IsTreasureAlive = true;
 
                 // 生成
-                GameObject m_clone = Instantiate(TreasurePrefab) as GameObject;
+                GameObject m_clone = Instantiate(TreasurePrefab);
                 m_clone.transform.SetParent(NpcParent);
                 m_clone.transform.localPosition = GetMapNumberPosition(m_x, m_y, 0f);
                 m_clone.GetComponent<BaseCharacterController>().ChangePositionAfter();
@@ -2378,7 +2378,7 @@ public class FieldScene : BaseScene
                 CharacterManager.Instance.IsFieldItemAlive = true;
 
                 // 生成
-                GameObject m_clone = Instantiate(FieldItemPrefab) as GameObject;
+                GameObject m_clone = Instantiate(FieldItemPrefab);
                 m_clone.transform.SetParent(NpcParent);
                 m_clone.transform.localPosition = GetMapNumberPosition(m_x, m_y, 0f);
                 m_clone.GetComponent<BaseCharacterController>().ChangePositionAfter();
@@ -2428,7 +2428,7 @@ public class FieldScene : BaseScene
                 CharacterManager.Instance.IsGateAlive = true;
 
                 // 生成
-                GameObject m_clone = Instantiate(GatePrefab) as GameObject;
+                GameObject m_clone = Instantiate(GatePrefab);
                 m_clone.transform.SetParent(NpcParent);
                 m_clone.transform.localPosition = GetMapNumberPosition(m_x, m_y, 0f);
                 m_clone.GetComponent<BaseCharacterController>().ChangePositionAfter();
@@ -3098,7 +3098,7 @@ public class FieldScene : BaseScene
         {
             // Each icon is a copy of the player marker with its sprite replaced, so it shares the
             // marker's anchors.
-            GameObject m_guide = Instantiate(m_midPos.gameObject, m_midPos.transform.parent) as GameObject;
+            GameObject m_guide = Instantiate(m_midPos.gameObject, m_midPos.transform.parent);
             BigMapIconList.Add(m_guide.transform);
             Vector3 m_guidePos = GetMapNumberPosition(dt.chSData[exData[I_CHAPTER_S_ID], 5], dt.chSData[exData[I_CHAPTER_S_ID], 6], 0);
             ((RectTransform)m_guide.transform).anchoredPosition = new Vector2((m_guidePos.x / m_mW) * m_trf2.sizeDelta.x, (m_guidePos.y / m_mH) * m_trf2.sizeDelta.y);
@@ -3159,7 +3159,7 @@ public class FieldScene : BaseScene
                         }
                 }
 
-                GameObject m_clone = Instantiate(m_midPos.gameObject, m_midPos.transform.parent) as GameObject;
+                GameObject m_clone = Instantiate(m_midPos.gameObject, m_midPos.transform.parent);
                 BigMapIconList.Add(m_clone.transform);
                 ((RectTransform)m_clone.transform).anchoredPosition = new Vector2((m_array[i].transform.localPosition.x / m_mW) * m_trf2.sizeDelta.x, (m_array[i].transform.localPosition.y / m_mH) * m_trf2.sizeDelta.y);
 
@@ -3193,7 +3193,7 @@ public class FieldScene : BaseScene
             // is the sprite index offset by 1.
             if (!Evt.CheckFlag(dt.mapIconData[dt.UserMapID][i][1])) { continue; }
 
-            GameObject m_clone = Instantiate(m_midPos.gameObject, m_midPos.transform.parent) as GameObject;
+            GameObject m_clone = Instantiate(m_midPos.gameObject, m_midPos.transform.parent);
             BigMapIconList.Add(m_clone.transform);
             Vector3 m_guidePos = GetMapNumberPosition(dt.mapIconData[dt.UserMapID][i][2], dt.mapIconData[dt.UserMapID][i][3], 0);
             ((RectTransform)m_clone.transform).anchoredPosition = new Vector2((m_guidePos.x / m_mW) * m_trf2.sizeDelta.x, (m_guidePos.y / m_mH) * m_trf2.sizeDelta.y);
@@ -3391,7 +3391,7 @@ public class FieldScene : BaseScene
                     }
                 }
 
-                GameObject m_clone = Instantiate(guidePregab, guideParent) as GameObject;
+                GameObject m_clone = Instantiate(guidePregab, guideParent);
 
                 m_clone.transform.localPosition = GetMapNumberPosition(GuidePosList[i].x, GuidePosList[i].y, 0f);
                 // The guide prefab points up. The path is stored target first, so the next cell
@@ -3827,7 +3827,7 @@ public class FieldScene : BaseScene
         }
 
         // 生成
-        GameObject m_clone = Instantiate(SubPlayerPrefab) as GameObject;
+        GameObject m_clone = Instantiate(SubPlayerPrefab);
         m_clone.transform.SetParent(SubPlayerParent, false);
         SubPlayerController m_ctrl = m_clone.GetComponent<SubPlayerController>();
         m_ctrl.PartyNumber = m_add;

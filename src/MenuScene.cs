@@ -622,7 +622,7 @@ public class MenuScene : BaseScene
         float parentSize = rect.transform.parent.GetComponent<RectTransform>().sizeDelta.x;
         // The gauge is scaled from a 0 to 100 percent value. For example, a width of 300 at 40%
         // gives 120.
-        rect.sizeDelta = new Vector2(parentSize * ((float)progress / 100f), rect.sizeDelta.y);
+        rect.sizeDelta = new Vector2(parentSize * (progress / 100f), rect.sizeDelta.y);
 
         //showChar
         int showCount = dt.chSData.GetLength(0);
@@ -974,8 +974,8 @@ public class MenuScene : BaseScene
         // Kind 5 is passed for the AT slot and 6 for the DF slot, the same codes IsCheckEquipItem
         // uses.
         list.CreateList((isEx[IS_EQ_AT]) ? 5 : 6);
-        UIEquipEffText((int)((isEx[IS_EQ_AT]) ?
-            dt.dataChara[exData[I_EQUIP_CHAR_ID]][2] : dt.dataChara[exData[I_EQUIP_CHAR_ID]][3]),
+        UIEquipEffText((isEx[IS_EQ_AT]) ?
+            dt.dataChara[exData[I_EQUIP_CHAR_ID]][2] : dt.dataChara[exData[I_EQUIP_CHAR_ID]][3],
             "PlayerSpace/Player1/PreEquip/");
         UIEquipEffText(-1, "PlayerSpace/Player1/NexEquip/");
 

@@ -30,7 +30,7 @@ public class StateIconCreator : MonoBehaviour{
 	//Add state
 	public void AddState(BattleScene _scene, int _kind, int _turn){
 		//Create clone
-		GameObject cloneObject = (GameObject)Instantiate(_scene.StateIconPrefab);
+		GameObject cloneObject = Instantiate(_scene.StateIconPrefab);
 		cloneObject.transform.SetParent(transform, false);
 
 		//State setting
