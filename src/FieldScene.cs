@@ -938,8 +938,6 @@ public class FieldScene : BaseScene
     #region ----- 1 Turn -----
     private bool TurnField()
     {
-        bool m_true = true;
-
         if(SingletonMonoBehaviour<CaptureManager>.Instance.IsCaptureTouch())
         {
             return true;
@@ -1007,7 +1005,7 @@ public class FieldScene : BaseScene
                 {
                     CharacterManager.Instance.CtrlMain.StopMove();
                     // XOR with true toggles the guide request on and off.
-                    isEx[IS_GUIDE] ^= m_true;
+                    isEx[IS_GUIDE] ^= true;
                     if (isEx[IS_GUIDE])
                     {
                         RunCreateGuide(true);
@@ -1868,8 +1866,7 @@ public class FieldScene : BaseScene
 
             SingletonMonoBehaviour<SceneChangeDataHold>.Instance.MapID = _mapID;
             
-            AutoTileMapData m_mapData = Resources.Load<AutoTileMapData>("MapData/" + dt.mapStr[_mapID, 0]);
-            MapData.MapData = m_mapData;
+            MapData.MapData = Resources.Load<AutoTileMapData>("MapData/" + dt.mapStr[_mapID, 0]);
 
 		// Yields once after swapping the tile data, so the map can rebuild before the player is
 		// placed on it.
@@ -2059,8 +2056,7 @@ public class FieldScene : BaseScene
             m_scr.ChangePositionAfter();
             m_scr.CharaNumber = m_id;
             m_scr.IsColl = m_isColl;
-            ExRect m_rect = new ExRect(m_collX, m_collY, m_collW, m_collH);
-            m_scr.CollRect = m_rect;
+            m_scr.CollRect = new ExRect(m_collX, m_collY, m_collW, m_collH);
 
             if (!m_isShadow)
             {

@@ -160,9 +160,7 @@ public class LogoScene : MonoBehaviour {
     // 次シーンへ移行
     public IEnumerator<float> ChangeScene()
     {
-        string _name = "InitScene";
-
-        AsyncOperation m_sync = UnityEngine.SceneManagement.SceneManager.LoadSceneAsync( SCENE_FILE_NAME + _name );
+        AsyncOperation m_sync = UnityEngine.SceneManagement.SceneManager.LoadSceneAsync( SCENE_FILE_NAME + "InitScene" );
         // While activation is held back, Unity's progress stops at 0.9. That is why the loop below
         // waits for 0.9 and not 1.0.
         m_sync.allowSceneActivation = false; // シーン移行を許可しない

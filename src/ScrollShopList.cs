@@ -63,11 +63,10 @@ public class ScrollShopList : ScrollController
 		//Node data setting
 		bAnim.SelectNumber = _itemID;
 		_obj.transform.Find(NAME_PATH).GetComponent<Text>().text = tgd.itemStr[_itemID,0];
-		bool setActive = true;
 		// Buy rows are always interactable and show column 4 as the price; sell rows show column
 		// 5.
 		if(IsBuy){
-			_obj.GetComponent<Button>().interactable = setActive;
+			_obj.GetComponent<Button>().interactable = true;
 			_obj.transform.Find(GOLD_PATH).GetComponent<Text>().text = tgd.itemData[_itemID,4] + " G";
 		}else{
 			// A count of zero or less disables selling the row.

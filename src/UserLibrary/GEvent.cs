@@ -432,58 +432,55 @@ namespace UserLibrary
 		private bool PlayEventDataList(int _nowEvent)
 		{
 			OriginalGameData dt = OriginalGameData.Instance;
-			string[,] s;
-			bool[,] b;
-			int[,] d;
 			switch (_nowEvent)
 			{
 			case GEventHeader.EV_DATA_LIST_SKILL_DATA:
 				ReadTable(DLDH.SK_MAX_LENGTH, DLDH.SK_STR_MAX_LENGTH, DLDH.SK_IS_MAX_LENGTH, out dt.skillData, out dt.skillStr, out dt.skillIs);
 				break;
 			case GEventHeader.EV_DATA_LIST_SKILL_EF_DATA:
-				ReadTable(DLDH.SK_EF_MAX_LENGTH, 0, 0, out dt.skillEfData, out s, out b);
+				ReadTable(DLDH.SK_EF_MAX_LENGTH, 0, 0, out dt.skillEfData, out _, out _);
 				break;
 			case GEventHeader.EV_DATA_LIST_ITEM_DATA:
 				ReadTable(DLDH.IT_MAX_LENGTH, DLDH.IT_STR_MAX_LENGTH, DLDH.IT_IS_MAX_LENGTH, out dt.itemData, out dt.itemStr, out dt.isItem);
 				break;
 			case GEventHeader.EV_DATA_LIST_SKILL_FLG_DATA:
-				ReadTable(DLDH.SK_FLG_MAX_LENGTH, DLDH.SK_FLG_STR_MAX_LENGTH, 0, out dt.skillFlagData, out dt.skillFlagStr, out b);
+				ReadTable(DLDH.SK_FLG_MAX_LENGTH, DLDH.SK_FLG_STR_MAX_LENGTH, 0, out dt.skillFlagData, out dt.skillFlagStr, out _);
 				break;
 			case GEventHeader.EV_DATA_LIST_WEAPON_DATA:
-				ReadTable(DLDH.WE_MAX_LENGTH, 0, 0, out dt.weaponData, out s, out b);
+				ReadTable(DLDH.WE_MAX_LENGTH, 0, 0, out dt.weaponData, out _, out _);
 				break;
 			case GEventHeader.EV_DATA_LIST_CHARA_DATA:
 				// A character's row, then its skill entries (id and level) as a second table.
-				ReadTable(DLDH.CH_MAX_LENGTH, DLDH.CH_STR_MAX_LENGTH, 0, out dt.charData, out dt.charStr, out b);
-				ReadTable(DLDH.CH_SK_COUNT * DLDH.CH_SK_MAX_LENGTH, 0, 0, out dt.charSkillData, out s, out b);
+				ReadTable(DLDH.CH_MAX_LENGTH, DLDH.CH_STR_MAX_LENGTH, 0, out dt.charData, out dt.charStr, out _);
+				ReadTable(DLDH.CH_SK_COUNT * DLDH.CH_SK_MAX_LENGTH, 0, 0, out dt.charSkillData, out _, out _);
 				break;
 			case GEventHeader.EV_DATA_LIST_EFFECT_DATA:
-				ReadTable(DLDH.EFF_MAX_LENGTH, DLDH.EFF_STR_MAX_LENGTH, 0, out dt.effData, out dt.effStr, out b);
+				ReadTable(DLDH.EFF_MAX_LENGTH, DLDH.EFF_STR_MAX_LENGTH, 0, out dt.effData, out dt.effStr, out _);
 				break;
 			case GEventHeader.EV_DATA_LIST_ENEMY_DATA:
-				ReadTable(DLDH.EN_MAX_COUNT, DLDH.EN_STR_MAX_COUNT, 0, out dt.enemyData, out dt.enemyStr, out b);
+				ReadTable(DLDH.EN_MAX_COUNT, DLDH.EN_STR_MAX_COUNT, 0, out dt.enemyData, out dt.enemyStr, out _);
 				break;
 			case GEventHeader.EV_DATA_LIST_EXP_DATA:
-				ReadTable(1, 0, 0, out dt.expData, out s, out b);
+				ReadTable(1, 0, 0, out dt.expData, out _, out _);
 				break;
 			case GEventHeader.EV_DATA_LIST_SKILL_EX_TALK_DATA:
-				ReadTable(0, 1, 0, out d, out dt.skillExTalkStr, out b);
+				ReadTable(0, 1, 0, out _, out dt.skillExTalkStr, out _);
 				break;
 			case GEventHeader.EV_DATA_LIST_MAP_DATA:
-				ReadTable(DLDH.MAP_MAX_LENGTH, DLDH.MAP_STR_MAX_LENGTH, 0, out dt.mapData, out dt.mapStr, out b);
+				ReadTable(DLDH.MAP_MAX_LENGTH, DLDH.MAP_STR_MAX_LENGTH, 0, out dt.mapData, out dt.mapStr, out _);
 				ReadMapIcon(dt);
 				break;
 			case GEventHeader.EV_DATA_LIST_CHAPTER_BIG_DATA:
-				ReadTable(DLDH.CH_B_MAX_LENGTH, DLDH.CH_B_STR_MAX_LENGTH, 0, out dt.chBData, out dt.chBStr, out b);
+				ReadTable(DLDH.CH_B_MAX_LENGTH, DLDH.CH_B_STR_MAX_LENGTH, 0, out dt.chBData, out dt.chBStr, out _);
 				break;
 			case GEventHeader.EV_DATA_LIST_CHAPTER_SMALL_DATA:
-				ReadTable(DLDH.CH_S_MAX_LENGTH, DLDH.CH_S_STR_MAX_LENGTH, 0, out dt.chSData, out dt.chSStr, out b);
+				ReadTable(DLDH.CH_S_MAX_LENGTH, DLDH.CH_S_STR_MAX_LENGTH, 0, out dt.chSData, out dt.chSStr, out _);
 				break;
 			case GEventHeader.EV_DATA_LIST_GROW_DATA:
-				ReadTable(DLDH.GR_MAX_LENGTH, 0, 0, out dt.growData, out s, out b);
+				ReadTable(DLDH.GR_MAX_LENGTH, 0, 0, out dt.growData, out _, out _);
 				break;
 			case GEventHeader.EV_TALK_CHARA_IMAGE:
-				ReadTable(1, 0, 0, out dt.talkCharaData, out s, out b);
+				ReadTable(1, 0, 0, out dt.talkCharaData, out _, out _);
 				break;
 			case GEventHeader.EV_SET_MAP_CHAR:
 				Field.LoadingCharaData(this);
