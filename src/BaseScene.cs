@@ -413,7 +413,7 @@ public class BaseScene : MonoBehaviour {
 		UIManager UI = UIManager.Instance;
 		
 		HardKeyManager HardKey = HardKeyManager.Instance;
-		bool i = false;
+		bool isKeyAnswer = false;
 		if( HardKey.IsCheckEnable() && HardKey.IsCheckNowKey( 851 ) ) {	//重複する場合
 
 			if( HardKey.GetInputAxis( eHardKeyKind.L_AxisU ) ) {
@@ -426,15 +426,15 @@ public class BaseScene : MonoBehaviour {
 
 			} else if( HardKey.GetInputKey( eHardKeyKind.A, eHardKeyInput.Down, true, -1 ) ) {
 
-				i = HardKey.GetGroupButtonYesNo( ref _isYes );
+				isKeyAnswer = HardKey.GetGroupButtonYesNo( ref _isYes );
 
 			} else if( HardKey.GetInputKey( eHardKeyKind.B, eHardKeyInput.Down, true, -1 ) ) {
 
-				i = true;
+				isKeyAnswer = true;
 				_isYes = false;
 			}
 		}
-		if( i || UI.IsButtonEventYesNo( ref _isYes ) ) {	//選択肢メソッドでもらうか、キーでもらう
+		if( isKeyAnswer || UI.IsButtonEventYesNo( ref _isYes ) ) {	//選択肢メソッドでもらうか、キーでもらう
 
 			if( _isYes ){
 
@@ -693,24 +693,24 @@ public class BaseScene : MonoBehaviour {
 	//文字列抜き差し
 	protected string GetCreateSkillName( int _id ) { return "【" + OriginalGameData.Instance.skillStr[ _id, 0 ] + "】"; }
 	protected string GetCreateSkillEf( int _id ) { return OriginalGameData.Instance.skillStr[_id, 1]; }
-	protected string GetCreateSkillFlg( int _id ) { OriginalGameData OGD = OriginalGameData.Instance; int ff = OGD.skillData[_id, 8]; return OGD.skillFlagStr[ff, 0]; }
+	protected string GetCreateSkillFlg( int _id ) { OriginalGameData OGD = OriginalGameData.Instance; int flagID = OGD.skillData[_id, 8]; return OGD.skillFlagStr[flagID, 0]; }
 	protected string GetCreateSkillFlgCount( int _id ) { OriginalGameData OGD = OriginalGameData.Instance; int c = 0, n = 0; OGD.GetSkilFlagCount( OGD.skillData[_id, 8], ref c, ref n ); if( c == -1 && n == -1 ) { return string.Empty; } return c + "/" + n; }
 
 	protected string GetCreateSkillLimit( int _charID, int _id) {
 
 		OriginalGameData OGD = OriginalGameData.Instance;
-		int ff = OGD.skillData[_id, 8];
-		string c = string.Empty;
+		int flagID = OGD.skillData[_id, 8];
+		string limitText = string.Empty;
 		// Column 7 of the flag data picks the limit kind and column 8 holds the value. For example
 		// kind 2 with value 3 gives "クールタイム：3ターン". Any other kind returns an empty string.
-		switch( OGD.skillFlagData[ff, 7] ) {
+		switch( OGD.skillFlagData[flagID, 7] ) {
 
 			case 0: return "なし";
-			case 1: c = "使用回数：[値]回"; break;
-			case 2: c = "クールタイム：[値]ターン"; break;
-			case 3: c = "有効ターン：[値]ターン"; break;
+			case 1: limitText = "使用回数：[値]回"; break;
+			case 2: limitText = "クールタイム：[値]ターン"; break;
+			case 3: limitText = "有効ターン：[値]ターン"; break;
 		}
-		return c.Replace( "[値]", OGD.skillFlagData[ff, 8].ToString() );
+		return limitText.Replace( "[値]", OGD.skillFlagData[flagID, 8].ToString() );
 	}
 
 	#endregion

@@ -431,8 +431,8 @@ public class BattleScene : BaseScene
 
     private IEnumerator Attack(int _chara, string _name, EnemyState _target)
     {
-        int m_enemy = _target.ID;
-        if (Random.Range(0, 100) < dt.enemyData[m_enemy, DLDH.EN_AV])
+        int m_enemyID = _target.ID;
+        if (Random.Range(0, 100) < dt.enemyData[m_enemyID, DLDH.EN_AV])
         {
             SetComment(_name + " の攻撃！ " + EnemyName(_target) + " はかわした！");
             yield return TalkWait(0.5f);
@@ -441,7 +441,7 @@ public class BattleScene : BaseScene
         bool m_isCritical = isCritical || Random.Range(0, 100) < CRITICAL_RATE;
         isCritical = false;
         pendingTarget = _target;
-        pendingDamage = CalcDamage(dt.CalcAT(_chara), dt.enemyData[m_enemy, DLDH.EN_DF], m_isCritical);
+        pendingDamage = CalcDamage(dt.CalcAT(_chara), dt.enemyData[m_enemyID, DLDH.EN_DF], m_isCritical);
         SetComment(_name + " の攻撃！" + (m_isCritical ? " クリティカル！" : string.Empty));
         int m_weapon = dt.dataChara[_chara][2] < 0 ? -1 : dt.itemData[dt.dataChara[_chara][2], DLDH.IT_WE];
         yield return StartCoroutine(PlayEffect(m_weapon < 0 ? 0 : dt.weaponData[m_weapon, DLDH.WE_AT_EFF], true));

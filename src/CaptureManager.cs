@@ -151,7 +151,7 @@ public class CaptureManager : SingletonMonoBehaviour<CaptureManager>
 
     [SerializeField]
     private float AfterIconMoveTime = 0.5f;     // アイコン画像を初期位置へ戻す時間
-    private float IsAfterIconMoveEndTime = 0;   // アイコン画像を初期位置へ戻す終了時間
+    private float AfterIconMoveEndTime = 0;   // アイコン画像を初期位置へ戻す終了時間
     private bool IsAfterIconMove = false;       // スクリーンショットアイコンを移動しているか
 
     //---------
@@ -294,7 +294,7 @@ public class CaptureManager : SingletonMonoBehaviour<CaptureManager>
 
         IsTouchOn= false;       
         IsAfterIconMove = false;       
-        IsAfterIconMoveEndTime = 0;       
+        AfterIconMoveEndTime = 0;       
         IsShotImageMove = false;       
         ShotImageMoveEndTime = 0;       
         IsSlowStart = false;       
@@ -381,7 +381,7 @@ public class CaptureManager : SingletonMonoBehaviour<CaptureManager>
 
                 Image m_downCaptureImage = m_ui.GetUIChild<Image>(UserUI.eUIKind.Canvas_Capture, CHECK_SS_PATH);
                 RectTransform m_frameRect = (RectTransform)m_downCaptureImage.transform.parent;
-                Button m_twitterText = m_ui.GetUIChild<Button>(UserUI.eUIKind.Canvas_Capture, CHECK_SNS_BUTTTON_PATH);
+                Button m_snsButton = m_ui.GetUIChild<Button>(UserUI.eUIKind.Canvas_Capture, CHECK_SNS_BUTTTON_PATH);
                 Text m_checkText = m_ui.GetUIChild<Text>(UserUI.eUIKind.Canvas_Capture, CHECK_TEXT_PATH);
 
                 // 成功していればスクリーンショットのチェック画面を表示する
@@ -389,7 +389,7 @@ public class CaptureManager : SingletonMonoBehaviour<CaptureManager>
                 {
                     Debug.Log("CAPTURE_LOG : CHECK_SUCCESS");
                     m_frameRect.gameObject.SetActive(true);
-                    m_twitterText.interactable = true;
+                    m_snsButton.interactable = true;
                     m_checkText.text = CECHK_TEXT_SUCCESS;
                     m_downCaptureImage.sprite = CaptureSprite;
 
@@ -410,7 +410,7 @@ public class CaptureManager : SingletonMonoBehaviour<CaptureManager>
                 {
                     Debug.Log("CAPTURE_LOG : CHECK_FAILED");
                     m_frameRect.gameObject.SetActive(false);
-                    m_twitterText.interactable = false;
+                    m_snsButton.interactable = false;
                     m_checkText.text = CECHK_TEXT_ERROR;
                 }
             }
@@ -498,7 +498,7 @@ public class CaptureManager : SingletonMonoBehaviour<CaptureManager>
             {
                 // The rate climbs from 0 to 1 over AfterIconMoveTime in real time, and 0.9999 or
                 // more snaps it to exactly 1 and ends the return slide.
-                float nowRate = 1 - (IsAfterIconMoveEndTime - Time.realtimeSinceStartup) / (AfterIconMoveTime);
+                float nowRate = 1 - (AfterIconMoveEndTime - Time.realtimeSinceStartup) / (AfterIconMoveTime);
                 if (nowRate > 0.9999f)
                 {
                     nowRate = 1;
@@ -623,7 +623,7 @@ public class CaptureManager : SingletonMonoBehaviour<CaptureManager>
 
                     // 最初の位置まで戻らせる
                     IsAfterIconMove = true;
-                    IsAfterIconMoveEndTime = Time.realtimeSinceStartup + AfterIconMoveTime;
+                    AfterIconMoveEndTime = Time.realtimeSinceStartup + AfterIconMoveTime;
 
                     StartCoroutine(ProcScreenShot());
                 }

@@ -1402,18 +1402,18 @@ public class FieldScene : BaseScene
     // 味方リストポートレートを更新
     public void SetPartySprite()
     {
-        OriginalTexture dt = SingletonMonoBehaviour<OriginalTexture>.Instance;
+        OriginalTexture m_tex = SingletonMonoBehaviour<OriginalTexture>.Instance;
 
-        dt.PartySprite[0] = MainPlayer.gameObject.GetComponent<DirectionalAnimation>().GetCurrentSprite(eAnimDir.Down, 1);
+        m_tex.PartySprite[0] = MainPlayer.gameObject.GetComponent<DirectionalAnimation>().GetCurrentSprite(eAnimDir.Down, 1);
 
         // Slots 1 to 3 are cleared first. A slot stays null when its party member has no matching
         // follower.
-        for(int i = 1; i < 4; i++) { dt.PartySprite[i] = null; }
+        for(int i = 1; i < 4; i++) { m_tex.PartySprite[i] = null; }
 
         for (int i = 1; i < 4; i++)
         {
             // 味方でないならパス
-            if (SingletonMonoBehaviour<OriginalGameData>.Instance.dataParty[i] == -1) { dt.PartySprite[i] = null; continue; }
+            if (SingletonMonoBehaviour<OriginalGameData>.Instance.dataParty[i] == -1) { m_tex.PartySprite[i] = null; continue; }
 
             // サブプレイヤーは移動しているから
             foreach (Transform _child in SubPlayerParent)
@@ -1421,7 +1421,7 @@ public class FieldScene : BaseScene
                 SubPlayerController m_ctrl = _child.gameObject.GetComponent<SubPlayerController>();
                 if (SingletonMonoBehaviour<OriginalGameData>.Instance.dataParty[i] == m_ctrl.CharaNumber)
                 {
-                    dt.PartySprite[i] = _child.gameObject.GetComponent<DirectionalAnimation>().GetCurrentSprite(eAnimDir.Down, 1);
+                    m_tex.PartySprite[i] = _child.gameObject.GetComponent<DirectionalAnimation>().GetCurrentSprite(eAnimDir.Down, 1);
                     break;
                 }
             }
@@ -1439,14 +1439,14 @@ public class FieldScene : BaseScene
         MapData.MapData = m_hold.MapPrevData;
 
         // main
-        Transform m_parent = m_hold.GetChild(MainPlayer);
-        dt.SetUserMapPosition(m_parent.localPosition);
-        MainPlayer.localPosition = GetMapNumberPosition(dt.UseMapX, dt.UseMapY, m_parent.localPosition.z);
-        DirectionalAnimation m_child = MainPlayer.gameObject.GetComponent<DirectionalAnimation>();
-        DirectionalAnimation m_hdAnim = m_parent.gameObject.GetComponent<DirectionalAnimation>();
-        m_child.AnimDirection = m_hdAnim.AnimDirection;
-        m_child.DirectionalAnimController = m_hdAnim.DirectionalAnimController;
-        m_child.AnimIndex = m_hdAnim.AnimIndex;
+        Transform m_heldMain = m_hold.GetChild(MainPlayer);
+        dt.SetUserMapPosition(m_heldMain.localPosition);
+        MainPlayer.localPosition = GetMapNumberPosition(dt.UseMapX, dt.UseMapY, m_heldMain.localPosition.z);
+        DirectionalAnimation m_mainAnim = MainPlayer.gameObject.GetComponent<DirectionalAnimation>();
+        DirectionalAnimation m_hdAnim = m_heldMain.gameObject.GetComponent<DirectionalAnimation>();
+        m_mainAnim.AnimDirection = m_hdAnim.AnimDirection;
+        m_mainAnim.DirectionalAnimController = m_hdAnim.DirectionalAnimController;
+        m_mainAnim.AnimIndex = m_hdAnim.AnimIndex;
         MainPlayer.gameObject.GetComponent<BaseCharacterController>().ChangePositionAfter();
         m_chara.EntryMainPlayer(MainPlayer.gameObject.GetComponent<MainPlayerController>());
         Camera.main.gameObject.GetComponent<MoveCamera>().ResetCamera(MainPlayer.localPosition);
@@ -1889,9 +1889,9 @@ public class FieldScene : BaseScene
             m_dir = dt.mapData[_mapID, 3];
 
             // main
-            DirectionalAnimation m_child = MainPlayer.gameObject.GetComponent<DirectionalAnimation>();
-            m_child.DirectionalAnimController = Resources.Load<DirectionalAnimationController>("CharaAnime/" + dt.charStr[0, 2]);
-            m_child.AnimIndex = dt.charData[0, 3];
+            DirectionalAnimation m_mainAnim = MainPlayer.gameObject.GetComponent<DirectionalAnimation>();
+            m_mainAnim.DirectionalAnimController = Resources.Load<DirectionalAnimationController>("CharaAnime/" + dt.charStr[0, 2]);
+            m_mainAnim.AnimIndex = dt.charData[0, 3];
         }
         else
         {
@@ -2042,7 +2042,7 @@ public class FieldScene : BaseScene
             bool m_isIdleAnim = _evt.GetReadEventBool();
             int m_initDir = (short)_evt.ReadEvent(EventWriteLength.I_16);
             bool m_isMove = _evt.GetReadEventBool();
-            int m_frame = (short)_evt.ReadEvent(EventWriteLength.I_16);
+            int m_speed = (short)_evt.ReadEvent(EventWriteLength.I_16);
             string m_animFile = _evt.ReadEventString();
             int m_idx = (short)_evt.ReadEvent(EventWriteLength.I_16);
             bool m_isShadow = _evt.GetReadEventBool();
@@ -2082,7 +2082,7 @@ public class FieldScene : BaseScene
                 BaseCharacterMove m_move = m_clone.AddComponent<BaseCharacterMove>();
                 m_move.IsMove = m_isMove;
                 // Speed is stored in hundredths. Example: 150 gives 1.5.
-                m_move.Speed = m_frame / 100f;
+                m_move.Speed = m_speed / 100f;
             }
 
             // 残念なキャラ
@@ -2104,7 +2104,7 @@ public class FieldScene : BaseScene
         int m_length = (short)_evt.ReadEvent(EventWriteLength.I_16);
 
 		int m_id;
-		int m_uniqID;
+		int m_deleteCount;
 		int m_x;
 		int m_y;
 		bool m_isChara;
@@ -2133,13 +2133,13 @@ public class FieldScene : BaseScene
 		int m_collH = -1;		    // 判定高さ
 
 		// フラグ
-		int m_flagNum = -1;
+		int m_flagMode = -1;
 		List<int> m_flagParam = new List<int>();
 
 		// ゲームデータﾁｪｯｸ
 		int m_dataA = -1;           // 判定するデータ種別
-		int m_dataTarBonus = -1;    // 判定するデータ対象番号
-		int m_dataDataBonus = -1;   // 判定するデータ内容番号
+		int m_targetA = -1;    // 判定するデータ対象番号
+		int m_numA = -1;   // 判定するデータ内容番号
 		int m_check = -1;           // 比較判定番号
 		int m_yes;
 		int m_no;
@@ -2159,7 +2159,7 @@ public class FieldScene : BaseScene
 			m_y = (short)_evt.ReadEvent(EventWriteLength.I_16);
 			m_isChara = _evt.GetReadEventBool();
 			m_chara = (short)_evt.ReadEvent(EventWriteLength.I_16);
-			m_uniqID = (short)_evt.ReadEvent(EventWriteLength.I_16);
+			m_deleteCount = (short)_evt.ReadEvent(EventWriteLength.I_16);
 			m_wait = (short)_evt.ReadEvent(EventWriteLength.I_16);
 			m_isMulti = _evt.GetReadEventBool();
 			m_afterWait = (short)_evt.ReadEvent(EventWriteLength.I_16);
@@ -2187,7 +2187,7 @@ public class FieldScene : BaseScene
 			m_isFlag = _evt.GetReadEventBool();
 			if(m_isFlag)
 			{
-				m_flagNum = (short)_evt.ReadEvent(EventWriteLength.I_16);       
+				m_flagMode = (short)_evt.ReadEvent(EventWriteLength.I_16);       
 				m_flagParam.Clear();    
 				while (true)
 				{
@@ -2207,9 +2207,9 @@ public class FieldScene : BaseScene
 			m_isGameData = _evt.GetReadEventBool();
 			if(m_isGameData)
 			{
-				m_dataTarBonus = (short)_evt.ReadEvent(EventWriteLength.I_16);  
+				m_targetA = (short)_evt.ReadEvent(EventWriteLength.I_16);  
 				m_dataA = (short)_evt.ReadEvent(EventWriteLength.I_16);         
-				m_dataDataBonus = (short)_evt.ReadEvent(EventWriteLength.I_16); 
+				m_numA = (short)_evt.ReadEvent(EventWriteLength.I_16); 
 				m_check = (short)_evt.ReadEvent(EventWriteLength.I_16);         
 				m_yes = (short)_evt.ReadEvent(EventWriteLength.I_16);           
 				m_no = (short)_evt.ReadEvent(EventWriteLength.I_16);            
@@ -2247,7 +2247,7 @@ public class FieldScene : BaseScene
 			m_data.SceneKind = SceneKind;
             m_data.EventFileName = m_map;
             m_data.PlayEventName = m_func;
-			m_data.DeleteCount = m_uniqID;
+			m_data.DeleteCount = m_deleteCount;
 			// Wait times are stored in hundredths of a second.
 			m_data.PlayWaitTime = m_wait / 100f;
             m_data.IsMutilEventPlay = m_isMulti;
@@ -2272,7 +2272,7 @@ public class FieldScene : BaseScene
             m_data.IsFlag = m_isFlag;
 			if(m_isFlag)
 			{
-				m_data.SetFlagClass(m_flagNum, m_flagParam);
+				m_data.SetFlagClass(m_flagMode, m_flagParam);
 			}
 
 			// ゲームデータ
@@ -2280,8 +2280,8 @@ public class FieldScene : BaseScene
 			if(m_isGameData)
 			{
 				m_data.GameDataSetting.DataA = m_dataA;
-				m_data.GameDataSetting.TargetA = m_dataTarBonus;
-				m_data.GameDataSetting.NumA = m_dataDataBonus;
+				m_data.GameDataSetting.TargetA = m_targetA;
+				m_data.GameDataSetting.NumA = m_numA;
 				m_data.GameDataSetting.TypeB = m_check;
 				m_data.GameDataSetting.DataB = m_num;
 				m_data.GameDataSetting.DataC = m_dataC;
@@ -2364,12 +2364,12 @@ public class FieldScene : BaseScene
             }
 
             // フィールドアイテムのマップID
-            int m_item = (short)_evt.ReadEvent(EventWriteLength.I_16);
+            int m_map = (short)_evt.ReadEvent(EventWriteLength.I_16);
             int m_x = (short)_evt.ReadEvent(EventWriteLength.I_16);
             int m_y = (short)_evt.ReadEvent(EventWriteLength.I_16);
             
             // An item already collected is skipped, even on its own map.
-            if (dt.UserMapID == m_item && !dt.GetFieldItem(m_id))
+            if (dt.UserMapID == m_map && !dt.GetFieldItem(m_id))
             {
                 CharacterManager.Instance.IsFieldItemAlive = true;
 
@@ -3059,31 +3059,31 @@ public class FieldScene : BaseScene
         m_terrainMap.SetNativeSize();
 
         // ウィンドウとか調整
-        RectTransform m_trf = m_terrainMap.transform.parent.GetComponent<RectTransform>();
-        RectTransform m_trf2 = m_terrainMap.GetComponent<RectTransform>();
+        RectTransform m_maskRect = m_terrainMap.transform.parent.GetComponent<RectTransform>();
+        RectTransform m_mapRect = m_terrainMap.GetComponent<RectTransform>();
 
         // Uses the smaller scale factor, so the whole map fits inside the max box with its shape
         // kept. Example: a 544×278 sprite gives min(2.001, 2.004) = 2.001.
-        float m_x = DefaultMaxSizeW / m_trf2.sizeDelta.x;
-        float m_y = DefaultMaxSizeH / m_trf2.sizeDelta.y;
-        float m_value = m_x;
-        if (m_x > m_y) { m_value = m_y; }
+        float m_scaleX = DefaultMaxSizeW / m_mapRect.sizeDelta.x;
+        float m_scaleY = DefaultMaxSizeH / m_mapRect.sizeDelta.y;
+        float m_value = m_scaleX;
+        if (m_scaleX > m_scaleY) { m_value = m_scaleY; }
 
-        m_trf2.sizeDelta = new Vector2(m_trf2.sizeDelta.x * m_value, m_trf2.sizeDelta.y * m_value);
-        m_trf.sizeDelta = m_trf2.sizeDelta;
+        m_mapRect.sizeDelta = new Vector2(m_mapRect.sizeDelta.x * m_value, m_mapRect.sizeDelta.y * m_value);
+        m_maskRect.sizeDelta = m_mapRect.sizeDelta;
 
-        m_trf.parent.GetComponent<RectTransform>().sizeDelta = new Vector2(m_trf2.sizeDelta.x + MapWindowSize, m_trf2.sizeDelta.y + MapWindowSize);
-        ui.GetUIChild<RectTransform>(UserUI.eUIKind.Canvas_BigMap, "TopFrame").sizeDelta = new Vector2(m_trf2.sizeDelta.x + MapWindowSize, m_trf2.sizeDelta.y + MapWindowSize);
+        m_maskRect.parent.GetComponent<RectTransform>().sizeDelta = new Vector2(m_mapRect.sizeDelta.x + MapWindowSize, m_mapRect.sizeDelta.y + MapWindowSize);
+        ui.GetUIChild<RectTransform>(UserUI.eUIKind.Canvas_BigMap, "TopFrame").sizeDelta = new Vector2(m_mapRect.sizeDelta.x + MapWindowSize, m_mapRect.sizeDelta.y + MapWindowSize);
         
 
         // プレイヤー位置
-        Image m_midPos = ui.GetUIChild<Image>(UserUI.eUIKind.Canvas_BigMap, "Frame/Mask/MiniMap/Player");
+        Image m_playerIcon = ui.GetUIChild<Image>(UserUI.eUIKind.Canvas_BigMap, "Frame/Mask/MiniMap/Player");
         float m_mW = MapData.MapTileWidth * MapData.CellSize.x;
         float m_mH = MapData.MapTileHeight * MapData.CellSize.y;
 
         // The player position as a fraction of the map's world size, times the displayed map size.
         // Example: x 4.8 on a 9.6-wide map is half of the image width.
-        m_midPos.rectTransform.anchoredPosition = new Vector2((MainPlayer.localPosition.x / m_mW) * m_trf2.sizeDelta.x, (MainPlayer.localPosition.y / m_mH) * m_trf2.sizeDelta.y);
+        m_playerIcon.rectTransform.anchoredPosition = new Vector2((MainPlayer.localPosition.x / m_mW) * m_mapRect.sizeDelta.x, (MainPlayer.localPosition.y / m_mH) * m_mapRect.sizeDelta.y);
 
         // マップアイコン
         foreach (Transform _child in BigMapIconList) { Destroy(_child.gameObject); }
@@ -3094,10 +3094,10 @@ public class FieldScene : BaseScene
         {
             // Each icon is a copy of the player marker with its sprite replaced, so it shares the
             // marker's anchors.
-            GameObject m_guide = Instantiate(m_midPos.gameObject, m_midPos.transform.parent);
+            GameObject m_guide = Instantiate(m_playerIcon.gameObject, m_playerIcon.transform.parent);
             BigMapIconList.Add(m_guide.transform);
             Vector3 m_guidePos = GetMapNumberPosition(dt.chSData[exData[I_CHAPTER_S_ID], 5], dt.chSData[exData[I_CHAPTER_S_ID], 6], 0);
-            ((RectTransform)m_guide.transform).anchoredPosition = new Vector2((m_guidePos.x / m_mW) * m_trf2.sizeDelta.x, (m_guidePos.y / m_mH) * m_trf2.sizeDelta.y);
+            ((RectTransform)m_guide.transform).anchoredPosition = new Vector2((m_guidePos.x / m_mW) * m_mapRect.sizeDelta.x, (m_guidePos.y / m_mH) * m_mapRect.sizeDelta.y);
             m_guide.GetComponent<Image>().sprite = _ot.MapIconSprite[(int)eIconKind.Guide];
         }
 
@@ -3155,9 +3155,9 @@ public class FieldScene : BaseScene
                         }
                 }
 
-                GameObject m_clone = Instantiate(m_midPos.gameObject, m_midPos.transform.parent);
+                GameObject m_clone = Instantiate(m_playerIcon.gameObject, m_playerIcon.transform.parent);
                 BigMapIconList.Add(m_clone.transform);
-                ((RectTransform)m_clone.transform).anchoredPosition = new Vector2((m_array[i].transform.localPosition.x / m_mW) * m_trf2.sizeDelta.x, (m_array[i].transform.localPosition.y / m_mH) * m_trf2.sizeDelta.y);
+                ((RectTransform)m_clone.transform).anchoredPosition = new Vector2((m_array[i].transform.localPosition.x / m_mW) * m_mapRect.sizeDelta.x, (m_array[i].transform.localPosition.y / m_mH) * m_mapRect.sizeDelta.y);
 
                 switch (j)
                 {
@@ -3189,10 +3189,10 @@ public class FieldScene : BaseScene
             // is the sprite index offset by 1.
             if (!Evt.CheckFlag(dt.mapIconData[dt.UserMapID][i][1])) { continue; }
 
-            GameObject m_clone = Instantiate(m_midPos.gameObject, m_midPos.transform.parent);
+            GameObject m_clone = Instantiate(m_playerIcon.gameObject, m_playerIcon.transform.parent);
             BigMapIconList.Add(m_clone.transform);
-            Vector3 m_guidePos = GetMapNumberPosition(dt.mapIconData[dt.UserMapID][i][2], dt.mapIconData[dt.UserMapID][i][3], 0);
-            ((RectTransform)m_clone.transform).anchoredPosition = new Vector2((m_guidePos.x / m_mW) * m_trf2.sizeDelta.x, (m_guidePos.y / m_mH) * m_trf2.sizeDelta.y);
+            Vector3 m_iconPos = GetMapNumberPosition(dt.mapIconData[dt.UserMapID][i][2], dt.mapIconData[dt.UserMapID][i][3], 0);
+            ((RectTransform)m_clone.transform).anchoredPosition = new Vector2((m_iconPos.x / m_mW) * m_mapRect.sizeDelta.x, (m_iconPos.y / m_mH) * m_mapRect.sizeDelta.y);
             m_clone.GetComponent<Image>().sprite = _ot.MapIconSprite[1 + dt.mapIconData[dt.UserMapID][i][0]];
         }
     }

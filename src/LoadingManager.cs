@@ -219,15 +219,15 @@ public class LoadingManager : SingletonMonoBehaviour< LoadingManager >
 				{
 					// Current is the fraction done within the current step, so the bar shows
 					// (NowProcCount + fraction) / ProcCount, e.g. step 1 at 0.5 of 4 gives 0.375.
-					var m_time = m_result.Current;
+					var m_rate = m_result.Current;
 
 					//	保険
-					if( m_time < 0f ) { m_time = 0f; }
+					if( m_rate < 0f ) { m_rate = 0f; }
 
 					//	バーの更新
 					if( this.IsLoadBarView == true )
 					{
-						this.BarFrontImage.sizeDelta = GetBarSize( (this.NowProcCount + m_time) / this.ProcCount );
+						this.BarFrontImage.sizeDelta = GetBarSize( (this.NowProcCount + m_rate) / this.ProcCount );
 					}
 
 					yield return null;

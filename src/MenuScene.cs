@@ -318,13 +318,13 @@ public class MenuScene : BaseScene
                 m_isViewLoadBar = true;
                 // The autosave is requested before input is turned off and loading begins, so it
                 // comes before the scene is unloaded.
-                dt.ProcAutoSave(2, 1, I_CHANGE_SCENE_KIND, true);
+                dt.ProcAutoSave(2, 1, 11, true);
                 break;
             }
         case 3:
             {
                 m_isViewLoadBar = true;
-                dt.ProcAutoSave(7, 1, I_CHANGE_SCENE_KIND, true);
+                dt.ProcAutoSave(7, 1, 11, true);
                 break;
             }
         }
@@ -484,7 +484,7 @@ public class MenuScene : BaseScene
     {
         // Item 0 is the recovery item. Its sprite is found through two levels: a sheet index from
         // column 9, then a sprite within that sheet.
-        return SingletonMonoBehaviour<OriginalTexture>.Instance.ItemSprite[dt.itemData[0, 9]][dt.itemData[0, I_SINGLE_REC_VALUE]];
+        return SingletonMonoBehaviour<OriginalTexture>.Instance.ItemSprite[dt.itemData[0, DataListDataHeader.DLDH.IT_IMG_KIND]][dt.itemData[0, DataListDataHeader.DLDH.IT_IMG_NUM]];
     }
 
     private void SetRecovaryItemCount(int _count)
@@ -828,11 +828,11 @@ public class MenuScene : BaseScene
     private void UIStatusSetting(UserUI.eUIKind _e, int _count = -1, int _id = -1)
     {
         //総合ステータス
-        int hp = dt.GetPartyMaxHP();
+        int maxHp = dt.GetPartyMaxHP();
         int at = dt.GetPartyAT();
         int df = dt.GetPartyDF();
 
-        ui.GetUIChild<Text>(_e, "ValueSpace/HP").text = hp.ToString();
+        ui.GetUIChild<Text>(_e, "ValueSpace/HP").text = maxHp.ToString();
         ui.GetUIChild<Text>(_e, "ValueSpace/AT").text = at.ToString();
         ui.GetUIChild<Text>(_e, "ValueSpace/DF").text = df.ToString();
 
@@ -892,9 +892,9 @@ public class MenuScene : BaseScene
             // page does not add duplicates.
             if (animLen <= _count)
             {
-                Image img2 = ui.GetUIChild<Image>(_e, path + "/Player");
-                img2.sprite = SingletonMonoBehaviour<OriginalTexture>.Instance.PartySprite[_count];
-                AnimCharList[index].Add(img2);
+                Image img = ui.GetUIChild<Image>(_e, path + "/Player");
+                img.sprite = SingletonMonoBehaviour<OriginalTexture>.Instance.PartySprite[_count];
+                AnimCharList[index].Add(img);
             }
         }
         else
@@ -906,9 +906,9 @@ public class MenuScene : BaseScene
             // Only one image is ever added to the equip row, however often the equip page opens.
             if (AnimCharList[index].Count == 0)
             {
-                Image img2 = ui.GetUIChild<Image>(_e, path + "/Player");
-                img2.sprite = SingletonMonoBehaviour<OriginalTexture>.Instance.PartySprite[_count];
-                AnimCharList[index].Add(img2);
+                Image img = ui.GetUIChild<Image>(_e, path + "/Player");
+                img.sprite = SingletonMonoBehaviour<OriginalTexture>.Instance.PartySprite[_count];
+                AnimCharList[index].Add(img);
             }
         }
 
@@ -930,7 +930,7 @@ public class MenuScene : BaseScene
     {
         // Nothing worn has no icon.
         if (_id < 0) { return null; }
-        return SingletonMonoBehaviour<OriginalTexture>.Instance.ItemSprite[dt.itemData[_id, 9]][dt.itemData[_id, I_SINGLE_REC_VALUE]];
+        return SingletonMonoBehaviour<OriginalTexture>.Instance.ItemSprite[dt.itemData[_id, DataListDataHeader.DLDH.IT_IMG_KIND]][dt.itemData[_id, DataListDataHeader.DLDH.IT_IMG_NUM]];
     }
 
     /// <summary>
@@ -1131,10 +1131,10 @@ public class MenuScene : BaseScene
         }
         else
         {
-            int itemID = dt.itemData[_id, 8];
+            int weaponID = dt.itemData[_id, 8];
             name = dt.itemStr[_id, 0];
-            value = dt.weaponData[itemID, 2].ToString();
-            effect = GetEquipEffectString(dt.weaponData[itemID, 3], dt.weaponData[itemID, 4]);
+            value = dt.weaponData[weaponID, 2].ToString();
+            effect = GetEquipEffectString(dt.weaponData[weaponID, 3], dt.weaponData[weaponID, 4]);
             img.color = new Color(1, 1, 1, 1);
             img.sprite = GetWeaponSprite(_id);
         }
@@ -1468,12 +1468,12 @@ public class MenuScene : BaseScene
         case UserUI.eButtonUniquType.Menu_Chapter_Left:
         case UserUI.eButtonUniquType.Menu_Chapter_Right:
             {
-                int count = 1;
+                int step = 1;
                 if (ub == UserUI.eButtonUniquType.Menu_Chapter_Left)
                 {
-                    count = -1;
+                    step = -1;
                 }
-                UIChapterDataSetting(exData[I_NOW_CH] + count);
+                UIChapterDataSetting(exData[I_NOW_CH] + step);
                 break;
             }
         case UserUI.eButtonUniquType.Menu_Recovary:
@@ -1646,7 +1646,7 @@ public class MenuScene : BaseScene
                 }
                 else
                 {
-                    int old_1 = hardKey.GetGroupImageNumber();
+                    int oldRow = hardKey.GetGroupImageNumber();
                     bool isMove = false;
                     if (hardKey.GetInputAxis(eHardKeyKind.L_AxisU))
                     {
@@ -1660,14 +1660,14 @@ public class MenuScene : BaseScene
                     }
                     if (isMove)
                     {
-                        int new_1 = hardKey.GetGroupImageNumber();
+                        int newRow = hardKey.GetGroupImageNumber();
                         // Moving onto a button item, index 2 or more, selects it in the button
                         // group. Moving back to a slider clears the button highlight.
-                        if (new_1 >= 2)
+                        if (newRow >= 2)
                         {
-                            hardKey.SetGroup(eHardKeyButtonKind.Menu_Config_Button, new_1, false, true, true);
+                            hardKey.SetGroup(eHardKeyButtonKind.Menu_Config_Button, newRow, false, true, true);
                         }
-                        else if (old_1 >= 2)
+                        else if (oldRow >= 2)
                         {
                             hardKey.InitGroupButton();
                         }
@@ -2137,7 +2137,7 @@ public class MenuScene : BaseScene
             }
         }
         // Back and page selection are both checked in the same frame.
-        int first = ui.GetButtonEventSelect();
+        int page = ui.GetButtonEventSelect();
         if (hardKey.IsCheckEnable())
         {
             if (hardKey.GetInputAxis(eHardKeyKind.L_AxisU))
@@ -2159,13 +2159,13 @@ public class MenuScene : BaseScene
             }
             else if (hardKey.GetInputKey(eHardKeyKind.A, eHardKeyInput.Down))
             {
-                first = hardKey.GetGroupButtonSelNumber();
+                page = hardKey.GetGroupButtonSelNumber();
                 hardKey.SetGroupSave(0);
             }
         }
         // No page chosen this frame, so the select screen stays.
-        if (first < 0) { return true; }
-        exData[I_HELP_PAGE] = first;
+        if (page < 0) { return true; }
+        exData[I_HELP_PAGE] = page;
         exData[I_TURN_STATE] = TURN_HELP_PAGE;
         ui.SetUIActive(UserUI.eUIKind.Canvas_HelpPage, true);
         ui.SetUIActive(UserUI.eUIKind.Canvas_HelpSelect, false);
@@ -2436,7 +2436,7 @@ public class MenuScene : BaseScene
                 }
                 else
                 {
-                    int old_1 = hardKey.GetGroupImageNumber();
+                    int oldRow = hardKey.GetGroupImageNumber();
                     bool isMove = false;
                     if (hardKey.GetInputAxis(eHardKeyKind.L_AxisU))
                     {
@@ -2448,8 +2448,8 @@ public class MenuScene : BaseScene
                         hardKey.MoveGroup(1, 1, false, true, -1);
                         isMove = true;
                     }
-                    int new_1 = hardKey.GetGroupImageNumber();
-                    if (isMove && old_1 != new_1)
+                    int newRow = hardKey.GetGroupImageNumber();
+                    if (isMove && oldRow != newRow)
                     {
                         // After the cursor moves, the content is scrolled one cell at a time until
                         // the selected row is fully inside the view. Up or down is chosen by which
@@ -2485,16 +2485,16 @@ public class MenuScene : BaseScene
             else
             {
                 //ImageSelect
-                int old_1 = hardKey.GetGroupImageNumber();
+                int oldRow = hardKey.GetGroupImageNumber();
                 // In the button settings, the cursor's new position is applied at once as the
                 // chosen value. Rows 0 and 1 move their slider by stick x times SliderSpeedRate.
-                bool isSlider = (hardKey.GetGroupImageNumber() >= 2);
+                bool isButtonRow = (hardKey.GetGroupImageNumber() >= 2);
                 if (hardKey.GetInputKey(eHardKeyKind.A, eHardKeyInput.Down)
                     || hardKey.GetInputKey(eHardKeyKind.B, eHardKeyInput.Down))
                 {
                     hardKey.SetGroupImageSelect(false);
                 }
-                else if (isSlider)
+                else if (isButtonRow)
                 {
                     if (hardKey.GetInputAxis(eHardKeyKind.L_AxisR))
                     {
@@ -2507,13 +2507,13 @@ public class MenuScene : BaseScene
                     slideKind = hardKey.GetGroupButtonSelNumber();
                     // The row being edited sets which setting kind changes, in place of the UI
                     // button group.
-                    moveSlideKind = old_1 - 2;
+                    moveSlideKind = oldRow - 2;
                 }
                 else
                 {
                     hardKey.CreateAxisVector();
                     float vecBuf = hardKey.GetAxisVector().x * hardKey.SliderSpeedRate;
-                    switch (old_1)
+                    switch (oldRow)
                     {
                     case 0:
                         {
@@ -2595,13 +2595,13 @@ public class MenuScene : BaseScene
             {
                 // Controller mode is switched on before its cursor is placed on row 7. When it is
                 // turned off, the groups are cleared.
-                var Buf = hardKey.IsProc;
-                var Buf2 = num == 0 ? true : false;
-                if (Buf != Buf2)
+                var wasOn = hardKey.IsProc;
+                var isOn = num == 0 ? true : false;
+                if (wasOn != isOn)
                 {
-                    if (Buf2)
+                    if (isOn)
                     {
-                        hardKey.IsProc = Buf2;
+                        hardKey.IsProc = isOn;
                         hardKey.SetGroup(eHardKeyButtonKind.Menu_DConfig_Sel, 7, false, true, true);
                     }
                     else
@@ -2609,7 +2609,7 @@ public class MenuScene : BaseScene
                         hardKey.InitGroup();
                     }
                 }
-                hardKey.IsProc = Buf2;
+                hardKey.IsProc = isOn;
                 break;
             }
         }

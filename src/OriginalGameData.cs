@@ -249,7 +249,7 @@ public class OriginalGameData : SingletonMonoBehaviour<OriginalGameData>
     /// <summary>Saves the settings.</summary>
     public void ProcAutoSaveSystem()
     {
-        SaveGameData(true, 0, 1);
+        SaveGameData(true, SAVE_SYSTEM, 1);
     }
 
     private static string Join(IEnumerable<int> _values) { return string.Join(",", _values); }

@@ -2,11 +2,11 @@ using UnityEngine;
 using UnityEngine.UI;
 
 /// <summary>
-/// Lists the skills of the character at index CharCount, taken from btSK_PL.
+/// Lists the skills of the character at index CharaID, taken from btSK_PL.
 /// </summary>
 public class ScrollSkillList : ScrollController
 {
-	public int CharCount{ get; set; }
+	public int CharaID{ get; set; }
 
 	public bool IsBattle;
 	public bool IsSilence;
@@ -21,7 +21,7 @@ public class ScrollSkillList : ScrollController
 		int dataLength = 10;
 		int setCount = 0;
 		for(int j=0 ; j<dataLength ; j++){
-			int id = tgd.btSK_PL[CharCount,j,0];
+			int id = tgd.btSK_PL[CharaID,j,0];
 			//ID check
 			if(id < 0){ continue; }
 
@@ -35,7 +35,7 @@ public class ScrollSkillList : ScrollController
 				image.sprite = OriginalTexture.Instance.SkIconSprite[tgd.skillData[id, 9]][tgd.skillData[id,10]];
 
 				//Ready check
-				if(IsBattle && !IsSilence && tgd.IsCheckSkillData(0, CharCount, id)){
+				if(IsBattle && !IsSilence && tgd.IsCheckSkillData(0, CharaID, id)){
 					_obj.transform.Find(READY_PATH).GetComponent<Image>().gameObject.SetActive(true);
 					// A node greyed before turns back once its skill is ready.
 					image.color = Color.white;
@@ -67,15 +67,15 @@ public class ScrollSkillList : ScrollController
 		OriginalGameData tgd = OriginalGameData.Instance;
 
 		//ID storage
-		CharCount = _id;
+		CharaID = _id;
 
 		//Length getting
-		tgd.SetPlayerSkillData(CharCount);
+		tgd.SetPlayerSkillData(CharaID);
 		int dataLength = 10;
 		int nodeLength = 0;
 		for(int j=0 ; j<dataLength ; j++){
 			//Skill ID check
-			if(tgd.btSK_PL[CharCount, j, 0] < 0){ continue; }
+			if(tgd.btSK_PL[CharaID, j, 0] < 0){ continue; }
 
 			nodeLength++;
 		}

@@ -7,9 +7,9 @@ using UnityEngine.UI;
 public class ScrollWeaponList : ScrollController
 {
 	/// <summary>
-	/// ItemID holds the list mode (5 weapons, 6 armour), not an item id.
+	/// ItemKind holds the item kind the list shows (5 weapons, 6 armour).
 	/// </summary>
-	private int ItemID{ get; set; }
+	private int ItemKind{ get; set; }
 	public int CharaID{ get; set; }
 	private const string NAME_PATH = "Name";
 	private const string VALUE_PATH = "Value";
@@ -72,7 +72,7 @@ public class ScrollWeaponList : ScrollController
 		OriginalGameData tgd = OriginalGameData.Instance;
 
 		//Value storage
-		ItemID = _id;
+		ItemKind = _id;
 
 		//Length getting
 		int arrayAccessLength = tgd.GetItemArrayLength();
@@ -103,7 +103,7 @@ public class ScrollWeaponList : ScrollController
 		if(tgd.GetItem(_id) <= 0){ return false; }
 
 		//Kind check
-		switch(ItemID){
+		switch(ItemKind){
 		case 5://Weapon
 			// Only items of kind exactly 5 pass for weapons.
 			if(tgd.itemData[_id, 1] < 5){ return false; }
@@ -133,12 +133,12 @@ public class ScrollWeaponList : ScrollController
 		//Party member check
 		for(int j=0 ; j<4 ; j++){
 			//Number of check
-			int sNum = tgd.dataParty[j];
-			if(sNum < 0){ continue; }
+			int charaID = tgd.dataParty[j];
+			if(charaID < 0){ continue; }
 
 			//Equip check
-			if(_id == tgd.dataChara[sNum][2]){ itemNum--; }
-			if(_id == tgd.dataChara[sNum][3]){ itemNum--; }
+			if(_id == tgd.dataChara[charaID][2]){ itemNum--; }
+			if(_id == tgd.dataChara[charaID][3]){ itemNum--; }
 		}
 
 		return itemNum > 0;

@@ -22,7 +22,7 @@ public class SelectController : MonoBehaviour
 	private int DefSelNumber = -1;
 
 	private void Awake(){
-		for(int i=ButtonList.Length, j=0 ; j<i ; j++){
+		for(int nodeLength=ButtonList.Length, j=0 ; j<nodeLength ; j++){
 			SetButtonActive(j, false);
 			// Awake uses PositionSetting[1], the layout for three buttons.
 			GetRectList(j).anchoredPosition = PositionSetting[1].SelPos[j];
@@ -40,7 +40,7 @@ public class SelectController : MonoBehaviour
 	public void SelectSet(int _count, string[] _texts, bool[] _interactables, int _defNumber, bool _isEvent){
 		//Setting
 		int posID = _count - 2;
-		for(int i=ButtonList.Length, j=0 ; j<i ; j++){
+		for(int nodeLength=ButtonList.Length, j=0 ; j<nodeLength ; j++){
 			if(j < _count){
 				SetButtonActive(j, true);
 				ButtonList[j].interactable = _interactables[j];
