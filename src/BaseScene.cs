@@ -206,7 +206,7 @@ public class BaseScene : MonoBehaviour {
 	/// <summary>イベントからデータ型short取得</summary>
 	protected short GetEventShort() {
 		
-		return (short)Evt.ReadEvent( 2 );
+		return (short)Evt.ReadEvent( EventWriteLength.I_16 );
 	}
 	/// <summary>イベントからデータ型byte取得</summary>
 	protected byte GetEventByte() {

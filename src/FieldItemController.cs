@@ -1,4 +1,5 @@
 using UnityEngine;
+using UserLibrary;
 using AUDIO;
 
 /// <summary>
@@ -29,10 +30,10 @@ public class FieldItemController : NonPlayerController
     public void CreateFieldItem(int _id, UserLibrary.GEvent _evt)
     {
         FieldItemID = _id;
-        ItemID = (short)_evt.ReadEvent(2);
-        ItemCount = (short)_evt.ReadEvent(2);
-        SeID = (short)_evt.ReadEvent(2);
-        while ((short)_evt.ReadEvent(2) != -999) { }
+        ItemID = (short)_evt.ReadEvent(EventWriteLength.I_16);
+        ItemCount = (short)_evt.ReadEvent(EventWriteLength.I_16);
+        SeID = (short)_evt.ReadEvent(EventWriteLength.I_16);
+        while ((short)_evt.ReadEvent(EventWriteLength.I_16) != -999) { }
         ShowEffect();
     }
 

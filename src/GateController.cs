@@ -1,4 +1,5 @@
 using UnityEngine;
+using UserLibrary;
 using AUDIO;
 using CreativeSpore.RpgMapEditor;
 
@@ -33,13 +34,13 @@ public class GateController : NonPlayerController
     /// </summary>
     public void CreateGate(int _id, UserLibrary.GEvent _evt)
     {
-        NormalAnimIndex = (short)_evt.ReadEvent(2);
-        OpenAnimIndex = (short)_evt.ReadEvent(2);
-        SeID = (short)_evt.ReadEvent(2);
-        OpenFlag = (short)_evt.ReadEvent(2);
-        CostKind = (short)_evt.ReadEvent(2);
-        CostValue = (short)_evt.ReadEvent(2);
-        while ((short)_evt.ReadEvent(2) != -999) { }
+        NormalAnimIndex = (short)_evt.ReadEvent(EventWriteLength.I_16);
+        OpenAnimIndex = (short)_evt.ReadEvent(EventWriteLength.I_16);
+        SeID = (short)_evt.ReadEvent(EventWriteLength.I_16);
+        OpenFlag = (short)_evt.ReadEvent(EventWriteLength.I_16);
+        CostKind = (short)_evt.ReadEvent(EventWriteLength.I_16);
+        CostValue = (short)_evt.ReadEvent(EventWriteLength.I_16);
+        while ((short)_evt.ReadEvent(EventWriteLength.I_16) != -999) { }
         IsHideOpen = _evt.GetReadEventBool();
         NormalAnimData = _evt.ReadEventString();
         OpenAnimData = _evt.ReadEventString();

@@ -136,22 +136,22 @@ public class TreasureController : NonPlayerController
         List<int> CopyList = new List<int>();
 
         // ノーマルアニメーション
-        NormalAnimIndex = (short)_evt.ReadEvent(2);
+        NormalAnimIndex = (short)_evt.ReadEvent(EventWriteLength.I_16);
         // Every value is read as two bytes and cast to short, so each stays in the range -32768 to
         // 32767.
-        OpenAnimIndex = (short)_evt.ReadEvent(2);
-        SeID = (short)_evt.ReadEvent(2);
+        OpenAnimIndex = (short)_evt.ReadEvent(EventWriteLength.I_16);
+        SeID = (short)_evt.ReadEvent(EventWriteLength.I_16);
 
         // 表示フラグ
-        ShowFlag = (short)_evt.ReadEvent(2);
+        ShowFlag = (short)_evt.ReadEvent(EventWriteLength.I_16);
         // 表示する確率
-        ShowRate = (short)_evt.ReadEvent(2);
+        ShowRate = (short)_evt.ReadEvent(EventWriteLength.I_16);
 
         // 手に入るアイテム   
         CopyList.Clear();
         for (; ; )
         {
-            int num = (short)_evt.ReadEvent(2);
+            int num = (short)_evt.ReadEvent(EventWriteLength.I_16);
             if (num == -1)
             {
                 break;
@@ -169,7 +169,7 @@ public class TreasureController : NonPlayerController
         // 個数指定
         for (; ; )
         {
-            int num = (short)_evt.ReadEvent(2);
+            int num = (short)_evt.ReadEvent(EventWriteLength.I_16);
 
             if (num == -1)
             {
@@ -191,7 +191,7 @@ public class TreasureController : NonPlayerController
         count = 0;
         for (; ; )
         {
-            int num = (short)_evt.ReadEvent(2);
+            int num = (short)_evt.ReadEvent(EventWriteLength.I_16);
 
             if (num == -1)
             {
@@ -210,15 +210,15 @@ public class TreasureController : NonPlayerController
         }
 
         // 宝箱の種別 ( 0:通常 1:金貨 2:経験値 )
-        TreasureType = (eTreaureType)(short)_evt.ReadEvent(2);
-        TreasureValue = (short)_evt.ReadEvent(2);
+        TreasureType = (eTreaureType)(short)_evt.ReadEvent(EventWriteLength.I_16);
+        TreasureValue = (short)_evt.ReadEvent(EventWriteLength.I_16);
 
         // この宝箱を開ける条件(種類、値)
-        GetFlag = (eTreasureGetFlag)(short)_evt.ReadEvent(2);
-        GetFlagValue = (short)_evt.ReadEvent(2);
+        GetFlag = (eTreasureGetFlag)(short)_evt.ReadEvent(EventWriteLength.I_16);
+        GetFlagValue = (short)_evt.ReadEvent(EventWriteLength.I_16);
 
         // avoidance
-        int avoidance = (short)_evt.ReadEvent(2);
+        int avoidance = (short)_evt.ReadEvent(EventWriteLength.I_16);
 
         NormalAnimData = _evt.ReadEventString();
         OpenAnimData = _evt.ReadEventString();

@@ -279,25 +279,25 @@ namespace UserLibrary{
 			case EventHeader.EV_TALK_POSITION:
 				// 【レイヤー番号,X座標,Y座標】
 				SingletonMonoBehaviour<GMessage>.Instance.SetPosition( 
-					(byte)ReadEvent(1), (short)ReadEvent(2), (short)ReadEvent(2));
+					(byte)ReadEvent(1), (short)ReadEvent(EventWriteLength.I_16), (short)ReadEvent(EventWriteLength.I_16));
 				break;
 
 			case EventHeader.EV_TALK_FONT_SIZE:
 				// 【0メインメッセージ/１名前,フォントサイズ】
 				SingletonMonoBehaviour<GMessage>.Instance.SetFontSize(
-					(byte)ReadEvent(1), (short)ReadEvent(2));
+					(byte)ReadEvent(1), (short)ReadEvent(EventWriteLength.I_16));
 				break;
 
 			case EventHeader.EV_TALK_LINE_LENGTH:
 				// 【0メインメッセージ/１名前,１行の文字最大量】
 				SingletonMonoBehaviour<GMessage>.Instance.SetLineLength( 
-					(byte)ReadEvent(1), (short)ReadEvent(2) );
+					(byte)ReadEvent(1), (short)ReadEvent(EventWriteLength.I_16) );
 				break;
 
 			case EventHeader.EV_TALK_LINE_COUNT:
 				// 【0メインメッセージ/１名前,行数最大】
 				SingletonMonoBehaviour<GMessage>.Instance.SetLineCount( 
-					(byte)ReadEvent(1), (short)ReadEvent(2) );
+					(byte)ReadEvent(1), (short)ReadEvent(EventWriteLength.I_16) );
 				break;
 			
 			case EventHeader.EV_TALK_LINE_SPACE:
@@ -311,7 +311,7 @@ namespace UserLibrary{
 				exdata[0] = (byte)ReadEvent(1);
 				TextAnchor ta = TextAnchor.UpperLeft;
 				// Codes 1 to 8 map to anchors; 0 and any unknown code fall back to UpperLeft.
-				switch((short)ReadEvent(2) ){
+				switch((short)ReadEvent(EventWriteLength.I_16) ){
 				case 1: ta = TextAnchor.UpperCenter;break;
 				case 2: ta = TextAnchor.UpperRight;	break;
 				case 3: ta = TextAnchor.MiddleLeft;	break;
@@ -348,29 +348,29 @@ namespace UserLibrary{
 			case EventHeader.EV_TALK_DEFAULT_COLOR:
 				// 0メインメッセージ/１名前,3ピンク\n1白\n2黒\n4赤（エラー用）5真っ青
 				SingletonMonoBehaviour<GMessage>.Instance.SetDefaultColor(
-					(byte)ReadEvent(1), Util.colorList[ (short)ReadEvent(2) ] );
+					(byte)ReadEvent(1), Util.colorList[ (short)ReadEvent(EventWriteLength.I_16) ] );
 				break;
 			
 			case EventHeader.EV_TALK_SPEED_WAIT:
 				// 【1フレーム分停止の回数】
 				// 0で停止間隔なし
-				TalkWaitFrame = (short)ReadEvent( 2 );
+				TalkWaitFrame = (short)ReadEvent( EventWriteLength.I_16 );
 				break;
 
 			case EventHeader.EV_TALK_SPEED:
 				// 【1度に進める文字数】
-				this.TalkSpeed = (short)ReadEvent( 2 );
+				this.TalkSpeed = (short)ReadEvent( EventWriteLength.I_16 );
 				break;
 
 			case EventHeader.EV_TALK_AUTO_NEXT_TIME:
 				// 【自動で次のメッセージに進むまでの時間】
-				AutoNextTime = (short)ReadEvent( 2 );
+				AutoNextTime = (short)ReadEvent( EventWriteLength.I_16 );
 				break;
 
 			case EventHeader.EV_TALK_SE:
 				// 【会話の始め0/会話中1、SE番号】
 				exdata[0] = (byte)ReadEvent( 1 );
-				exdata[1] = (short)ReadEvent( 2 );
+				exdata[1] = (short)ReadEvent( EventWriteLength.I_16 );
 				// Undefined sound numbers are ignored, so neither the flag nor the sound is
 				// changed.
 				if( !Util.IsEnumDefined<eSeName>( exdata[1] ) ){ break; }
@@ -418,7 +418,7 @@ namespace UserLibrary{
 				// 【x,y,濃さ,1縁取りのON/0縁取りのOFF】
 				// Text縁取りの設定
 				SingletonMonoBehaviour<GMessage>.Instance.SetMessageShadow(
-					(short)ReadEvent(2), (short)ReadEvent(2), (short)ReadEvent(2),
+					(short)ReadEvent(EventWriteLength.I_16), (short)ReadEvent(EventWriteLength.I_16), (short)ReadEvent(EventWriteLength.I_16),
 					GetReadEventBool() );
 				break;
 			
@@ -443,7 +443,7 @@ namespace UserLibrary{
 
 			case EventHeader.EV_MES_WIN_SHAKE:
 				// 【対象UI番号、揺れ幅】
-				SingletonMonoBehaviour<UIManager>.Instance.SetUIShake<UnityEngine.UI.Image>(UserUI.eUIKind.Canvas_Talk, (short)ReadEvent(2), GetReadEventFloatShort(1));
+				SingletonMonoBehaviour<UIManager>.Instance.SetUIShake<UnityEngine.UI.Image>(UserUI.eUIKind.Canvas_Talk, (short)ReadEvent(EventWriteLength.I_16), GetReadEventFloatShort(1));
 				break;
 			
 			case EventHeader.EV_MES_WIN_SHOW:
@@ -462,7 +462,7 @@ namespace UserLibrary{
 				// 【0％～100％】
 				// 会話ウィンドウの透明度を変更
 				SingletonMonoBehaviour<GMessage>.Instance.TextWindowSetAlpha(
-					(short)ReadEvent(2) / 100f );
+					(short)ReadEvent(EventWriteLength.I_16) / 100f );
 				break;
 			}
 			return true;
@@ -480,8 +480,8 @@ namespace UserLibrary{
 
 			if (isIn) {	// 選択肢設定
 				// 【数, SE番号】
-				exdata[0] = (short)ReadEvent( 2 );
-				exdata[1] = (short)ReadEvent( 2 );
+				exdata[0] = (short)ReadEvent( EventWriteLength.I_16 );
+				exdata[1] = (short)ReadEvent( EventWriteLength.I_16 );
 				
 				// 選択肢生成
 				for( int i=0; i<exdata[0]; i++ ){
@@ -517,15 +517,15 @@ namespace UserLibrary{
 				// 【数、初期位置】
 
 				// 選択肢生成
-				exdata[0] = (short)ReadEvent( 2 );			// 選択肢の最大数
-				exdata[1] = (short)ReadEvent( 2 );			// 初期
+				exdata[0] = (short)ReadEvent( EventWriteLength.I_16 );			// 選択肢の最大数
+				exdata[1] = (short)ReadEvent( EventWriteLength.I_16 );			// 初期
 				bool[] can = new bool[ exdata[0] ];
 				for( int i=0; i<exdata[0]; i++ ){
 					// 文章を取得（\nが入っている）を編集してスタック
 					exmoji[i] = ReadEventString();
 					// 選択肢で使う変数の読み込み
-					can[i] = CheckFlag( (short)ReadEvent( 2 ) );
-					isex[i] = CheckFlag( (short)ReadEvent( 2 ) );
+					can[i] = CheckFlag( (short)ReadEvent( EventWriteLength.I_16 ) );
+					isex[i] = CheckFlag( (short)ReadEvent( EventWriteLength.I_16 ) );
 				}
 				// Buttons are disabled only after SelectSet has built them.
 				SelCtrl.SelectSet( exdata[0], exmoji, isex, exdata[1], true );

@@ -195,17 +195,17 @@ namespace UserLibrary
 			case GEventHeader.EV_C_MOVE:
 			{
 				// 【キャラID,方向(0-360),マス数】
-				BaseCharacterController m_chara = GetChara((short)ReadEvent(2));
-				m_chara.MoveDirection = DegreeToDirection((short)ReadEvent(2));
-				m_chara.MoveLength = (short)ReadEvent(2);
+				BaseCharacterController m_chara = GetChara((short)ReadEvent(EventWriteLength.I_16));
+				m_chara.MoveDirection = DegreeToDirection((short)ReadEvent(EventWriteLength.I_16));
+				m_chara.MoveLength = (short)ReadEvent(EventWriteLength.I_16);
 				m_chara.IsWaitHolding = true;
 				return true;
 			}
 			case GEventHeader.EV_C_DIR:
 			{
 				// 【キャラID,方向(0-360)】
-				BaseCharacterController m_chara = GetChara((short)ReadEvent(2));
-				m_chara.MoveDirection = DegreeToDirection((short)ReadEvent(2));
+				BaseCharacterController m_chara = GetChara((short)ReadEvent(EventWriteLength.I_16));
+				m_chara.MoveDirection = DegreeToDirection((short)ReadEvent(EventWriteLength.I_16));
 				m_chara.UpdateDirectionAnimation();
 				m_chara.MoveDirection = Vector3.zero;
 				return true;
@@ -213,14 +213,14 @@ namespace UserLibrary
 			case GEventHeader.EV_C_ACTIVE:
 			{
 				// 【キャラID,0非表示/1表示】
-				BaseCharacterController m_chara = GetChara((short)ReadEvent(2));
-				m_chara.gameObject.SetActive((short)ReadEvent(2) == 1);
+				BaseCharacterController m_chara = GetChara((short)ReadEvent(EventWriteLength.I_16));
+				m_chara.gameObject.SetActive((short)ReadEvent(EventWriteLength.I_16) == 1);
 				return true;
 			}
 			case GEventHeader.EV_C_MOVING_WAIT:
 			{
 				// 【キャラID】 the event waits until its walk is over
-				BaseCharacterController m_chara = GetChara((short)ReadEvent(2));
+				BaseCharacterController m_chara = GetChara((short)ReadEvent(EventWriteLength.I_16));
 				if (m_chara.IsNowMove || m_chara.MoveLength > 0) { return Wait(); }
 				m_chara.IsWaitHolding = false;
 				return true;
@@ -228,8 +228,8 @@ namespace UserLibrary
 			case GEventHeader.EV_ON_ENCOUNT:
 			{
 				// 【敵の数,敵ID...】 a fixed battle (a boss: no escape); the script goes on after it
-				int[] m_enemy = new int[(short)ReadEvent(2)];
-				for (int i = 0; i < m_enemy.Length; i++) { m_enemy[i] = (short)ReadEvent(2); }
+				int[] m_enemy = new int[(short)ReadEvent(EventWriteLength.I_16)];
+				for (int i = 0; i < m_enemy.Length; i++) { m_enemy[i] = (short)ReadEvent(EventWriteLength.I_16); }
 				OriginalGameData.Instance.SetBattleEnemy(m_enemy, true);
 				Field.SetEncount(true, true);
 				return false;
@@ -249,12 +249,12 @@ namespace UserLibrary
 			{
 			case GEventHeader.EV_CHANGE_MAP:
 				// 【マップ,X,Y,向き】
-				Field.SetMapChange((short)ReadEvent(2), (short)ReadEvent(2), (short)ReadEvent(2), (short)ReadEvent(2));
+				Field.SetMapChange((short)ReadEvent(EventWriteLength.I_16), (short)ReadEvent(EventWriteLength.I_16), (short)ReadEvent(EventWriteLength.I_16), (short)ReadEvent(EventWriteLength.I_16));
 				return false;
 			case GEventHeader.EV_ADD_PARTY:
 			{
 				// 【キャラID】 joins the party and follows
-				int m_id = (short)ReadEvent(2);
+				int m_id = (short)ReadEvent(EventWriteLength.I_16);
 				if (dt.AddParty(m_id)) { Field.AddParty(m_id); }
 				return true;
 			}
@@ -267,32 +267,32 @@ namespace UserLibrary
 			case GEventHeader.EV_SET_EFF_USE_ID:
 			{
 				// 【番号,エフェクトID,X,Y,ループ】 an effect at a cell, waiting to play
-				int m_slot = (short)ReadEvent(2);
-				int m_id = (short)ReadEvent(2);
-				int m_x = (short)ReadEvent(2);
-				int m_y = (short)ReadEvent(2);
+				int m_slot = (short)ReadEvent(EventWriteLength.I_16);
+				int m_id = (short)ReadEvent(EventWriteLength.I_16);
+				int m_x = (short)ReadEvent(EventWriteLength.I_16);
+				int m_y = (short)ReadEvent(EventWriteLength.I_16);
 				bool m_isLoop = GetReadEventBool();
 				effectSlot[m_slot] = EffectManager.Instance.CreateEffectDataList(m_id, Field.GetMapNumberPosition(m_x, m_y, 0f), m_isLoop, 0, 0, false);
 				return true;
 			}
 			case GEventHeader.EV_PLAY_EFF_USE_ID:
 				// 【番号】
-				EffectManager.Instance.PlayWaitingAnimetion(effectSlot[(short)ReadEvent(2)]);
+				EffectManager.Instance.PlayWaitingAnimetion(effectSlot[(short)ReadEvent(EventWriteLength.I_16)]);
 				return true;
 			case GEventHeader.EV_WAIT_EFF_USE_ID:
 			{
 				// 【番号】 the event waits until the effect has ended
-				int m_index = effectSlot[(short)ReadEvent(2)];
+				int m_index = effectSlot[(short)ReadEvent(EventWriteLength.I_16)];
 				if (m_index >= 0 && EffectManager.Instance.ViewList[m_index].IsView) { return Wait(); }
 				return true;
 			}
 			case GEventHeader.EV_SET_SHOP:
 			{
 				// 【種類の数,種類...】 the kinds of item the shop sells
-				int m_count = (short)ReadEvent(2);
+				int m_count = (short)ReadEvent(EventWriteLength.I_16);
 				int[] m_data = new int[m_count + 1];
 				m_data[0] = m_count;
-				for (int i = 1; i <= m_count; i++) { m_data[i] = (short)ReadEvent(2); }
+				for (int i = 1; i <= m_count; i++) { m_data[i] = (short)ReadEvent(EventWriteLength.I_16); }
 				Field.SetShopKind(m_data);
 				return true;
 			}
@@ -323,7 +323,7 @@ namespace UserLibrary
 		/// </summary>
 		private void ReadTable(int _cols, int _strCols, int _isCols, out int[,] _data, out string[,] _str, out bool[,] _is)
 		{
-			int m_count = (short)ReadEvent(2);
+			int m_count = (short)ReadEvent(EventWriteLength.I_16);
 			var m_ids = new int[m_count];
 			var m_rows = new int[m_count][];
 			var m_strs = new string[m_count][];
@@ -331,7 +331,7 @@ namespace UserLibrary
 			int m_len = 0;
 			for (int r = 0; r < m_count; r++)
 			{
-				m_ids[r] = (short)ReadEvent(2);
+				m_ids[r] = (short)ReadEvent(EventWriteLength.I_16);
 				m_len = Mathf.Max(m_len, m_ids[r] + 1);
 				m_rows[r] = new int[_cols];
 				for (int c = 0; c < _cols; c++) { m_rows[r][c] = ReadEvent(4); }
@@ -360,19 +360,19 @@ namespace UserLibrary
 		private void SetMapTable()
 		{
 			OriginalGameData dt = OriginalGameData.Instance;
-			int m_count = (short)ReadEvent(2);
+			int m_count = (short)ReadEvent(EventWriteLength.I_16);
 			for (int i = 0; i < m_count; i++)
 			{
-				int m_map = (short)ReadEvent(2);
-				int m_bgm = (short)ReadEvent(2);
-				int m_se = (short)ReadEvent(2);
-				int m_battleBgm = (short)ReadEvent(2);
+				int m_map = (short)ReadEvent(EventWriteLength.I_16);
+				int m_bgm = (short)ReadEvent(EventWriteLength.I_16);
+				int m_se = (short)ReadEvent(EventWriteLength.I_16);
+				int m_battleBgm = (short)ReadEvent(EventWriteLength.I_16);
 				var m_groups = new System.Collections.Generic.List<int[]>();
-				int m_groupCount = (short)ReadEvent(2);
+				int m_groupCount = (short)ReadEvent(EventWriteLength.I_16);
 				for (int g = 0; g < m_groupCount; g++)
 				{
-					int[] m_group = new int[(short)ReadEvent(2)];
-					for (int e = 0; e < m_group.Length; e++) { m_group[e] = (short)ReadEvent(2); }
+					int[] m_group = new int[(short)ReadEvent(EventWriteLength.I_16)];
+					for (int e = 0; e < m_group.Length; e++) { m_group[e] = (short)ReadEvent(EventWriteLength.I_16); }
 					m_groups.Add(m_group);
 				}
 				if (m_map != dt.UserMapID) { continue; }
@@ -390,15 +390,15 @@ namespace UserLibrary
 		/// </summary>
 		private void SetEncountArea()
 		{
-			int m_count = (short)ReadEvent(2);
+			int m_count = (short)ReadEvent(EventWriteLength.I_16);
 			for (int i = 0; i < m_count; i++)
 			{
-				int m_map = (short)ReadEvent(2);
-				int m_x = (short)ReadEvent(2);
-				int m_y = (short)ReadEvent(2);
-				int m_w = (short)ReadEvent(2);
-				int m_h = (short)ReadEvent(2);
-				int m_step = (short)ReadEvent(2);
+				int m_map = (short)ReadEvent(EventWriteLength.I_16);
+				int m_x = (short)ReadEvent(EventWriteLength.I_16);
+				int m_y = (short)ReadEvent(EventWriteLength.I_16);
+				int m_w = (short)ReadEvent(EventWriteLength.I_16);
+				int m_h = (short)ReadEvent(EventWriteLength.I_16);
+				int m_step = (short)ReadEvent(EventWriteLength.I_16);
 				if (m_map != OriginalGameData.Instance.UserMapID) { continue; }
 				EncountData m_area = Instantiate(Field.EncountDataPre, Field.EncParent).GetComponent<EncountData>();
 				m_area.AreaX = m_x;
@@ -417,12 +417,12 @@ namespace UserLibrary
 		{
 			var m_icons = new System.Collections.Generic.List<int[]>[_dt.mapData.GetLength(0)];
 			for (int i = 0; i < m_icons.Length; i++) { m_icons[i] = new System.Collections.Generic.List<int[]>(); }
-			int m_count = (short)ReadEvent(2);
+			int m_count = (short)ReadEvent(EventWriteLength.I_16);
 			for (int i = 0; i < m_count; i++)
 			{
-				int m_map = (short)ReadEvent(2);
+				int m_map = (short)ReadEvent(EventWriteLength.I_16);
 				int[] m_icon = new int[DLDH.MAP_ICON_MAX_LENGTH];
-				for (int c = 0; c < m_icon.Length; c++) { m_icon[c] = (short)ReadEvent(2); }
+				for (int c = 0; c < m_icon.Length; c++) { m_icon[c] = (short)ReadEvent(EventWriteLength.I_16); }
 				m_icons[m_map].Add(m_icon);
 			}
 			_dt.mapIconData = new int[m_icons.Length][][];

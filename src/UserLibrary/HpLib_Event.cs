@@ -173,7 +173,7 @@ namespace UserLibrary
 				if (readPosition[_slot] + 2 > eventData[_slot].Length) { DeleteEventer(_slot); break; }
 				int m_start = readPosition[_slot];
 				commandStart[_slot] = m_start;
-				PrevEventNumber = ReadEvent(2);
+				PrevEventNumber = ReadEvent(EventWriteLength.I_16);
 				bool m_isNext = PrevEventNumber < EventHeader.EV_TALK_RANGE_S ? BaseEvent(PrevEventNumber) : GameEvent(PrevEventNumber);
 				if (!isEventActive[_slot] || !m_isNext || readPosition[_slot] <= m_start) { break; }
 			}
@@ -190,20 +190,20 @@ namespace UserLibrary
 				return true;
 			case EventHeader.EV_JUMP_FLAG_OFF:
 			{
-				bool m_flag = CheckFlag((short)ReadEvent(2));
+				bool m_flag = CheckFlag((short)ReadEvent(EventWriteLength.I_16));
 				int m_pos = ReadEvent(4);
 				if (!m_flag) { readPosition[playingNumber] = m_pos; }
 				return true;
 			}
 			case EventHeader.EV_JUMP_SELECT:
 			{
-				int m_answer = (short)ReadEvent(2);
+				int m_answer = (short)ReadEvent(EventWriteLength.I_16);
 				int m_pos = ReadEvent(4);
 				if (jumpNumber != m_answer) { readPosition[playingNumber] = m_pos; }
 				return true;
 			}
 			case EventHeader.EV_FLAG_ON:
-				ms_EV_EF_ON((short)ReadEvent(2));
+				ms_EV_EF_ON((short)ReadEvent(EventWriteLength.I_16));
 				return true;
 			case EventHeader.EV_TALK:
 				return ms_EV_TALK();
@@ -257,7 +257,7 @@ namespace UserLibrary
 		/// <summary>A u16 byte length, then UTF-8 bytes.</summary>
 		public string ReadEventString()
 		{
-			int m_len = ReadEvent(2);
+			int m_len = ReadEvent(EventWriteLength.I_16);
 			string s = Encoding.UTF8.GetString(eventData[playingNumber], readPosition[playingNumber], m_len);
 			readPosition[playingNumber] += m_len;
 			return s;
@@ -271,7 +271,7 @@ namespace UserLibrary
 		/// <summary>An i16 divided by 10 to the power _digit.</summary>
 		public float GetReadEventFloatShort(int _digit)
 		{
-			return (short)ReadEvent(2) / Mathf.Pow(10f, _digit);
+			return (short)ReadEvent(EventWriteLength.I_16) / Mathf.Pow(10f, _digit);
 		}
 
 		public bool CheckFlag(int _flag)
