@@ -3,6 +3,7 @@ using UnityEngine.UI;
 using UserUI;
 using UserLibrary;
 using UserScene;
+using DataListDataHeader;
 
 /// <summary>
 /// シーンの基底クラス
@@ -362,7 +363,7 @@ public class BaseScene : MonoBehaviour {
 		int n = UI.GetButtonEventSelect();
 
 		HardKeyManager HardKey = HardKeyManager.Instance;
-		if( HardKey.IsCheckEnable() && HardKey.IsCheckNowKey( 850 ) ) {
+		if( HardKey.IsCheckEnable() && HardKey.IsCheckNowKey( (int)eHardKeyButtonKind.Common_Item_List ) ) {
 			
 			n = HardKey.GetGroupButtonSelNumber();
 			// A key cursor that rests on the row already stored yields -1, so nothing moves.
@@ -414,7 +415,7 @@ public class BaseScene : MonoBehaviour {
 		
 		HardKeyManager HardKey = HardKeyManager.Instance;
 		bool isKeyAnswer = false;
-		if( HardKey.IsCheckEnable() && HardKey.IsCheckNowKey( 851 ) ) {	//重複する場合
+		if( HardKey.IsCheckEnable() && HardKey.IsCheckNowKey( (int)eHardKeyButtonKind.Common_Item_Sel ) ) {	//重複する場合
 
 			if( HardKey.GetInputAxis( eHardKeyKind.L_AxisU ) ) {
 
@@ -461,7 +462,7 @@ public class BaseScene : MonoBehaviour {
 		HardKeyManager HardKey = HardKeyManager.Instance;
 		bool isBack = false;
 		// Back by key works only while key group 850, the item list, is active.
-		if( HardKey.IsCheckNowKey( 850 ) && HardKeyManager.Instance.GetInputKey( eHardKeyKind.B, eHardKeyInput.Down, true, -1 ) ) {
+		if( HardKey.IsCheckNowKey( (int)eHardKeyButtonKind.Common_Item_List ) && HardKeyManager.Instance.GetInputKey( eHardKeyKind.B, eHardKeyInput.Down, true, -1 ) ) {
 
 			isBack = true;
 		}
@@ -497,7 +498,7 @@ public class BaseScene : MonoBehaviour {
 
 			OriginalGameData OGD = OriginalGameData.Instance;
             // Items with flag column 1 set show a fixed label instead of a count.
-            if ( OGD.isItem[_id, 1] ) {   //一度しか使えないフラグ
+            if ( OGD.isItem[_id, DLDH.IT_IS_USE_INF] ) {   //一度しか使えないフラグ
 
                 Txt_Cn.text = "こわれない";
 				Txt_Hv.text = string.Empty;
@@ -518,8 +519,8 @@ public class BaseScene : MonoBehaviour {
 
 	}
 	//文字列抜き差し
-	protected string GetCreateItemListNameText( int _id ) { return "【" + OriginalGameData.Instance.itemStr[_id, 0] + "】"; }
-	protected string GetCreateItemListSelectText( int _id ) { return OriginalGameData.Instance.itemStr[_id, 1]; }
+	protected string GetCreateItemListNameText( int _id ) { return "【" + OriginalGameData.Instance.itemStr[_id, DLDH.IT_STR_NAME] + "】"; }
+	protected string GetCreateItemListSelectText( int _id ) { return OriginalGameData.Instance.itemStr[_id, DLDH.IT_STR_TEXT]; }
 	protected string GetCreateItemListUseText( int _id ) { return GetCreateItemListNameText( _id ) + " を使用しますか？"; }
 	//クリア
 	void SetItemListClear() {
@@ -579,7 +580,7 @@ public class BaseScene : MonoBehaviour {
 		m_list.IsBattle = _isBattle;
 		m_list.IsSilence = _isSilence;
 		m_list.CreateList( _charID );	//リストを作る
-		UI.GetUIChild<Text>( UserUI.eUIKind.Canvas_Battle_Skill, "Base/Image/Title" ).text = OGD.charStr[_charID, 0] + "のスキル";
+		UI.GetUIChild<Text>( UserUI.eUIKind.Canvas_Battle_Skill, "Base/Image/Title" ).text = OGD.charStr[_charID, DLDH.CH_STR_NAME] + "のスキル";
 
 		exData[_skillID] = -1;
 		// Same one-frame wait as the item list. In battle both the button image and its "Ready"
@@ -691,26 +692,26 @@ public class BaseScene : MonoBehaviour {
 		}
 	}
 	//文字列抜き差し
-	protected string GetCreateSkillName( int _id ) { return "【" + OriginalGameData.Instance.skillStr[ _id, 0 ] + "】"; }
-	protected string GetCreateSkillEf( int _id ) { return OriginalGameData.Instance.skillStr[_id, 1]; }
-	protected string GetCreateSkillFlg( int _id ) { OriginalGameData OGD = OriginalGameData.Instance; int flagID = OGD.skillData[_id, 8]; return OGD.skillFlagStr[flagID, 0]; }
-	protected string GetCreateSkillFlgCount( int _id ) { OriginalGameData OGD = OriginalGameData.Instance; int c = 0, n = 0; OGD.GetSkilFlagCount( OGD.skillData[_id, 8], ref c, ref n ); if( c == -1 && n == -1 ) { return string.Empty; } return c + "/" + n; }
+	protected string GetCreateSkillName( int _id ) { return "【" + OriginalGameData.Instance.skillStr[ _id, DLDH.SK_STR_NAME ] + "】"; }
+	protected string GetCreateSkillEf( int _id ) { return OriginalGameData.Instance.skillStr[_id, DLDH.SK_STR_TEXT]; }
+	protected string GetCreateSkillFlg( int _id ) { OriginalGameData OGD = OriginalGameData.Instance; int flagID = OGD.skillData[_id, DLDH.SK_FLG]; return OGD.skillFlagStr[flagID, DLDH.SK_FLG_STR_TEXT]; }
+	protected string GetCreateSkillFlgCount( int _id ) { OriginalGameData OGD = OriginalGameData.Instance; int c = 0, n = 0; OGD.GetSkilFlagCount( OGD.skillData[_id, DLDH.SK_FLG], ref c, ref n ); if( c == -1 && n == -1 ) { return string.Empty; } return c + "/" + n; }
 
 	protected string GetCreateSkillLimit( int _charID, int _id) {
 
 		OriginalGameData OGD = OriginalGameData.Instance;
-		int flagID = OGD.skillData[_id, 8];
+		int flagID = OGD.skillData[_id, DLDH.SK_FLG];
 		string limitText = string.Empty;
 		// Column 7 of the flag data picks the limit kind and column 8 holds the value. For example
 		// kind 2 with value 3 gives "クールタイム：3ターン". Any other kind returns an empty string.
-		switch( OGD.skillFlagData[flagID, 7] ) {
+		switch( OGD.skillFlagData[flagID, DLDH.SK_FLG_LIMIT] ) {
 
 			case 0: return "なし";
 			case 1: limitText = "使用回数：[値]回"; break;
 			case 2: limitText = "クールタイム：[値]ターン"; break;
 			case 3: limitText = "有効ターン：[値]ターン"; break;
 		}
-		return limitText.Replace( "[値]", OGD.skillFlagData[flagID, 8].ToString() );
+		return limitText.Replace( "[値]", OGD.skillFlagData[flagID, DLDH.SK_FLG_LIMIT_VA].ToString() );
 	}
 
 	#endregion

@@ -1,6 +1,7 @@
 using UnityEngine;
 using UserLibrary;
 using AUDIO;
+using DataListDataHeader;
 
 /// <summary>
 /// An item lying on the field: it sparkles until the player steps on it, and is picked up once.
@@ -58,7 +59,7 @@ public class FieldItemController : NonPlayerController
         OriginalGameData m_dt = OriginalGameData.Instance;
         m_dt.AddItem(ItemID, ItemCount);
         m_dt.SetFieldItemOn(FieldItemID);
-        UserLibrary.GEvent.Instance.SetSystemMessage(false, m_dt.itemStr[ItemID, 0] + " ×" + ItemCount + "\n" + GET_ITEM_TEXT_OPEN);
+        UserLibrary.GEvent.Instance.SetSystemMessage(false, m_dt.itemStr[ItemID, DLDH.IT_STR_NAME] + " ×" + ItemCount + "\n" + GET_ITEM_TEXT_OPEN);
         AudioManager.Instance.PlaySe(((eSeName)SeID).GetName());
         if (EffectIndex >= 0) { EffectManager.Instance.RequestDestory(EffectIndex); }
         SceneManager.Instance.GetScene<FieldScene>(UserScene.eSceneKind.Field).MinimapCtrl.DestroyMinimapIcon(transform);

@@ -6,6 +6,7 @@ using CreativeSpore.RpgMapEditor;
 using UserLibrary;
 
 using AUDIO;
+using DataListDataHeader;
 
 /// <summary>
 /// フィールド情報
@@ -1692,7 +1693,7 @@ public class FieldScene : BaseScene
     // マップ変更後の開始イベント
     public bool IsCheckStartEvent()
     {
-		if(!Evt.IsPlayingEventer("ev_map_s", dt.mapStr[dt.UserMapID, 3]))
+		if(!Evt.IsPlayingEventer("ev_map_s", dt.mapStr[dt.UserMapID, DLDH.MAP_STR_START_EVENT]))
 		{
 			isEx[IS_NOW_START_EV] = false;
 			return false;
@@ -1703,7 +1704,7 @@ public class FieldScene : BaseScene
     // マップ変更判断
     public void SetMapChangeAfter()
     {
-        string _after = dt.mapStr[dt.UserMapID, 3];
+        string _after = dt.mapStr[dt.UserMapID, DLDH.MAP_STR_START_EVENT];
         isEx[IS_NOW_START_EV] = false;
         if (!string.IsNullOrEmpty(_after) && !_after.Equals("-1"))
         {
@@ -1866,7 +1867,7 @@ public class FieldScene : BaseScene
 
             SingletonMonoBehaviour<SceneChangeDataHold>.Instance.MapID = _mapID;
             
-            MapData.MapData = Resources.Load<AutoTileMapData>("MapData/" + dt.mapStr[_mapID, 0]);
+            MapData.MapData = Resources.Load<AutoTileMapData>("MapData/" + dt.mapStr[_mapID, DLDH.MAP_STR_DATA]);
 
 		// Yields once after swapping the tile data, so the map can rebuild before the player is
 		// placed on it.
@@ -1883,15 +1884,15 @@ public class FieldScene : BaseScene
             // A saved position of -1 means none was stored, so the map's default start cell is
             // used. The initial facing always comes from the map table.
             m_x = dt.UseMapX;
-            if (m_x == -1) { m_x = dt.mapData[_mapID, 1]; }
+            if (m_x == -1) { m_x = dt.mapData[_mapID, DLDH.MAP_PLAYER_X]; }
             m_y = dt.UseMapY;
-            if (m_y == -1) { m_y = dt.mapData[_mapID, 2]; }
-            m_dir = dt.mapData[_mapID, 3];
+            if (m_y == -1) { m_y = dt.mapData[_mapID, DLDH.MAP_PLAYER_Y]; }
+            m_dir = dt.mapData[_mapID, DLDH.MAP_PLAYER_DIR];
 
             // main
             DirectionalAnimation m_mainAnim = MainPlayer.gameObject.GetComponent<DirectionalAnimation>();
-            m_mainAnim.DirectionalAnimController = Resources.Load<DirectionalAnimationController>("CharaAnime/" + dt.charStr[0, 2]);
-            m_mainAnim.AnimIndex = dt.charData[0, 3];
+            m_mainAnim.DirectionalAnimController = Resources.Load<DirectionalAnimationController>("CharaAnime/" + dt.charStr[0, DLDH.CH_STR_ANIM]);
+            m_mainAnim.AnimIndex = dt.charData[0, DLDH.CH_ANIM_ID];
         }
         else
         {
@@ -1928,8 +1929,8 @@ public class FieldScene : BaseScene
                 m_subCtrl.PartyNumber = m_index;
                 m_subCtrl.CharaNumber = m_chara;
                 DirectionalAnimation m_subAnim = m_sub.GetComponent<DirectionalAnimation>();
-                m_subAnim.DirectionalAnimController = Resources.Load<DirectionalAnimationController>("CharaAnime/" + dt.charStr[m_chara, 2]);
-                m_subAnim.AnimIndex = dt.charData[m_chara, 3];
+                m_subAnim.DirectionalAnimController = Resources.Load<DirectionalAnimationController>("CharaAnime/" + dt.charStr[m_chara, DLDH.CH_STR_ANIM]);
+                m_subAnim.AnimIndex = dt.charData[m_chara, DLDH.CH_ANIM_ID];
                 m_subCtrl.CharaDataListID = m_chara;
                 m_index++;
             }
@@ -1950,15 +1951,15 @@ public class FieldScene : BaseScene
         #region ----- Event -----
         // Map table columns 1 and 2 name the events to run on entry. An empty string or "-1" means
         // none.
-        if (!string.IsNullOrEmpty(dt.mapStr[_mapID, 1]) && !dt.mapStr[_mapID, 1].Equals("-1"))
+        if (!string.IsNullOrEmpty(dt.mapStr[_mapID, DLDH.MAP_STR_CHAR]) && !dt.mapStr[_mapID, DLDH.MAP_STR_CHAR].Equals("-1"))
         {
-            SetEventer("ev_map_c", dt.mapStr[_mapID, 1]);
+            SetEventer("ev_map_c", dt.mapStr[_mapID, DLDH.MAP_STR_CHAR]);
             IsPlayAllEvent();
             yield return m_val;
         }
-        if (!string.IsNullOrEmpty(dt.mapStr[_mapID, 2]) && !dt.mapStr[_mapID, 2].Equals("-1"))
+        if (!string.IsNullOrEmpty(dt.mapStr[_mapID, DLDH.MAP_STR_EVENT]) && !dt.mapStr[_mapID, DLDH.MAP_STR_EVENT].Equals("-1"))
         {
-            SetEventer("ev_map_e", dt.mapStr[_mapID, 2]);
+            SetEventer("ev_map_e", dt.mapStr[_mapID, DLDH.MAP_STR_EVENT]);
             IsPlayAllEvent();
             yield return m_val;
         }
@@ -2600,14 +2601,14 @@ public class FieldScene : BaseScene
             if (isEx[IS_SHOP_BUY])
             {
                 // アイテムの最大所持数判定
-                if (dt.GetItem(m_sel, true) >= dt.itemData[m_sel, 6])
+                if (dt.GetItem(m_sel, true) >= dt.itemData[m_sel, DLDH.IT_USE_LEN])
                 {
                     Evt.SetSystemMessage(false, "これ以上は持てません");
                     return;
                 }
 
                 // 金の所持料判定
-                else if (dt.UserGold < dt.itemData[m_sel, 4])
+                else if (dt.UserGold < dt.itemData[m_sel, DLDH.IT_BUY_PRICE])
                 {
                     Evt.SetSystemMessage(false, "所持金が足りません");
                     return;
@@ -2635,10 +2636,10 @@ public class FieldScene : BaseScene
                 // is then lowered to what the gold covers. Example: cap 99, held 90, price 30,
                 // gold 200 gives 9 at first. 9 × 30 = 270 exceeds 200, so the limit becomes 200 /
                 // 30 = 6 by integer division.
-                exData[I_SHOP_CH_MAX] = dt.itemData[exData[I_SHOP_CH_ID], 6] - dt.GetItem(exData[I_SHOP_CH_ID], true);
-                if(dt.UserGold < exData[I_SHOP_CH_MAX] * dt.itemData[exData[I_SHOP_CH_ID], 4])
+                exData[I_SHOP_CH_MAX] = dt.itemData[exData[I_SHOP_CH_ID], DLDH.IT_USE_LEN] - dt.GetItem(exData[I_SHOP_CH_ID], true);
+                if(dt.UserGold < exData[I_SHOP_CH_MAX] * dt.itemData[exData[I_SHOP_CH_ID], DLDH.IT_BUY_PRICE])
                 {
-                    exData[I_SHOP_CH_MAX] = dt.UserGold / dt.itemData[exData[I_SHOP_CH_ID], 4];
+                    exData[I_SHOP_CH_MAX] = dt.UserGold / dt.itemData[exData[I_SHOP_CH_ID], DLDH.IT_BUY_PRICE];
                 }
             }
             // 売却
@@ -2653,8 +2654,8 @@ public class FieldScene : BaseScene
             ui.SetUIChildActive(UserUI.eUIKind.Canvas_Shop, "ScrollView", false);
 
             SetShopListText(exData[I_SHOP_CH_ID], true);
-            ui.GetUIChild<Text>(UserUI.eUIKind.Canvas_Shop, "Check/Item/Name").text = dt.itemStr[exData[I_SHOP_CH_ID], 0];
-            ui.GetUIChild<Image>(UserUI.eUIKind.Canvas_Shop, "Check/Item/Image").sprite = SingletonMonoBehaviour<OriginalTexture>.Instance.ItemSprite[dt.itemData[exData[I_SHOP_CH_ID], 9]][dt.itemData[exData[I_SHOP_CH_ID], 10]];
+            ui.GetUIChild<Text>(UserUI.eUIKind.Canvas_Shop, "Check/Item/Name").text = dt.itemStr[exData[I_SHOP_CH_ID], DLDH.IT_STR_NAME];
+            ui.GetUIChild<Image>(UserUI.eUIKind.Canvas_Shop, "Check/Item/Image").sprite = SingletonMonoBehaviour<OriginalTexture>.Instance.ItemSprite[dt.itemData[exData[I_SHOP_CH_ID], DLDH.IT_IMG_KIND]][dt.itemData[exData[I_SHOP_CH_ID], DLDH.IT_IMG_NUM]];
 
             // Saves the list selection, so returning from confirm restores it through
             // ResotreGroupSave(0).
@@ -2866,13 +2867,13 @@ public class FieldScene : BaseScene
         {
             // Itemdata column 4 is the buy price and column 5 is the sell price. Example: 3 items
             // at 30 gives 90.
-            exData[I_SHOP_CH_GOLD] = exData[I_SHOP_CH_COUNT] * dt.itemData[exData[I_SHOP_CH_ID], 4];
+            exData[I_SHOP_CH_GOLD] = exData[I_SHOP_CH_COUNT] * dt.itemData[exData[I_SHOP_CH_ID], DLDH.IT_BUY_PRICE];
         }
 
         // 売却
         else
         {
-            exData[I_SHOP_CH_GOLD] = exData[I_SHOP_CH_COUNT] * dt.itemData[exData[I_SHOP_CH_ID], 5];
+            exData[I_SHOP_CH_GOLD] = exData[I_SHOP_CH_COUNT] * dt.itemData[exData[I_SHOP_CH_ID], DLDH.IT_SELL_PRICE];
         }
     }
 
@@ -2938,7 +2939,7 @@ public class FieldScene : BaseScene
     public void ChapterUpdate(bool _isAutoSave = true)
     {
         // The chapter held is cleared once its complete flag is on: the clear goes out under its number.
-        if (Evt.CheckFlag(dt.chBData[dt.UserChapter - 1, DataListDataHeader.DLDH.CH_B_CMP_FLG]))
+        if (Evt.CheckFlag(dt.chBData[dt.UserChapter - 1, DLDH.CH_B_CMP_FLG]))
         {
             SingletonMonoBehaviour<FbAnalytics>.Instance.AnalyticsSendChapterClear(dt.SysPadFixed, dt.SysDirTime != 0);
         }
@@ -3001,7 +3002,7 @@ public class FieldScene : BaseScene
         // A sub chapter of -1 leaves the scroll text empty. The "%r" markers are removed from the
         // text.
         if (exData[I_CHAPTER_S_ID] != -1) {
-			m_scrollText = dt.chSStr[exData[I_CHAPTER_S_ID], 0];
+			m_scrollText = dt.chSStr[exData[I_CHAPTER_S_ID], DLDH.CH_S_STR_TEXT];
 			m_scrollText = Util.StringReplace(m_scrollText, "%r", string.Empty);
 		}
         
@@ -3096,7 +3097,7 @@ public class FieldScene : BaseScene
             // marker's anchors.
             GameObject m_guide = Instantiate(m_playerIcon.gameObject, m_playerIcon.transform.parent);
             BigMapIconList.Add(m_guide.transform);
-            Vector3 m_guidePos = GetMapNumberPosition(dt.chSData[exData[I_CHAPTER_S_ID], 5], dt.chSData[exData[I_CHAPTER_S_ID], 6], 0);
+            Vector3 m_guidePos = GetMapNumberPosition(dt.chSData[exData[I_CHAPTER_S_ID], DLDH.CH_S_X], dt.chSData[exData[I_CHAPTER_S_ID], DLDH.CH_S_Y], 0);
             ((RectTransform)m_guide.transform).anchoredPosition = new Vector2((m_guidePos.x / m_mW) * m_mapRect.sizeDelta.x, (m_guidePos.y / m_mH) * m_mapRect.sizeDelta.y);
             m_guide.GetComponent<Image>().sprite = _ot.MapIconSprite[(int)eIconKind.Guide];
         }
@@ -3187,13 +3188,13 @@ public class FieldScene : BaseScene
         {
             // Column 1 is the flag that shows the icon, columns 2 and 3 are the cell, and column 0
             // is the sprite index offset by 1.
-            if (!Evt.CheckFlag(dt.mapIconData[dt.UserMapID][i][1])) { continue; }
+            if (!Evt.CheckFlag(dt.mapIconData[dt.UserMapID][i][DLDH.MAP_ICON_FLG])) { continue; }
 
             GameObject m_clone = Instantiate(m_playerIcon.gameObject, m_playerIcon.transform.parent);
             BigMapIconList.Add(m_clone.transform);
-            Vector3 m_iconPos = GetMapNumberPosition(dt.mapIconData[dt.UserMapID][i][2], dt.mapIconData[dt.UserMapID][i][3], 0);
+            Vector3 m_iconPos = GetMapNumberPosition(dt.mapIconData[dt.UserMapID][i][DLDH.MAP_ICON_X], dt.mapIconData[dt.UserMapID][i][DLDH.MAP_ICON_Y], 0);
             ((RectTransform)m_clone.transform).anchoredPosition = new Vector2((m_iconPos.x / m_mW) * m_mapRect.sizeDelta.x, (m_iconPos.y / m_mH) * m_mapRect.sizeDelta.y);
-            m_clone.GetComponent<Image>().sprite = _ot.MapIconSprite[1 + dt.mapIconData[dt.UserMapID][i][0]];
+            m_clone.GetComponent<Image>().sprite = _ot.MapIconSprite[1 + dt.mapIconData[dt.UserMapID][i][DLDH.MAP_ICON_ID]];
         }
     }
 
@@ -3284,7 +3285,7 @@ public class FieldScene : BaseScene
     private bool IsCheckUseGuide()
     {
         // マップ変更先のマップIDとガイドマップが一致してないといけない
-        if (exData[I_CHAPTER_S_ID] == -1 || dt.UserMapID != dt.chSData[exData[I_CHAPTER_S_ID], 4])
+        if (exData[I_CHAPTER_S_ID] == -1 || dt.UserMapID != dt.chSData[exData[I_CHAPTER_S_ID], DLDH.CH_S_MAP_ID])
         {
             return false;
         }
@@ -3346,7 +3347,7 @@ public class FieldScene : BaseScene
         AstarCtrl = null;
         AstarCtrl = new AStar();
         isEx[IS_ASTAR_RUN] = true;
-        bool m_isResult = AstarCtrl.Create(IsMapWalk, GetPlayerMapNumberX(), GetPlayerMapNumberY(), dt.chSData[exData[I_CHAPTER_S_ID], 5], dt.chSData[exData[I_CHAPTER_S_ID], 6], MapData.MapTileWidth, MapData.MapTileHeight, GuidePosList);
+        bool m_isResult = AstarCtrl.Create(IsMapWalk, GetPlayerMapNumberX(), GetPlayerMapNumberY(), dt.chSData[exData[I_CHAPTER_S_ID], DLDH.CH_S_X], dt.chSData[exData[I_CHAPTER_S_ID], DLDH.CH_S_Y], MapData.MapTileWidth, MapData.MapTileHeight, GuidePosList);
 
         if(!m_isResult)
         {
@@ -3545,7 +3546,7 @@ public class FieldScene : BaseScene
         }
         else
         {
-            ui.GetUIChild<Image>(UserUI.eUIKind.Canvas_Field, "ItemButton/Item").sprite = SingletonMonoBehaviour<OriginalTexture>.Instance.ItemSprite[dt.itemData[m_id, 9]][dt.itemData[m_id, 10]];
+            ui.GetUIChild<Image>(UserUI.eUIKind.Canvas_Field, "ItemButton/Item").sprite = SingletonMonoBehaviour<OriginalTexture>.Instance.ItemSprite[dt.itemData[m_id, DLDH.IT_IMG_KIND]][dt.itemData[m_id, DLDH.IT_IMG_NUM]];
         }
     }
     #endregion
@@ -3829,8 +3830,8 @@ public class FieldScene : BaseScene
         m_ctrl.PartyNumber = m_add;
         m_ctrl.CharaNumber = _id;
         DirectionalAnimation m_subAnim = m_clone.GetComponent<DirectionalAnimation>();
-        m_subAnim.DirectionalAnimController = Resources.Load<DirectionalAnimationController>("CharaAnime/" + dt.charStr[_id, 2]);
-        m_subAnim.AnimIndex = dt.charData[_id, 3];
+        m_subAnim.DirectionalAnimController = Resources.Load<DirectionalAnimationController>("CharaAnime/" + dt.charStr[_id, DLDH.CH_STR_ANIM]);
+        m_subAnim.AnimIndex = dt.charData[_id, DLDH.CH_ANIM_ID];
         m_clone.transform.localPosition = MainPlayer.localPosition;
         m_clone.GetComponent<BaseCharacterController>().ChangePositionAfter();
         m_clone.GetComponent<DirectionalAnimation>().AnimDirection = ConverteAnimDir(1);

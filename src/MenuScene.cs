@@ -3,6 +3,7 @@ using System.Collections;
 using System.Collections.Generic;
 using CreativeSpore.RpgMapEditor;
 using UnityEngine.UI;
+using DataListDataHeader;
 
 public class MenuScene : BaseScene
 {
@@ -484,7 +485,7 @@ public class MenuScene : BaseScene
     {
         // Item 0 is the recovery item. Its sprite is found through two levels: a sheet index from
         // column 9, then a sprite within that sheet.
-        return SingletonMonoBehaviour<OriginalTexture>.Instance.ItemSprite[dt.itemData[0, DataListDataHeader.DLDH.IT_IMG_KIND]][dt.itemData[0, DataListDataHeader.DLDH.IT_IMG_NUM]];
+        return SingletonMonoBehaviour<OriginalTexture>.Instance.ItemSprite[dt.itemData[0, DLDH.IT_IMG_KIND]][dt.itemData[0, DLDH.IT_IMG_NUM]];
     }
 
     private void SetRecovaryItemCount(int _count)
@@ -611,7 +612,7 @@ public class MenuScene : BaseScene
         }
         else
         {
-            str = dt.chBStr[_id, 0];
+            str = dt.chBStr[_id, DLDH.CH_B_STR_TEXT];
         }
         ui.GetUIChild<Text>(UserUI.eUIKind.Canvas_Menu_Top, "ChapterSpace/TextSpace/ChapterGoal").text = str;
 
@@ -644,13 +645,13 @@ public class MenuScene : BaseScene
         int nowStep = -1;
         for (i = 0; i < showCount; i++)
         {
-            if (!Evt.CheckFlag(dt.chSData[i, 2]))
+            if (!Evt.CheckFlag(dt.chSData[i, DLDH.CH_S_RE_FLG]))
             {
                 continue;
             }
-            if (_id == dt.chSData[i, 1] && nowStep < dt.chSData[i, 0])
+            if (_id == dt.chSData[i, DLDH.CH_S_B_ID] && nowStep < dt.chSData[i, DLDH.CH_S_ID])
             {
-                nowStep = dt.chSData[i, 0];
+                nowStep = dt.chSData[i, DLDH.CH_S_ID];
             }
         }
         // Builds rows from the highest open step down to 0, so the newest step is at the top. Only
@@ -659,7 +660,7 @@ public class MenuScene : BaseScene
         {
             for (i = 0; i < showCount; i++)
             {
-                if (nowStep == dt.chSData[i, 0] && _id == dt.chSData[i, 1])
+                if (nowStep == dt.chSData[i, DLDH.CH_S_ID] && _id == dt.chSData[i, DLDH.CH_S_B_ID])
                 {
                     GameObject obj = Instantiate(ChapterPrefab);
                     Image num = obj.transform.Find("Number_0").gameObject.GetComponent<Image>();
@@ -688,10 +689,10 @@ public class MenuScene : BaseScene
                     // Rows for steps whose flag is not set still get their number, but the text is
                     // left as in the prefab. Steps whose column 3 flag is not yet set are drawn in
                     // ChapterNowColor.
-                    if (Evt.CheckFlag(dt.chSData[i, 2]))
+                    if (Evt.CheckFlag(dt.chSData[i, DLDH.CH_S_RE_FLG]))
                     {
-                        text.text = dt.chSStr[i, 0];
-                        if (!Evt.CheckFlag(dt.chSData[i, 3]))
+                        text.text = dt.chSStr[i, DLDH.CH_S_STR_TEXT];
+                        if (!Evt.CheckFlag(dt.chSData[i, DLDH.CH_S_CMP_FLG]))
                         {
                             text.color = ChapterNowColor;
                         }
@@ -855,7 +856,7 @@ public class MenuScene : BaseScene
             ui.SetUIChildActive(_e, path, false);
             return;
         }
-        string name = dt.charStr[_id, 0];
+        string name = dt.charStr[_id, DLDH.CH_STR_NAME];
         int id = 0;
         string at = NonEquipText;
         string df = NonEquipText;
@@ -865,12 +866,12 @@ public class MenuScene : BaseScene
         id = dt.dataChara[_id][2];
         if (id != -1)
         {
-            at = dt.itemStr[id, 0];
+            at = dt.itemStr[id, DLDH.IT_STR_NAME];
         }
         id = dt.dataChara[_id][3];
         if (id != -1)
         {
-            df = dt.itemStr[id, 0];
+            df = dt.itemStr[id, DLDH.IT_STR_NAME];
         }
 
         //HP
@@ -930,7 +931,7 @@ public class MenuScene : BaseScene
     {
         // Nothing worn has no icon.
         if (_id < 0) { return null; }
-        return SingletonMonoBehaviour<OriginalTexture>.Instance.ItemSprite[dt.itemData[_id, DataListDataHeader.DLDH.IT_IMG_KIND]][dt.itemData[_id, DataListDataHeader.DLDH.IT_IMG_NUM]];
+        return SingletonMonoBehaviour<OriginalTexture>.Instance.ItemSprite[dt.itemData[_id, DLDH.IT_IMG_KIND]][dt.itemData[_id, DLDH.IT_IMG_NUM]];
     }
 
     /// <summary>
@@ -948,18 +949,18 @@ public class MenuScene : BaseScene
             {
             case 5:
                 {
-                    if (dt.itemData[i, 1] < 5) { break; }
-                    if (dt.itemData[i, 1] >= 6) { break; }
-                    int weaponID = dt.itemData[i, 8];
-                    if ((dt.weaponData[weaponID, 7] & (1 << _charID)) == 0) { break; }
+                    if (dt.itemData[i, DLDH.IT_KIND] < 5) { break; }
+                    if (dt.itemData[i, DLDH.IT_KIND] >= 6) { break; }
+                    int weaponID = dt.itemData[i, DLDH.IT_WE];
+                    if ((dt.weaponData[weaponID, DLDH.WE_EQ_FLG] & (1 << _charID)) == 0) { break; }
                     return true;
                 }
             case 6:
                 {
-                    if (dt.itemData[i, 1] < 6) { break; }
-                    if (dt.itemData[i, 1] >= 7) { break; }
-                    int weaponID = dt.itemData[i, 8];
-                    if ((dt.weaponData[weaponID, 7] & (1 << _charID)) == 0) { break; }
+                    if (dt.itemData[i, DLDH.IT_KIND] < 6) { break; }
+                    if (dt.itemData[i, DLDH.IT_KIND] >= 7) { break; }
+                    int weaponID = dt.itemData[i, DLDH.IT_WE];
+                    if ((dt.weaponData[weaponID, DLDH.WE_EQ_FLG] & (1 << _charID)) == 0) { break; }
                     return true;
                 }
             }
@@ -1131,10 +1132,10 @@ public class MenuScene : BaseScene
         }
         else
         {
-            int weaponID = dt.itemData[_id, 8];
-            name = dt.itemStr[_id, 0];
-            value = dt.weaponData[weaponID, 2].ToString();
-            effect = GetEquipEffectString(dt.weaponData[weaponID, 3], dt.weaponData[weaponID, 4]);
+            int weaponID = dt.itemData[_id, DLDH.IT_WE];
+            name = dt.itemStr[_id, DLDH.IT_STR_NAME];
+            value = dt.weaponData[weaponID, DLDH.WE_ST_VA_0].ToString();
+            effect = GetEquipEffectString(dt.weaponData[weaponID, DLDH.WE_ST_1], dt.weaponData[weaponID, DLDH.WE_ST_VA_1]);
             img.color = new Color(1, 1, 1, 1);
             img.sprite = GetWeaponSprite(_id);
         }
@@ -1177,13 +1178,13 @@ public class MenuScene : BaseScene
         EquipChangeDfText.text = string.Empty;
         if (isEx[IS_EQ_AT])
         {
-            now = (dt.dataChara[exData[I_EQUIP_CHAR_ID]][2] == -1) ? -1 : dt.itemData[dt.dataChara[exData[I_EQUIP_CHAR_ID]][2], 8];
+            now = (dt.dataChara[exData[I_EQUIP_CHAR_ID]][2] == -1) ? -1 : dt.itemData[dt.dataChara[exData[I_EQUIP_CHAR_ID]][2], DLDH.IT_WE];
         }
         else
         {
-            now = (dt.dataChara[exData[I_EQUIP_CHAR_ID]][3] == -1) ? -1 : dt.itemData[dt.dataChara[exData[I_EQUIP_CHAR_ID]][3], 8];
+            now = (dt.dataChara[exData[I_EQUIP_CHAR_ID]][3] == -1) ? -1 : dt.itemData[dt.dataChara[exData[I_EQUIP_CHAR_ID]][3], DLDH.IT_WE];
         }
-        nex = dt.itemData[exData[I_EQUIP_LIST_ID], 8];
+        nex = dt.itemData[exData[I_EQUIP_LIST_ID], DLDH.IT_WE];
         EquipStatusChangeText(1, now, nex);
         EquipStatusChangeText(3, now, nex);
     }

@@ -1,5 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
+using DataListDataHeader;
 
 /// <summary>
 /// Builds shop rows in buy mode (items whose kind bit is set in ShopKind) or sell mode (owned,
@@ -25,7 +26,7 @@ public class ScrollShopList : ScrollController
 			int setCount = 0;
 			for(int j=0 ; j<dataLength ; j++){
 				//Item kind check
-				if(!IsCheckBuyItem(tgd.itemData[j, 3])){ continue; }
+				if(!IsCheckBuyItem(tgd.itemData[j, DLDH.IT_BUY_KIND])){ continue; }
 
 				//Node data setting
 				if(_index != setCount){ setCount++; }else{
@@ -62,12 +63,12 @@ public class ScrollShopList : ScrollController
 
 		//Node data setting
 		bAnim.SelectNumber = _itemID;
-		_obj.transform.Find(NAME_PATH).GetComponent<Text>().text = tgd.itemStr[_itemID,0];
+		_obj.transform.Find(NAME_PATH).GetComponent<Text>().text = tgd.itemStr[_itemID,DLDH.IT_STR_NAME];
 		// Buy rows are always interactable and show column 4 as the price; sell rows show column
 		// 5.
 		if(IsBuy){
 			_obj.GetComponent<Button>().interactable = true;
-			_obj.transform.Find(GOLD_PATH).GetComponent<Text>().text = tgd.itemData[_itemID,4] + " G";
+			_obj.transform.Find(GOLD_PATH).GetComponent<Text>().text = tgd.itemData[_itemID,DLDH.IT_BUY_PRICE] + " G";
 		}else{
 			// A count of zero or less disables selling the row.
 			if(tgd.GetItem(_itemID) <= 0){
@@ -75,7 +76,7 @@ public class ScrollShopList : ScrollController
 			}else{
 				_obj.GetComponent<Button>().interactable = true;
 			}
-			_obj.transform.Find(GOLD_PATH).GetComponent<Text>().text = tgd.itemData[_itemID,5] + " G";
+			_obj.transform.Find(GOLD_PATH).GetComponent<Text>().text = tgd.itemData[_itemID,DLDH.IT_SELL_PRICE] + " G";
 		}
 
 		//Flash check
@@ -85,7 +86,7 @@ public class ScrollShopList : ScrollController
 		}
 
 		//Item setting
-		_obj.transform.Find (ICON_PATH).gameObject.GetComponent<Image>().sprite = OriginalTexture.Instance.ItemSprite[tgd.itemData[_itemID, 9]][tgd.itemData[_itemID, 10]];
+		_obj.transform.Find (ICON_PATH).gameObject.GetComponent<Image>().sprite = OriginalTexture.Instance.ItemSprite[tgd.itemData[_itemID, DLDH.IT_IMG_KIND]][tgd.itemData[_itemID, DLDH.IT_IMG_NUM]];
 
 		//Drag setting
 		SetDragEvent(bAnim);
@@ -107,7 +108,7 @@ public class ScrollShopList : ScrollController
 		if(IsBuy){
 			arrayAccessLength = tgd.itemData.GetLength(0);
 			for(int j=0 ; j<arrayAccessLength ; j++){
-				if(!IsCheckBuyItem(tgd.itemData[j, 3])){ continue; }
+				if(!IsCheckBuyItem(tgd.itemData[j, DLDH.IT_BUY_KIND])){ continue; }
 				nodeLength++;
 			}
 		}else{
@@ -148,7 +149,7 @@ public class ScrollShopList : ScrollController
 
 		// Only owned items flagged in isItem column 0 can be sold.
 		if(tgd.GetItem(_id) <= 0){ return false; }
-		if(!tgd.isItem[_id,0]){ return false; }
+		if(!tgd.isItem[_id,DLDH.IT_IS_SELL]){ return false; }
 		return true;
 	}
 }

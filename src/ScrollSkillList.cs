@@ -1,5 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
+using DataListDataHeader;
 
 /// <summary>
 /// Lists the skills of the character at index CharaID, taken from btSK_PL.
@@ -32,7 +33,7 @@ public class ScrollSkillList : ScrollController
 				bAnim.HardKeyGroupIndex = _index;
 
 				Image image = _obj.transform.Find(ICON_PATH).gameObject.GetComponent<Image>();
-				image.sprite = OriginalTexture.Instance.SkIconSprite[tgd.skillData[id, 9]][tgd.skillData[id,10]];
+				image.sprite = OriginalTexture.Instance.SkIconSprite[tgd.skillData[id, DLDH.SK_IMG_KIND]][tgd.skillData[id,DLDH.SK_IMG_NUM]];
 
 				//Ready check
 				if(IsBattle && !IsSilence && tgd.IsCheckSkillData(0, CharaID, id)){

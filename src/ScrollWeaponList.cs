@@ -1,5 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
+using DataListDataHeader;
 
 /// <summary>
 /// Lists owned weapons or armour that the character CharaID can equip.
@@ -33,14 +34,14 @@ public class ScrollWeaponList : ScrollController
 			if(_index != setCount){ setCount++; }else{
 				ButtonAnimation bAnim = _obj.GetComponent<ButtonAnimation>();
 				// SelectNumber comes from itemData column 0, not the row index.
-				bAnim.SelectNumber = tgd.itemData[j, 0];
+				bAnim.SelectNumber = tgd.itemData[j, DLDH.IT_ID];
 				bAnim.HardKeyGroupIndex = _index;
-				_obj.transform.Find(NAME_PATH).gameObject.GetComponent<Text>().text = tgd.itemStr[j,0];
+				_obj.transform.Find(NAME_PATH).gameObject.GetComponent<Text>().text = tgd.itemStr[j,DLDH.IT_STR_NAME];
 				// itemData column 8 indexes weaponData; weaponData column 2 is shown as the value.
-				_obj.transform.Find(VALUE_PATH).gameObject.GetComponent<Text>().text = tgd.weaponData[tgd.itemData[j,8],2].ToString();
+				_obj.transform.Find(VALUE_PATH).gameObject.GetComponent<Text>().text = tgd.weaponData[tgd.itemData[j,DLDH.IT_WE],DLDH.WE_ST_VA_0].ToString();
 
 				//Icon setting
-				switch(tgd.weaponData[tgd.itemData[j,8],1]){
+				switch(tgd.weaponData[tgd.itemData[j,DLDH.IT_WE],DLDH.WE_ST_0]){
 				case 2:
 					_obj.transform.Find(S_ICON_PATH).gameObject.GetComponent<Image>().sprite = ATSprite;
 					break;
@@ -50,7 +51,7 @@ public class ScrollWeaponList : ScrollController
 				}
 
 				//Texture setting
-				_obj.transform.Find (ICON_PATH).gameObject.GetComponent<Image>().sprite = OriginalTexture.Instance.ItemSprite[tgd.itemData[j, 9]][tgd.itemData[j, 10]];
+				_obj.transform.Find (ICON_PATH).gameObject.GetComponent<Image>().sprite = OriginalTexture.Instance.ItemSprite[tgd.itemData[j, DLDH.IT_IMG_KIND]][tgd.itemData[j, DLDH.IT_IMG_NUM]];
 
 				//Flash check
 				if(NowSelectID != -1){
@@ -106,16 +107,16 @@ public class ScrollWeaponList : ScrollController
 		switch(ItemKind){
 		case 5://Weapon
 			// Only items of kind exactly 5 pass for weapons.
-			if(tgd.itemData[_id, 1] < 5){ return false; }
-			if(tgd.itemData[_id, 1] >= 6){ return false; }
+			if(tgd.itemData[_id, DLDH.IT_KIND] < 5){ return false; }
+			if(tgd.itemData[_id, DLDH.IT_KIND] >= 6){ return false; }
 			// weaponData column 7 is a bitmask with bit CharaID set when that character can equip
 			// the item.
-			if((tgd.weaponData[tgd.itemData[_id, 8],7] & (1 << CharaID)) == 0){ return false; }
+			if((tgd.weaponData[tgd.itemData[_id, DLDH.IT_WE],DLDH.WE_EQ_FLG] & (1 << CharaID)) == 0){ return false; }
 			break;
 		case 6://Armour
-			if(tgd.itemData[_id, 1] < 6){ return false; }
-			if(tgd.itemData[_id, 1] >= 7){ return false; }
-			if((tgd.weaponData[tgd.itemData[_id, 8],7] & (1 << CharaID)) == 0){ return false; }
+			if(tgd.itemData[_id, DLDH.IT_KIND] < 6){ return false; }
+			if(tgd.itemData[_id, DLDH.IT_KIND] >= 7){ return false; }
+			if((tgd.weaponData[tgd.itemData[_id, DLDH.IT_WE],DLDH.WE_EQ_FLG] & (1 << CharaID)) == 0){ return false; }
 			break;
 		default:
 			return false;

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using AUDIO;
 using CreativeSpore.RpgMapEditor;
 using UserLibrary;
+using DataListDataHeader;
 
 public class TreasureController : NonPlayerController
 {
@@ -470,7 +471,7 @@ public class TreasureController : NonPlayerController
         loopCount = resultItemID.Count;
         for (int ii = 0; ii < loopCount; ii++)
         {
-            text += _gameData.itemStr[resultItemID[ii], 0] + " ×" + resultItemLength[ii] + "\n";
+            text += _gameData.itemStr[resultItemID[ii], DLDH.IT_STR_NAME] + " ×" + resultItemLength[ii] + "\n";
         }
         if (isAdd)
         {

@@ -1,6 +1,6 @@
 /// <summary>
 /// The button groups the controller's cursor moves through, one per screen part. The common
-/// lists start at 850, the numbers BaseScene checks.
+/// lists start at 850.
 /// </summary>
 public enum eHardKeyButtonKind
 {
