@@ -704,7 +704,7 @@ public class CaptureManager : SingletonMonoBehaviour<CaptureManager>
         try
         {
             // Analytics failures are caught and only logged, so they never stop the capture.
-            SingletonMonoBehaviour<FbAnalytics>.Instance.AnalyticsSend(14, -1, true);
+            SingletonMonoBehaviour<FbAnalytics>.Instance.AnalyticsSend(FbAnalytics.ANALYTICS_CAPTURE, -1, true);
             Debug.Log("CAPTURE_LOG : ANALYTICS_SUCCESS");
         }
         catch

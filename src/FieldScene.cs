@@ -7,6 +7,7 @@ using UserLibrary;
 
 using AUDIO;
 using DataListDataHeader;
+using FieldSceneHeader;
 
 /// <summary>
 /// フィールド情報
@@ -714,7 +715,7 @@ public class FieldScene : BaseScene
 
         // -1 marks these values as not set. The chapter pair at -1 makes IsCehckUpdateChapter
         // report that an update is needed.
-        exData[I_TURN_STATE] = 0;
+        exData[I_TURN_STATE] = FSH.TURN_FIELD;
         exData[I_CHANGE_MAP_ID] = -1;
         exData[I_CHANGE_MAP_X] = -1;
         exData[I_CHANGE_MAP_Y] = -1;
@@ -877,7 +878,7 @@ public class FieldScene : BaseScene
         {
             switch (exData[I_TURN_STATE])
             {
-                case 0:
+                case FSH.TURN_FIELD:
                     {
                         if(!TurnField())
                         {
@@ -885,7 +886,7 @@ public class FieldScene : BaseScene
                         }
                         break;
                     }
-                case 1:
+                case FSH.TURN_ITEM:
                     {
                         if(!TurnItemList())
                         {
@@ -893,7 +894,7 @@ public class FieldScene : BaseScene
                         }
                         break;
                     }
-                case 2:
+                case FSH.TURN_SHOP:
                     {
                         if(!TurnShop())
                         {
@@ -901,7 +902,7 @@ public class FieldScene : BaseScene
                         }
                         break;
                     }
-                case 3:
+                case FSH.TURN_BIG_MAP:
                     {
                         if(!TurnBigMap())
                         {
@@ -909,7 +910,7 @@ public class FieldScene : BaseScene
                         }
                         break;
                     }
-                case 4:
+                case FSH.TURN_REVIEW:
                     {
                         if(!TurnReview())
                         {
@@ -967,7 +968,7 @@ public class FieldScene : BaseScene
                         break;
                     }
 
-                    exData[I_TURN_STATE] = 1;
+                    exData[I_TURN_STATE] = FSH.TURN_ITEM;
                     isEx[IS_ITEM_LIST] = true;
 
                     ui.SetUIActive(UserUI.eUIKind.Canvas_Field, false);
@@ -991,7 +992,7 @@ public class FieldScene : BaseScene
             // 気にするマップ
             case UserUI.eButtonUniquType.Filed_Minimap_Chapter:
                 {
-                    exData[I_TURN_STATE] = 3;
+                    exData[I_TURN_STATE] = FSH.TURN_BIG_MAP;
                     isEx[IS_BIG_MAP] = true;
 
                     ui.SetUIActive(UserUI.eUIKind.Canvas_BigMap, true);
@@ -1137,7 +1138,7 @@ public class FieldScene : BaseScene
 
         if (BackItemList() || m_turnEnd)
         {
-            exData[I_TURN_STATE] = 0;
+            exData[I_TURN_STATE] = FSH.TURN_FIELD;
             isEx[IS_ITEM_LIST] = false;
 
             ui.SetUIActive(UserUI.eUIKind.Canvas_Field, true);
@@ -1166,7 +1167,7 @@ public class FieldScene : BaseScene
         {
             case UserUI.eButtonUniquType.Back:
                 {
-                    exData[I_TURN_STATE] = 0;
+                    exData[I_TURN_STATE] = FSH.TURN_FIELD;
                     isEx[IS_BIG_MAP] = false;
 
                     ui.SetUIActive(UserUI.eUIKind.Canvas_BigMap, false);
@@ -1463,9 +1464,9 @@ public class FieldScene : BaseScene
 
             // Snaps each sub player back onto a cell centre, using the same 0.24 / 0.12 grid as
             // GetMapNumberPosition. Held positions can sit between cells after movement.
-            int m_x = (int)(_child.transform.localPosition.x / 0.24f);
-            int m_y = (int)(_child.transform.localPosition.y * -1 / 0.24f);
-            _child.transform.localPosition = new Vector3(m_x * 0.24f + 0.12f, (m_y * 0.24f + 0.12f) * -1 , _child.transform.localPosition.z);
+            int m_x = (int)(_child.transform.localPosition.x / BaseCharacterController.CELL_SIZE);
+            int m_y = (int)(_child.transform.localPosition.y * -1 / BaseCharacterController.CELL_SIZE);
+            _child.transform.localPosition = new Vector3(m_x * BaseCharacterController.CELL_SIZE + 0.12f, (m_y * BaseCharacterController.CELL_SIZE + 0.12f) * -1 , _child.transform.localPosition.z);
         }
 
         // non
@@ -2485,7 +2486,7 @@ public class FieldScene : BaseScene
 
     public void OnShop(int _buy)
     {
-        exData[I_TURN_STATE] = 2;
+        exData[I_TURN_STATE] = FSH.TURN_SHOP;
 
         isEx[IS_SHOP] = true;
         // _buy 0 means buying, and any other value means selling.
@@ -2521,7 +2522,7 @@ public class FieldScene : BaseScene
 
     private void OffShop()
     {
-        exData[I_TURN_STATE] = 0;
+        exData[I_TURN_STATE] = FSH.TURN_FIELD;
         isEx[IS_SHOP] = false;
 
         ui.GetUIChild<ScrollShopList>(UserUI.eUIKind.Canvas_Shop, "ScrollView/Content").RemoveList();
@@ -3223,7 +3224,7 @@ public class FieldScene : BaseScene
         // Example: width 40 puts (3, 2) at 83.
         IsMapWalk = new bool[m_mapW * m_mapH];
 
-        float m_size = 0.24f;
+        float m_size = BaseCharacterController.CELL_SIZE;
 
         // セルの大きさから0.5セル
         float m_outSetAdd = 0.12f;
@@ -3328,11 +3329,11 @@ public class FieldScene : BaseScene
         {
             ShowGuideNotUse(_isSysMes);
 
-            if (_isSysMes) { SingletonMonoBehaviour<FbAnalytics>.Instance.AnalyticsSend(8, -1, true); }
+            if (_isSysMes) { SingletonMonoBehaviour<FbAnalytics>.Instance.AnalyticsSend(FbAnalytics.ANALYTICS_GUIDE_FAI, -1, true); }
             return;
         }
 
-        if (_isSysMes) { SingletonMonoBehaviour<FbAnalytics>.Instance.AnalyticsSend(7, -1, true); }
+        if (_isSysMes) { SingletonMonoBehaviour<FbAnalytics>.Instance.AnalyticsSend(FbAnalytics.ANALYTICS_GUIDE_SUC, -1, true); }
 
         // 計算開始
         StartCoroutine(CreateGuide());
@@ -3526,7 +3527,7 @@ public class FieldScene : BaseScene
     {
         // Inverse of GetMapNumberPosition. The cast truncates toward zero, so any point inside a
         // cell maps back to that cell. Example: x 0.84 gives 3.5, which becomes 3.
-        return (int)(mainPlayer.localPosition.x / 0.24f);
+        return (int)(mainPlayer.localPosition.x / BaseCharacterController.CELL_SIZE);
     }
 
     private int GetPlayerMapNumberY()
@@ -3534,7 +3535,7 @@ public class FieldScene : BaseScene
         // Y is negative on the map, so divide first and negate afterwards. Example: y -0.60 gives
         // -2.5, truncated to -2, then negated to 2. Negating before the cast gives the same result
         // here, because truncation is symmetric about zero.
-        return (int)(mainPlayer.localPosition.y / 0.24f) * -1;
+        return (int)(mainPlayer.localPosition.y / BaseCharacterController.CELL_SIZE) * -1;
     }
 
     public void SetItemButton()
@@ -3605,7 +3606,7 @@ public class FieldScene : BaseScene
 
         ui.SetUIActive(UserUI.eUIKind.Canvas_Review, true);
 
-        exData[I_TURN_STATE] = 4;
+        exData[I_TURN_STATE] = FSH.TURN_REVIEW;
         
         hardKey.SetGroup(eHardKeyButtonKind.Field_Review, 0, false, true);
     }
@@ -3786,7 +3787,7 @@ public class FieldScene : BaseScene
     // マップ座標問題解決
     public Vector3 GetMapNumberPosition(int _x, int _y, float _z)
     {
-        return new Vector3((_x * 0.24f) + 0.12f, ((_y * 0.24f) + 0.12f) * -1, _z);
+        return new Vector3((_x * BaseCharacterController.CELL_SIZE) + 0.12f, ((_y * BaseCharacterController.CELL_SIZE) + 0.12f) * -1, _z);
     }
 
     /// <summary>

@@ -223,10 +223,10 @@ public class FiledEventer : MonoBehaviour {
     protected void DrawGizmosCube( bool _isWire, ExRect _rect, Vector3 _pos )
     {
         if( _isWire ) {
-            Gizmos.DrawWireCube( new Vector3( _pos.x + _rect.marginX * 0.24f , _pos.y + _rect.marginY * 0.24f ,  _pos.z ) , new Vector3(  _rect.sizeW * 0.24f , _rect.sizeH * 0.24f ,  0 ) );
+            Gizmos.DrawWireCube( new Vector3( _pos.x + _rect.marginX * BaseCharacterController.CELL_SIZE , _pos.y + _rect.marginY * BaseCharacterController.CELL_SIZE ,  _pos.z ) , new Vector3(  _rect.sizeW * BaseCharacterController.CELL_SIZE , _rect.sizeH * BaseCharacterController.CELL_SIZE ,  0 ) );
         }
         else {
-            Gizmos.DrawCube( new Vector3( _pos.x + _rect.marginX * 0.24f , _pos.y + _rect.marginY * 0.24f ,  _pos.z ) , new Vector3(  _rect.sizeW * 0.24f , _rect.sizeH * 0.24f ,  0 ) );
+            Gizmos.DrawCube( new Vector3( _pos.x + _rect.marginX * BaseCharacterController.CELL_SIZE , _pos.y + _rect.marginY * BaseCharacterController.CELL_SIZE ,  _pos.z ) , new Vector3(  _rect.sizeW * BaseCharacterController.CELL_SIZE , _rect.sizeH * BaseCharacterController.CELL_SIZE ,  0 ) );
         }
     }
 

@@ -1854,7 +1854,7 @@ public class MenuScene : BaseScene
                 {
                     dt.SetPartyHp(dt.GetPartyMaxHP());
                     RecovaryProc(0);
-                    SingletonMonoBehaviour<FbAnalytics>.Instance.AnalyticsSend(5, -1, true);
+                    SingletonMonoBehaviour<FbAnalytics>.Instance.AnalyticsSend(FbAnalytics.ANALYTICS_STAR_REC, -1, true);
                 },null);
                 break;
             }
